@@ -1,0 +1,49 @@
+using DorteTec.Models;
+using DorteTec.Views.Utils.Managers;
+using DorteTec.Controller;
+using DorteTec.Controller.Interfaces;
+using DorteTec.Database;
+using DorteTec.Database.Entities;
+using DorteTec.Effects.AndroidSpecific;
+using DorteTec.Effects.AppleSpecific;
+using DorteTec.Views.Utils;
+using DorteTec.Views.Utils.Lists;
+using DorteTec.Views.Utils.Pickers;
+using DorteTec.Views.Utils.Pickers.TimePicker;
+using DorteTec.Models.Lists;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DorteTec.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SegnalazioniPage : ContentPage
+    {
+        
+        private ISegnalazioniController _controller;
+
+        public SegnalazioniPage(bool isRistoratore) 
+        {
+            InitializeComponent();
+            TopToolbar.title.Text = "Segnalazioni";
+            this._controller = ControllerFactory.Instance.GetController(this);
+
+            if (isRistoratore)
+            {
+                _controller.InitByRistoratore();
+            }
+            else
+            {
+                _controller.InitByCliente();
+            }
+        }
+        
+        protected override bool OnBackButtonPressed()
+        {
+            _controller.Back();
+            
+            return true;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace DorteTec.Database.Model
+{
+    public class FirebaseString
+    {
+        public string Nome;
+
+        public FirebaseString(string nome)
+        {
+            Nome = nome;
+        }
+    }
+}

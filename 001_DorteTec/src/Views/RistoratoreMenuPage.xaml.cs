@@ -1,0 +1,25 @@
+using Xamarin.Forms;
+
+using DorteTec.Models;
+using DorteTec.Models.Data;
+using DorteTec.Resources;
+
+using DorteTec.Controller;
+using DorteTec.Controller.Interfaces;
+
+namespace DorteTec.Views
+{
+	public partial class RistoratoreMenuPage : ContentPage
+	{
+		private IRistoratoreMenuController _controller;
+
+		public RistoratoreMenuPage ()
+		{
+			InitializeComponent ();
+
+			this._controller = ControllerFactory.Instance.GetController (this);
+
+			this._controller.Init ();
+		}
+	}
+}
