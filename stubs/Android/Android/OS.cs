@@ -1,0 +1,49 @@
+// Stand-in for Android.OS: Bundle, the device's build (an API 33 phone) and its public storage folders.
+using System.Collections.Generic;
+using Android.Device;
+
+namespace Android.OS
+{
+    public class Bundle : Java.Lang.Object
+    {
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+
+        public bool ContainsKey(string key) => values.ContainsKey(key);
+        public ICollection<string> KeySet() => values.Keys;
+        public void PutString(string key, string value) => values[key] = value;
+        public void PutBoolean(string key, bool value) => values[key] = value;
+        public void PutInt(string key, int value) => values[key] = value;
+        public void PutAll(Bundle other) { foreach (var pair in other.values) values[pair.Key] = pair.Value; }
+        public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
+        public bool GetBoolean(string key, bool defaultValue = false) => values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
+        public int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+    }
+
+    public interface IBinder : Android.Runtime.IJavaObject { }
+
+    public enum BuildVersionCodes { P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33 }
+
+    public static class Build
+    {
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.Tiramisu;
+        }
+    }
+
+    /// <summary>The device's shared storage: a "storage" folder in the device's data folder.</summary>
+    public static class Environment
+    {
+        public static string DirectoryDcim => "DCIM";
+        public static string DirectoryPictures => "Pictures";
+
+        internal static string StorageFolder => System.IO.Path.Combine(DeviceHooks.DataFolder, "storage");
+
+        public static Java.IO.File GetExternalStoragePublicDirectory(string type)
+        {
+            var path = System.IO.Path.Combine(StorageFolder, type);
+            System.IO.Directory.CreateDirectory(path);
+            return new Java.IO.File(path);
+        }
+    }
+}
