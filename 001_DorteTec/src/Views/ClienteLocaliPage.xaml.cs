@@ -10,7 +10,6 @@ using DorteTec.Services;
 using DorteTec.Views.Interfaces;
 using DorteTec.Views.Utils;
 using System.Windows.Input;
-using DorteTec.Controller.Utils;
 using DorteTec.Database.Model;
 
 namespace DorteTec.Views

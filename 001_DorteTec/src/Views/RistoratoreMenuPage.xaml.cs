@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 
 using DorteTec.Models;
-using DorteTec.Models.Data;
 using DorteTec.Resources;
 
 using DorteTec.Controller;

@@ -4,11 +4,9 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 
 using DorteTec.Models;
-using DorteTec.Models.Data;
 using DorteTec.Resources;
 using DorteTec.Views;
 using DorteTec.Views.Utils;
-using DorteTec.Views.Strumenti;
 using DorteTec.Views.Prenotazioni;
 using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;

@@ -1,16 +1,8 @@
 using DorteTec.Models;
-using DorteTec.Views.Utils.Managers;
 using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
 using DorteTec.Database;
-using DorteTec.Database.Entities;
-using DorteTec.Effects.AndroidSpecific;
-using DorteTec.Effects.AppleSpecific;
 using DorteTec.Views.Utils;
-using DorteTec.Views.Utils.Lists;
-using DorteTec.Views.Utils.Pickers;
-using DorteTec.Views.Utils.Pickers.TimePicker;
-using DorteTec.Models.Lists;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

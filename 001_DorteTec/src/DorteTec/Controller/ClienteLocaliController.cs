@@ -1,6 +1,5 @@
 using DorteTec.Controller.Interfaces;
 using DorteTec.Database.Model;
-using DorteTec.Database.Repository;
 using DorteTec.Enums;
 using DorteTec.Models;
 using DorteTec.Resources;

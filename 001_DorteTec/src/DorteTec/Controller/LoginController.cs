@@ -420,6 +420,10 @@ namespace DorteTec.Controller
             DorteTecModel.Instance.DBUtenti.CurrentCliente.DataNascita = "-";
         }
 
+        public void LoginFacebook()
+        {
+        }
+
         public async void LoginApple()
         {
             ToLoad();

@@ -9,8 +9,6 @@ using DorteTec.Enums;
 using DorteTec.Models;
 using DorteTec.Resources;
 using DorteTec.Utils.Extensions;
-using DorteTec.Utils.Firebase;
-using DorteTec.Utils.FirebaseStorage;
 using DorteTec.Views;
 using DorteTec.Views.Models;
 using Xamarin.Forms;

@@ -17,4 +17,8 @@ namespace DorteTec.Enums
     public enum AppleLoginStatus { Undefined, Created, NoMail }
 
     public enum AppVersionCheckResult { Ok, Outdated, NetworkError }
+
+    public enum AccessMethod { Undefined, Base, Google, Apple }
+
+    public enum OrderBy { ScontoMigliore, Distanza }
 }

@@ -30,7 +30,7 @@ namespace DorteTec.Views
             homePageIcon.Size = 25;
             homePageIcon.FontFamily = Device.RuntimePlatform == "Android" ? "FontAwesome5FreeSolid900.otf#Regular" : "Material";
 
-            homePage = new NavigationPage(DorteTecModel.Instance.HomePage)
+            homePage = new NavigationPage((Page)DorteTecModel.Instance.HomePage)
             {
                 Title = Lang.Home,
                 IconImageSource = homePageIcon

@@ -1,5 +1,4 @@
 using System;
-using DorteTec.Common;
 using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
 using Xamarin.Forms;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
-using DorteTec.Custom;
 using DorteTec.Views.Interfaces;
 using DorteTec.Views.Utils;
 using Xamarin.Essentials;

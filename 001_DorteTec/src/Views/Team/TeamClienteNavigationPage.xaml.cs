@@ -41,7 +41,7 @@ namespace DorteTec.Views.Team
                 Size = 25,
                 FontFamily = Device.RuntimePlatform == Device.Android ? "FontAwesome5FreeSolid900.otf#Regular" : "Material"
             };
-            homePage = new NavigationPage(DorteTecModel.Instance.HomePage) { Title = DorteTec.Resources.Lang.Home, IconImageSource = homePageIcon };
+            homePage = new NavigationPage((Page)DorteTecModel.Instance.HomePage) { Title = DorteTec.Resources.Lang.Home, IconImageSource = homePageIcon };
 
 
 

@@ -2,8 +2,6 @@ using System;
 using Plugin.Clipboard;
 using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
-using DorteTec.Extensions;
-using DorteTec.Models.Viewmodels;
 using DorteTec.Models;
 using DorteTec.Utils;
 using DorteTec.Services;

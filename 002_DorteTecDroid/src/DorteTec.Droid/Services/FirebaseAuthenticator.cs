@@ -156,6 +156,7 @@ namespace DorteTec.Droid.Services
             return credentialsSurname;
         }
         public void SetGoogleLoginIosLocker() { }
+        public async Task<bool> AppleLogin(bool isPersistent) { return false; }
 
         public void SetLoginController(ILoginController controller)
         {

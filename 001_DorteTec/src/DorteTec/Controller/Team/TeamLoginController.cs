@@ -12,8 +12,6 @@ using Xamarin.Forms;
 using DorteTec.Models;
 using System.Text.RegularExpressions;
 using System.Collections.Generic;
-using DorteTec.Views.Cliente;
-using DorteTec.Firebase.Analytics;
 using DorteTec.Database.Model;
 using DorteTec.Database.Models;
 using DorteTec.Enums;

@@ -2,14 +2,10 @@ using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
 using DorteTec.Resources;
 using System;
-using DorteTec.Entity.DB;
-using DorteTec.Model.DB;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using DorteTec.Model.Services.Interfaces;
-using DorteTec.Model;
 
 namespace DorteTec.Views
 {

@@ -1,7 +1,5 @@
-using DorteTec.Models.Utenti;
 using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
-using DorteTec.Services.Utenti;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -3,7 +3,6 @@ using DorteTec.Controller.Interfaces;
 using DorteTec.Database.Model;
 using DorteTec.Services;
 using DorteTec.Views.Interfaces;
-using DorteTec.Views.Team.Interfaces;
 using DorteTec.Views.Utils;
 using System;
 using System.Windows.Input;

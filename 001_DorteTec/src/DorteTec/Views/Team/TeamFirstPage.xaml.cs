@@ -1,7 +1,6 @@
 using DorteTec.Controller;
 using DorteTec.Enums;
 using DorteTec.Models;
-using DorteTec.Models.Domain;
 using DorteTec.Services;
 using DorteTec.Views.Interfaces;
 using System;
@@ -12,10 +11,7 @@ using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static DorteTec.Models.Domain.Locale;
-using DorteTec.Models.DTO;
 using DorteTec.Resources;
-using DorteTec.ViewModels;
 
 namespace DorteTec.Views.Team
 {

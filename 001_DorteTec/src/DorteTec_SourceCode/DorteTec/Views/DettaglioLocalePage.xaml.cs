@@ -1,7 +1,6 @@
 using FFImageLoading.Forms;
 using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
-using DorteTec.Entities;
 using DorteTec.Utils;
 using System;
 using Xamarin.Essentials;

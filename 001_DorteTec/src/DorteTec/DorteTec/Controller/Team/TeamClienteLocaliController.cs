@@ -18,7 +18,6 @@ using Xamarin.Essentials;
 using DorteTec.Utils.Extensions;
 using DorteTec.Enums;
 using DorteTec.Models;
-using DorteTec.Global;
 using DorteTec.Controller.Interfaces;
 using DorteTec.Views.Team;
 

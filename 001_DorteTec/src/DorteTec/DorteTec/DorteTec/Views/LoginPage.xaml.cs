@@ -6,10 +6,7 @@ using DorteTec.Views.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using DorteTec.Enums;
-using DorteTec.Controller.ClienteController;
 using Xamarin.Essentials;
-using DorteTec.DB;
-using DorteTec.Controller.Validator;
 
 namespace DorteTec.Views
 {

@@ -16,7 +16,6 @@ using DorteTec.Utils;
 using DorteTec.Utils.Extensions;
 using Xamarin.Forms.Xaml;
 using System.IO;
-using DorteTec.Database.GenericRepositories;
 using Firebase.Storage;
 using Xamarin.Essentials;
 using Plugin.Clipboard;

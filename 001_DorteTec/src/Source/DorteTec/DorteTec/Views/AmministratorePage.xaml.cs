@@ -3,8 +3,6 @@ using DorteTec.Controller;
 using DorteTec.Controller.Interfaces;
 using DorteTec.Models;
 using DorteTec.Services;
-using DorteTec.Services.DataContracts.Input;
-using DorteTec.Services.DataContracts.Output;
 using DorteTec.Views.Interfaces;
 using DorteTec.Views.Utils;
 using System;

@@ -8,8 +8,6 @@ using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static DorteTec.Enums.TutorialEnums;
-using static DorteTec.Views.QrCodeExplanationPage;
 
 namespace DorteTec.Views
 {

@@ -1,0 +1,11 @@
+namespace DorteTec.Controller.Interfaces
+{
+    using System;
+
+    /// <summary>Customer's booking requests and bookings (ClienteGestionePrenotazioniPage).</summary>
+    public interface IClienteGestionePrenotazioniController
+    {
+        void Init();
+        void Back(object sender, EventArgs e);
+    }
+}

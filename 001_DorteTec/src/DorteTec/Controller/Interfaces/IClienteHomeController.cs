@@ -1,0 +1,16 @@
+namespace DorteTec.Controller.Interfaces
+{
+    using System;
+    using System.Threading.Tasks;
+
+    /// <summary>Customer's home feed (ClienteHomePage, TeamClienteHomePage).</summary>
+    public interface IClienteHomeController
+    {
+        void Init();
+        void ToLoad();
+        Task<bool> Localize();
+        Task<bool> Update();
+        void ToHome(object sender, EventArgs e);
+        void OnBackPressed();
+    }
+}

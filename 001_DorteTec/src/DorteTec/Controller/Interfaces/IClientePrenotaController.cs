@@ -1,0 +1,15 @@
+namespace DorteTec.Controller.Interfaces
+{
+    using System;
+    using System.Collections.Generic;
+    using DorteTec.Database.Model.Prenotazioni;
+    using Xamarin.Forms;
+
+    /// <summary>Customer's booking request (ClientePrenotaPage).</summary>
+    public interface IClientePrenotaController
+    {
+        void Init(string idLocale, string nomeLocale, List<InfoSlotPrenotazione> allInfoSlotPrenotazione);
+        void SelectedSlotPrenotazione(Button sender);
+        void Back(object sender, EventArgs e);
+    }
+}

@@ -1,0 +1,12 @@
+namespace DorteTec.Controller.Interfaces
+{
+    using System;
+
+    /// <summary>Completes or edits the customer's profile (CompletaRegistrazionePage).</summary>
+    public interface ICompletaRegistrazioneController
+    {
+        void InitToCreate();
+        void InitToModify();
+        void OnBackPressed(object sender, EventArgs e);
+    }
+}

@@ -1,0 +1,17 @@
+namespace DorteTec.Controller.Interfaces
+{
+    using System;
+    using DorteTec.Views;
+
+    /// <summary>Venue management menu (RistoratoreLocaleManagementPage).</summary>
+    public interface IRistoratoreLocaleManagementController
+    {
+        void Init(DettaglioLocalePage dettaglioLocaleView);
+        void ToModificaLocale();
+        void ToGestisciSconti();
+        void ToGestisciFotoLocale();
+        void ToGestisciPrenotazioni();
+        void ToAnalytics();
+        void Back(object sender, EventArgs e);
+    }
+}

@@ -1,0 +1,10 @@
+namespace DorteTec.Views.Interfaces
+{
+    using System;
+
+    /// <summary>The customer's home page, refreshed by the model and the venue detail.</summary>
+    public interface IClienteHomePage : IPage
+    {
+        void Localize(object sender, EventArgs e);
+    }
+}

@@ -1,0 +1,7 @@
+namespace DorteTec.Views.Interfaces
+{
+    /// <summary>The login page (LoginPage).</summary>
+    public interface IClienteLoginPageView
+    {
+    }
+}

@@ -1,0 +1,86 @@
+using System.Globalization;
+using System.Linq;
+using DorteTec.Database.Model;
+using DorteTec.Models;
+
+namespace DorteTec.Utils.Extensions
+{
+    public static class StringExtensions
+    {
+        const string ADDRESS_SEPARATOR = " --- ";
+
+        public static string ToTitleCase(this string text)
+        {
+            if (string.IsNullOrWhiteSpace(text)) return text;
+            return new CultureInfo("it-IT").TextInfo.ToTitleCase(text.Trim());
+        }
+
+        /// <summary>
+        /// Addresses are stored as "street --- CAP".
+        /// </summary>
+        public static string GetIndirizzoForView(this string indirizzo)
+        {
+            if (indirizzo == null) return "";
+            int i = indirizzo.IndexOf(ADDRESS_SEPARATOR);
+            return i < 0 ? indirizzo : indirizzo.Substring(0, i);
+        }
+
+        public static string GetCAP(this string indirizzo)
+        {
+            if (indirizzo == null) return "";
+            int i = indirizzo.IndexOf(ADDRESS_SEPARATOR);
+            return i < 0 ? "" : indirizzo.Substring(i + ADDRESS_SEPARATOR.Length);
+        }
+
+        public static string GetIndirizzoForLocation(this string indirizzo)
+        {
+            return (indirizzo.GetIndirizzoForView() + " " + indirizzo.GetCAP()).Trim();
+        }
+
+        /// <summary>
+        /// Capoluogo of an area (Capoluoghi), as a Localita with its coordinates; null when the area has none.
+        /// </summary>
+        public static Localita GetCapoluogoArea(this string area)
+        {
+            var capoluogo = DorteTecModel.Instance.AllCapoluoghi?.Find(x => x.Area == area);
+            if (capoluogo == null) return null;
+            var localita = DorteTecModel.Instance.AllLocalita;
+            return localita.FirstOrDefault(x => x.Nome == capoluogo.Localita && x.Area == area)
+                ?? localita.FirstOrDefault(x => x.Nome == capoluogo.Localita);
+        }
+
+        /// <summary>
+        /// Link to a venue, read back by App.OnAppLinkRequestReceived (N, L and ID inside the encoded link).
+        /// </summary>
+        public static string GetDynamicLink(this string nazione, string localita, string idLocale)
+        {
+            return $"https://dortetec.page.link/?link=https://www.dortetec.it/?N%3D{nazione}%26L%3D{localita}%26ID%3D{idLocale}&apn=com.dortetec";
+        }
+
+        public static bool LoginCliente(this string uid)
+        {
+            var model = DorteTecModel.Instance;
+            model.Uid = uid;
+            model.K = "";
+            model.DBUtenti.CurrentCliente = model.DBUtenti.GetCliente(uid);
+            return model.DBUtenti.CurrentCliente != null;
+        }
+
+        public static bool LoginRistoratore(this string uid)
+        {
+            var model = DorteTecModel.Instance;
+            model.Uid = uid;
+            model.K = "";
+            model.DBUtenti.CurrentRistoratore = model.DBUtenti.GetRistoratore(uid);
+            return model.DBUtenti.CurrentRistoratore != null;
+        }
+
+        public static bool LoginAmministratore(this string uid)
+        {
+            var model = DorteTecModel.Instance;
+            model.Uid = uid;
+            model.DBUtenti.CurrentAmministratore = model.DBUtenti.GetAmministratore(uid);
+            return model.DBUtenti.CurrentAmministratore != null;
+        }
+    }
+}
