@@ -24,10 +24,18 @@ namespace Xamarin.Forms.Build
 
         public void Initialize(IncrementalGeneratorInitializationContext context)
         {
+            // Item metadata DefaultFieldModifier (e.g. <Xaml Include="..." DefaultFieldModifier="public" />) sets the modifier
+            // of the fields whose element has no x:FieldModifier.
             var files = context.AdditionalTextsProvider
                 .Where(f => f.Path.EndsWith(".xaml", System.StringComparison.OrdinalIgnoreCase))
-                .Select((f, ct) => (f.Path, Text: f.GetText(ct)?.ToString()));
-            context.RegisterSourceOutput(files.Combine(context.CompilationProvider), (spc, pair) => Generate(spc, pair.Left.Path, pair.Left.Text, pair.Right));
+                .Combine(context.AnalyzerConfigOptionsProvider)
+                .Select((pair, ct) =>
+                {
+                    pair.Right.GetOptions(pair.Left).TryGetValue("build_metadata.AdditionalFiles.DefaultFieldModifier", out var modifier);
+                    return (pair.Left.Path, Text: pair.Left.GetText(ct)?.ToString(), Modifier: modifier);
+                });
+            context.RegisterSourceOutput(files.Combine(context.CompilationProvider),
+                (spc, pair) => Generate(spc, pair.Left.Path, pair.Left.Text, pair.Left.Modifier, pair.Right));
         }
 
         sealed class Field
@@ -35,7 +43,7 @@ namespace Xamarin.Forms.Build
             public string Name, Type, Modifier;
         }
 
-        static void Generate(SourceProductionContext spc, string path, string text, Compilation compilation)
+        static void Generate(SourceProductionContext spc, string path, string text, string defaultModifier, Compilation compilation)
         {
             if (text == null) return;
             XDocument doc;
@@ -55,7 +63,7 @@ namespace Xamarin.Forms.Build
             bool HasMember(string name) => existing != null && existing.GetMembers(name).Length > 0;
 
             var fields = new List<Field>();
-            Collect(root, compilation, fields);
+            Collect(root, compilation, fields, defaultModifier);
             var baseType = ResolveType(root, root.Name, compilation);
 
             var sb = new StringBuilder();
@@ -68,10 +76,12 @@ namespace Xamarin.Forms.Build
             foreach (var f in fields.Where(f => !HasMember(f.Name)))
                 sb.Append("    [global::System.CodeDom.Compiler.GeneratedCode(\"Xamarin.Forms.Build\", \"1.0\")] ")
                   .Append(f.Modifier).Append(' ').Append(f.Type).Append(' ').Append(f.Name).AppendLine(";");
-            if (!HasMember("InitializeComponent"))
+            // A class that already has an InitializeComponent (compiled XAML) gets the run-time loader as __InitComponentRuntime.
+            var method = !HasMember("InitializeComponent") ? "InitializeComponent" : !HasMember("__InitComponentRuntime") ? "__InitComponentRuntime" : null;
+            if (method != null)
             {
                 sb.AppendLine("    [global::System.CodeDom.Compiler.GeneratedCode(\"Xamarin.Forms.Build\", \"1.0\")]");
-                sb.AppendLine("    private void InitializeComponent() {");
+                sb.Append("    private void ").Append(method).AppendLine("() {");
                 sb.Append("        global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(").Append(cls).AppendLine("));");
                 foreach (var f in fields)
                     sb.Append("        ").Append(f.Name).Append(" = global::Xamarin.Forms.NameScopeExtensions.FindByName<")
@@ -80,11 +90,13 @@ namespace Xamarin.Forms.Build
             }
             sb.AppendLine("}");
             if (ns != null) sb.AppendLine("}");
-            spc.AddSource(xClass + ".xaml.g.cs", SourceText.From(sb.ToString(), Encoding.UTF8));
+            uint hash = 2166136261;
+            foreach (var c in path) hash = (hash ^ c) * 16777619;
+            spc.AddSource(xClass + "." + hash.ToString("x8") + ".xaml.g.cs", SourceText.From(sb.ToString(), Encoding.UTF8));
         }
 
         // x:Name'd elements of the document's name scope (DataTemplates have scopes of their own).
-        static void Collect(XElement el, Compilation compilation, List<Field> fields)
+        static void Collect(XElement el, Compilation compilation, List<Field> fields, string defaultModifier)
         {
             var name = (el.Attribute(XName.Get("Name", XNs)) ?? el.Attribute(XName.Get("Name", XNs2006)))?.Value;
             if (name != null && fields.All(f => f.Name != name))
@@ -92,13 +104,13 @@ namespace Xamarin.Forms.Build
                 {
                     Name = name,
                     Type = ResolveType(el, el.Name, compilation) ?? "global::System.Object",
-                    Modifier = Modifier(el.Attribute(XName.Get("FieldModifier", XNs))?.Value),
+                    Modifier = Modifier(el.Attribute(XName.Get("FieldModifier", XNs))?.Value ?? defaultModifier),
                 });
             foreach (var child in el.Elements())
             {
                 var local = child.Name.LocalName;
                 if (local == "DataTemplate" || local == "ControlTemplate") continue;
-                Collect(child, compilation, fields);
+                Collect(child, compilation, fields, defaultModifier);
             }
         }
 

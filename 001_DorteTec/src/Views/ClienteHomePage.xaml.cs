@@ -18,7 +18,7 @@ namespace DorteTec.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ClienteHomePage : ContentPage, Interfaces.IClienteHomePage, Interfaces.IInvokable
     {
-        private IClienteHomeController _controller;
+        private ClienteHomeController _controller;
 
         
 
@@ -26,7 +26,7 @@ namespace DorteTec.Views
         {
         
             InitializeComponent();
-            _controller = ControllerFactory.Instance.GetController(this);
+            _controller = (ClienteHomeController)ControllerFactory.Instance.GetController(this);
             _controller.Init();
         }
         public void Localize(object sender, EventArgs e) {

@@ -15,8 +15,6 @@ namespace Android.App
     public sealed class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Icon { get; set; }
-        public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
         public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
@@ -54,7 +52,8 @@ namespace Android.App
 
         public Intent Intent { get; set; }
         public Android.Views.Window Window { get; } = new Android.Views.Window();
-        public Android.Views.View CurrentFocus => Window.DecorView.FindFocus();
+        /// <summary>The native view with the focus: none, input comes as typed commands.</summary>
+        public Android.Views.View CurrentFocus => null;
 
         /// <summary>What the host calls to create the activity: keeps the calling thread as its UI thread and runs OnCreate.</summary>
         public void PerformCreate(Bundle savedInstanceState)

@@ -38,7 +38,6 @@ namespace Android.Content
     {
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
         public const string ActionMain = "android.intent.action.MAIN";
-        public const string ActionView = "android.intent.action.VIEW";
 
         public Intent() { }
         public Intent(string action) { Action = action; }
@@ -55,18 +54,9 @@ namespace Android.Content
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
         public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
-        public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 
-        public Intent PutExtra(string name, string value) { Bundle().PutString(name, value); return this; }
-        public Intent PutExtra(string name, bool value) { Bundle().PutBoolean(name, value); return this; }
-        public Intent PutExtra(string name, int value) { Bundle().PutInt(name, value); return this; }
-        public Intent PutExtras(Bundle extras) { Bundle().PutAll(extras); return this; }
-        public bool HasExtra(string name) => Extras?.ContainsKey(name) == true;
+        public Intent PutExtra(string name, string value) { (Extras ??= new Bundle()).PutString(name, value); return this; }
         public string GetStringExtra(string name) => Extras?.GetString(name);
-        public bool GetBooleanExtra(string name, bool defaultValue) => Extras?.GetBoolean(name, defaultValue) ?? defaultValue;
-        public int GetIntExtra(string name, int defaultValue) => Extras?.GetInt(name, defaultValue) ?? defaultValue;
-
-        Bundle Bundle() => Extras ??= new Bundle();
 
         /// <summary>The activity that handles this intent on the device, or null when no app installed does.</summary>
         public ComponentName ResolveActivity(PM.PackageManager packageManager) => packageManager.Resolve(this);
@@ -99,9 +89,8 @@ namespace Android.Content
 namespace Android.Content.PM
 {
     [Flags]
-    public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400, UiMode = 0x200, ScreenLayout = 0x100, SmallestScreenSize = 0x800, Locale = 4 }
+    public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400 }
     public enum ScreenOrientation { Unspecified = -1, Portrait = 1 }
-    public enum Permission { Denied = -1, Granted = 0 }
 
     /// <summary>The apps installed on the device and the intent actions their activities handle.</summary>
     public class PackageManager : Java.Lang.Object
@@ -110,7 +99,6 @@ namespace Android.Content.PM
         public static readonly Dictionary<string, string> InstalledActivities = new Dictionary<string, string>
         {
             ["com.instagram.share.ADD_TO_STORY"] = "com.instagram.android",
-            [Intent.ActionView] = "com.android.chrome",
         };
 
         internal ComponentName Resolve(Intent intent)

@@ -6,22 +6,15 @@ namespace Android.OS
 {
     public class Bundle : Java.Lang.Object
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        readonly Dictionary<string, string> values = new Dictionary<string, string>();
 
-        public bool ContainsKey(string key) => values.ContainsKey(key);
-        public ICollection<string> KeySet() => values.Keys;
         public void PutString(string key, string value) => values[key] = value;
-        public void PutBoolean(string key, bool value) => values[key] = value;
-        public void PutInt(string key, int value) => values[key] = value;
-        public void PutAll(Bundle other) { foreach (var pair in other.values) values[pair.Key] = pair.Value; }
-        public string GetString(string key) => values.TryGetValue(key, out var v) ? v as string : null;
-        public bool GetBoolean(string key, bool defaultValue = false) => values.TryGetValue(key, out var v) && v is bool b ? b : defaultValue;
-        public int GetInt(string key, int defaultValue = 0) => values.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        public string GetString(string key) => values.TryGetValue(key, out var v) ? v : null;
     }
 
     public interface IBinder : Android.Runtime.IJavaObject { }
 
-    public enum BuildVersionCodes { P = 28, Q = 29, R = 30, S = 31, Tiramisu = 33 }
+    public enum BuildVersionCodes { P = 28, Q = 29, Tiramisu = 33 }
 
     public static class Build
     {

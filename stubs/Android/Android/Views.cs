@@ -7,11 +7,7 @@ namespace Android.Views
     {
         public ViewTreeObserver ViewTreeObserver { get; } = new ViewTreeObserver();
         public Android.OS.IBinder WindowToken { get; } = new WindowBinder();
-        public bool HasFocus { get; private set; }
-
-        public bool RequestFocus() => HasFocus = true;
-        public void ClearFocus() => HasFocus = false;
-        public View FindFocus() => HasFocus ? this : null;
+        public void ClearFocus() { }
 
         class WindowBinder : Java.Lang.Object, Android.OS.IBinder { }
     }
@@ -19,7 +15,6 @@ namespace Android.Views
     public class ViewTreeObserver : Java.Lang.Object
     {
         public event EventHandler GlobalLayout;
-        public void DispatchOnGlobalLayout() => GlobalLayout?.Invoke(this, EventArgs.Empty);
     }
 
     public class Window : Java.Lang.Object

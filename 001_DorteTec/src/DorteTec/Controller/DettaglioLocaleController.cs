@@ -463,7 +463,7 @@ namespace DorteTec.Controller
             var notInCurrent = new List<Storia>();
             foreach (var storia in _allStorie)
             {
-                if (storia.Stato == StatoStoria.Accettata && storia.OnProfile && !Current.Storie.Any(x => x.Immagine == storia.Immagine))
+                if (storia.Stato == STATO_STORIA.Accettata && storia.OnProfile && !Current.Storie.Any(x => x.Immagine == storia.Immagine))
                     notInCurrent.Add(storia);
             }
             notInCurrent.Shuffle();
@@ -474,7 +474,7 @@ namespace DorteTec.Controller
             // Rimuovo gli elementi in più
             foreach (var storia in Current.Storie.ToArray())
             {
-                if (!_allStorie.Any(x => x.Immagine == storia.Immagine && x.Stato == StatoStoria.Accettata && x.OnProfile))
+                if (!_allStorie.Any(x => x.Immagine == storia.Immagine && x.Stato == STATO_STORIA.Accettata && x.OnProfile))
                 {
                     Current.Storie.Remove(storia);
                 }

@@ -22,7 +22,10 @@ namespace DorteTec.Database.Model
     }
 
     public enum FASCIA_PREZZO { Undefined, Economica, Media, Alta }
+}
 
+namespace DorteTec.Database.Models
+{
     public enum STATO_STORIA { Undefined, Accettata, Rifiutata }
 }
 

@@ -22,6 +22,11 @@ namespace DorteTec.Services
             return EarthRadiusKm * 2 * Math.Atan2(Math.Sqrt(a), Math.Sqrt(1 - a));
         }
 
+        public static double GetDistance(double latitudine, double longitudine, double latitudine2, double longitudine2)
+        {
+            return GetDistance(latitudine, longitudine, new Location(latitudine2, longitudine2));
+        }
+
         public static async Task<Location> LocalizeYou()
         {
             try

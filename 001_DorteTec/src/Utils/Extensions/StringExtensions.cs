@@ -15,6 +15,16 @@ namespace DorteTec.Utils.Extensions
             return new CultureInfo("it-IT").TextInfo.ToTitleCase(text.Trim());
         }
 
+        public static string Encrypt(this string text, string key)
+        {
+            return Crypto.Encrypt(text, key);
+        }
+
+        public static Localita GetLocalita(this string nome)
+        {
+            return DorteTecModel.Instance.AllLocalita.Find(x => x.Nome == nome);
+        }
+
         /// <summary>
         /// Addresses are stored as "street --- CAP".
         /// </summary>

@@ -26,7 +26,6 @@ namespace Android.Gms.Maps
     {
         public bool ZoomControlsEnabled { get; set; } = true;
         public bool MapToolbarEnabled { get; set; } = true;
-        public bool MyLocationButtonEnabled { get; set; } = true;
     }
 
     public class CameraPosition : Java.Lang.Object
@@ -44,9 +43,6 @@ namespace Android.Gms.Maps
 
     public static class CameraUpdateFactory
     {
-        public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(_ => new CameraPosition(latLng, zoom));
-        public static CameraUpdate NewCameraPosition(CameraPosition position) => new CameraUpdate(_ => position);
-
         /// <summary>The camera that shows the bounds whole, centred, within the view less the padding (dp).</summary>
         public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int padding) => new CameraUpdate(map =>
         {
@@ -67,7 +63,6 @@ namespace Android.Gms.Maps
         public LatLng NearRight { get; }
         public LatLng FarLeft { get; }
         public LatLng FarRight { get; }
-        public LatLngBounds LatLngBounds => new LatLngBounds(NearLeft, FarRight);
     }
 
     /// <summary>Web Mercator between the world (x, y in 0..1) and the screen at the map's camera.</summary>
@@ -116,7 +111,6 @@ namespace Android.Gms.Maps
         public UiSettings UiSettings { get; } = new UiSettings();
         public Projection Projection { get; }
         public CameraPosition CameraPosition { get; private set; } = new CameraPosition(new LatLng(41.89, 12.49), 5);
-        public bool MyLocationEnabled { get; set; }
         /// <summary>The markers on the map, in the order added (for the screen to show).</summary>
         public IReadOnlyList<Marker> Markers => markers;
 
@@ -133,8 +127,6 @@ namespace Android.Gms.Maps
             CameraMove?.Invoke(this, EventArgs.Empty);
             CameraIdle?.Invoke(this, EventArgs.Empty);
         }
-
-        public void AnimateCamera(CameraUpdate update) => MoveCamera(update);
 
         public Marker AddMarker(MarkerOptions options)
         {

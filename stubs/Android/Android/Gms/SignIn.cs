@@ -189,7 +189,6 @@ namespace Android.Gms.Auth.Api.SignIn
     {
         internal static GoogleSignInAccount LastSignedIn;
         public static GoogleSignInClient GetClient(Context context, GoogleSignInOptions options) => new GoogleSignInClient();
-        public static GoogleSignInAccount GetLastSignedInAccount(Context context) => LastSignedIn;
     }
 
     public class GoogleSignInClient : Java.Lang.Object

@@ -93,7 +93,7 @@ namespace DorteTec.Utils.Extensions
             return filtered;
         }
 
-        public static ObservableCollection<LocaleViewModel> ToViewModels(this List<Locale> allLocale, Location yourLocation, GIORNO giorno, List<TIPO_PASTO> pastiFilter = null)
+        public static ObservableCollection<LocaleViewModel> ToViewModels(this List<Locale> allLocale, Location yourLocation, GIORNO giorno = GIORNO.Tutti, List<TIPO_PASTO> pastiFilter = null)
         {
             ObservableCollection<LocaleViewModel> viewModels = new ObservableCollection<LocaleViewModel>();
 

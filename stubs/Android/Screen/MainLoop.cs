@@ -1,0 +1,141 @@
+// Stand-in for Android's main (UI) thread and its Looper: one thread running posted work in order, with its SynchronizationContext installed.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms.Internals;
+
+namespace Android.Device
+{
+    /// <summary>
+    /// The app's main thread: Device.BeginInvokeOnMainThread, MainThread, timers and awaited continuations all run here, one at a time.
+    /// It also counts the HTTP requests in flight (from HttpClient's diagnostics) so that <see cref="WaitIdle"/> can tell when the app
+    /// has nothing left to do.
+    /// </summary>
+    public sealed class MainLoop : SynchronizationContext, IMainThread, IDisposable
+    {
+        readonly BlockingCollection<(SendOrPostCallback Work, object State)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
+        readonly Thread thread;
+        readonly IDisposable httpWatch;
+        int pending, requests;
+        long lastActivity = Stopwatch.GetTimestamp();
+
+        /// <summary>An exception that escaped a piece of work (an async void handler, an event): the work ends, the loop goes on.</summary>
+        public event Action<Exception> Crashed;
+
+        public MainLoop()
+        {
+            httpWatch = HttpWatch.Start(this);
+            thread = new Thread(Run) { IsBackground = true, Name = "main" };
+            thread.Start();
+        }
+
+        public bool IsMainThread => Thread.CurrentThread == thread;
+
+        public void BeginInvoke(Action action) => Post(_ => action(), null);
+
+        public override void Post(SendOrPostCallback work, object state)
+        {
+            Interlocked.Increment(ref pending);
+            Touch();
+            try { queue.Add((work, state)); }
+            catch (InvalidOperationException) { Interlocked.Decrement(ref pending); }
+        }
+
+        public override void Send(SendOrPostCallback work, object state)
+        {
+            if (IsMainThread) work(state);
+            else Invoke(() => work(state), Timeout.InfiniteTimeSpan);
+        }
+
+        public override SynchronizationContext CreateCopy() => this;
+
+        /// <summary>Runs the action on the main thread and waits for it (at most timeout); its exception is rethrown here. False if it did not finish in time.</summary>
+        public bool Invoke(Action action, TimeSpan timeout)
+        {
+            if (IsMainThread) { action(); return true; }
+            var done = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+            Post(_ =>
+            {
+                try { action(); done.SetResult(); }
+                catch (Exception e) { done.SetException(e); }
+            }, null);
+            if (!((IAsyncResult)done.Task).AsyncWaitHandle.WaitOne(timeout)) return false;
+            done.Task.GetAwaiter().GetResult();
+            return true;
+        }
+
+        /// <summary>
+        /// Waits until the loop is idle: nothing queued or running, no HTTP request in flight, no thread-pool work waiting, and all of
+        /// that for the quiet period. Gives up after timeout (timers that keep ticking, long work). True when idle.
+        /// </summary>
+        public bool WaitIdle(TimeSpan quiet, TimeSpan timeout)
+        {
+            var limit = Stopwatch.StartNew();
+            while (limit.Elapsed < timeout)
+            {
+                if (Volatile.Read(ref pending) > 0 || Volatile.Read(ref requests) > 0 || ThreadPool.PendingWorkItemCount > 0) Touch();
+                else if (Stopwatch.GetElapsedTime(Interlocked.Read(ref lastActivity)) >= quiet) return true;
+                Thread.Sleep(15);
+            }
+            return false;
+        }
+
+        void Touch() => Interlocked.Exchange(ref lastActivity, Stopwatch.GetTimestamp());
+
+        void Run()
+        {
+            SetSynchronizationContext(this);
+            foreach (var (work, state) in queue.GetConsumingEnumerable())
+            {
+                try { work(state); }
+                catch (Exception e) { Crashed?.Invoke(e); }
+                finally { Touch(); Interlocked.Decrement(ref pending); }
+            }
+        }
+
+        public void Dispose()
+        {
+            httpWatch.Dispose();
+            queue.CompleteAdding();
+        }
+
+        /// <summary>Counts HttpClient's requests in flight through its diagnostic events (Request ... Response, also on failure).</summary>
+        sealed class HttpWatch : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>, IDisposable
+        {
+            readonly MainLoop loop;
+            readonly List<IDisposable> subscriptions = new List<IDisposable>();
+            HttpWatch(MainLoop loop) { this.loop = loop; }
+
+            public static IDisposable Start(MainLoop loop)
+            {
+                var watch = new HttpWatch(loop);
+                lock (watch.subscriptions) watch.subscriptions.Add(DiagnosticListener.AllListeners.Subscribe(watch));
+                return watch;
+            }
+
+            public void OnNext(DiagnosticListener listener)
+            {
+                if (listener.Name != "HttpHandlerDiagnosticListener") return;
+                lock (subscriptions) subscriptions.Add(listener.Subscribe(this, name => name == "System.Net.Http.Request" || name == "System.Net.Http.Response"));
+            }
+
+            public void OnNext(KeyValuePair<string, object> e)
+            {
+                if (e.Key == "System.Net.Http.Request") Interlocked.Increment(ref loop.requests);
+                else if (e.Key == "System.Net.Http.Response") Interlocked.Decrement(ref loop.requests);
+                loop.Touch();
+            }
+
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
+
+            public void Dispose()
+            {
+                lock (subscriptions) subscriptions.ForEach(s => s.Dispose());
+            }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+// Stand-in for Xamarin.Forms' Command and Command<T>: ICommand over delegates with CanExecute and ChangeCanExecute.
+using System;
+using System.Windows.Input;
+
+namespace Xamarin.Forms
+{
+    public class Command : ICommand
+    {
+        readonly Action<object> _execute;
+        readonly Func<object, bool> _canExecute;
+
+        public Command(Action<object> execute) { _execute = execute ?? throw new ArgumentNullException(nameof(execute)); }
+        public Command(Action execute) : this(o => execute()) { if (execute == null) throw new ArgumentNullException(nameof(execute)); }
+        public Command(Action<object> execute, Func<object, bool> canExecute) : this(execute) { _canExecute = canExecute; }
+        public Command(Action execute, Func<bool> canExecute) : this(execute) { if (canExecute != null) _canExecute = o => canExecute(); }
+
+        public event EventHandler CanExecuteChanged;
+        public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
+        public void Execute(object parameter) => _execute(parameter);
+        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    public sealed class Command<T> : Command
+    {
+        public Command(Action<T> execute) : base(o => execute(Cast(o))) { }
+        public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute(Cast(o)), o => IsValid(o) && canExecute(Cast(o))) { }
+
+        static bool IsValid(object o) => o == null ? !typeof(T).IsValueType || Nullable.GetUnderlyingType(typeof(T)) != null : o is T;
+        static T Cast(object o) => o == null ? default : (T)o;
+    }
+}

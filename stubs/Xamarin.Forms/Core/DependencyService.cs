@@ -1,0 +1,72 @@
+// Stand-in for Xamarin.Forms' DependencyService: registered implementations and [assembly: Dependency] types found in
+// the loaded assemblies, created once (global) or per call (new instance).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace Xamarin.Forms
+{
+    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
+    public sealed class DependencyAttribute : Attribute
+    {
+        public DependencyAttribute(Type implementorType) { Implementor = implementorType; }
+        public Type Implementor { get; }
+    }
+
+    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
+
+    public static class DependencyService
+    {
+        static readonly object Gate = new object();
+        static readonly List<Type> Types = new List<Type>();
+        static readonly Dictionary<Type, Type> Registered = new Dictionary<Type, Type>();
+        static readonly Dictionary<Type, object> Instances = new Dictionary<Type, object>();
+        static readonly HashSet<Assembly> Scanned = new HashSet<Assembly>();
+
+        public static void Register<T>() where T : class
+        {
+            lock (Gate) if (!Types.Contains(typeof(T))) Types.Add(typeof(T));
+        }
+
+        public static void Register<T, TImpl>() where T : class where TImpl : class, T
+        {
+            lock (Gate) { Registered[typeof(T)] = typeof(TImpl); Instances.Remove(typeof(T)); }
+        }
+
+        public static void RegisterSingleton<T>(T instance) where T : class
+        {
+            lock (Gate) { Registered[typeof(T)] = instance.GetType(); Instances[typeof(T)] = instance; }
+        }
+
+        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        {
+            lock (Gate)
+            {
+                var impl = Implementation(typeof(T));
+                if (impl == null) return null;
+                if (fetchTarget == DependencyFetchTarget.NewInstance) return (T)Activator.CreateInstance(impl);
+                if (!Instances.TryGetValue(typeof(T), out var instance)) Instances[typeof(T)] = instance = Activator.CreateInstance(impl);
+                return (T)instance;
+            }
+        }
+
+        static Type Implementation(Type contract)
+        {
+            if (Registered.TryGetValue(contract, out var impl)) return impl;
+            Scan();
+            impl = Types.FirstOrDefault(t => contract.IsAssignableFrom(t));
+            if (impl != null) Registered[contract] = impl;
+            return impl;
+        }
+
+        static void Scan()
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (!Scanned.Add(assembly) || assembly.IsDynamic) continue;
+                foreach (var attribute in assembly.GetCustomAttributes<DependencyAttribute>()) Types.Add(attribute.Implementor);
+            }
+        }
+    }
+}
