@@ -3,6 +3,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
@@ -11,14 +12,15 @@ namespace Android.Device
 {
     /// <summary>
     /// The app's main thread: Device.BeginInvokeOnMainThread, MainThread, timers and awaited continuations all run here, one at a time.
-    /// It also counts the HTTP requests in flight (from HttpClient's diagnostics) so that <see cref="WaitIdle"/> can tell when the app
-    /// has nothing left to do.
+    /// It also counts the HTTP requests in flight (HttpClient's diagnostics) and the tasks the app starts from here (Task.Run, with
+    /// the tasks those start; TPL's events) so that <see cref="WaitIdle"/> can tell when the app has nothing left to do.
     /// </summary>
     public sealed class MainLoop : SynchronizationContext, IMainThread, IDisposable
     {
         readonly BlockingCollection<(SendOrPostCallback Work, object State)> queue = new BlockingCollection<(SendOrPostCallback, object)>();
         readonly Thread thread;
         readonly IDisposable httpWatch;
+        readonly TaskWatch taskWatch = new TaskWatch();
         int pending, requests;
         long lastActivity = Stopwatch.GetTimestamp();
 
@@ -28,6 +30,7 @@ namespace Android.Device
         public MainLoop()
         {
             httpWatch = HttpWatch.Start(this);
+            taskWatch.Loop = this;
             thread = new Thread(Run) { IsBackground = true, Name = "main" };
             thread.Start();
         }
@@ -68,15 +71,15 @@ namespace Android.Device
         }
 
         /// <summary>
-        /// Waits until the loop is idle: nothing queued or running, no HTTP request in flight, no thread-pool work waiting, and all of
-        /// that for the quiet period. Gives up after timeout (timers that keep ticking, long work). True when idle.
+        /// Waits until the loop is idle: nothing queued or running, no HTTP request in flight, none of the app's tasks running, no
+        /// thread-pool work waiting, and all of that for the quiet period. Gives up after timeout (timers that keep ticking, long work). True when idle.
         /// </summary>
         public bool WaitIdle(TimeSpan quiet, TimeSpan timeout)
         {
             var limit = Stopwatch.StartNew();
             while (limit.Elapsed < timeout)
             {
-                if (Volatile.Read(ref pending) > 0 || Volatile.Read(ref requests) > 0 || ThreadPool.PendingWorkItemCount > 0) Touch();
+                if (Volatile.Read(ref pending) > 0 || Volatile.Read(ref requests) > 0 || taskWatch.Count > 0 || ThreadPool.PendingWorkItemCount > 0) Touch();
                 else if (Stopwatch.GetElapsedTime(Interlocked.Read(ref lastActivity)) >= quiet) return true;
                 Thread.Sleep(15);
             }
@@ -99,7 +102,34 @@ namespace Android.Device
         public void Dispose()
         {
             httpWatch.Dispose();
+            taskWatch.Dispose();
             queue.CompleteAdding();
+        }
+
+        /// <summary>Counts the tasks scheduled from the main thread, or from such a task while it runs, until they complete.</summary>
+        sealed class TaskWatch : EventListener
+        {
+            const int Scheduled = 7, Started = 8, Completed = 9;  // TplEventSource's events; the task's id is their third value
+            readonly ConcurrentDictionary<int, bool> tasks = new ConcurrentDictionary<int, bool>();
+            readonly ThreadLocal<int> inside = new ThreadLocal<int>();
+            public MainLoop Loop;
+            public int Count => tasks.Count;
+
+            protected override void OnEventSourceCreated(EventSource source)
+            {
+                if (source.Name == "System.Threading.Tasks.TplEventSource") EnableEvents(source, EventLevel.Informational, (EventKeywords)0x43);
+            }
+
+            protected override void OnEventWritten(EventWrittenEventArgs e)
+            {
+                var loop = Loop;
+                if (loop == null || e.Payload == null || e.Payload.Count < 3 || !(e.Payload[2] is int id)) return;
+                if (e.EventId == Scheduled && (loop.IsMainThread || inside.Value > 0)) tasks[id] = true;
+                else if (e.EventId == Started && tasks.ContainsKey(id)) inside.Value++;
+                else if (e.EventId == Completed && tasks.TryRemove(id, out _) && inside.Value > 0) inside.Value--;
+                else return;
+                loop.Touch();
+            }
         }
 
         /// <summary>Counts HttpClient's requests in flight through its diagnostic events (Request ... Response, also on failure).</summary>

@@ -169,9 +169,10 @@ namespace Android.Device
                 case Switch toggle: node.State = toggle.IsToggled ? "[x]" : "[ ]"; break;
                 case ItemsView _: case ListView _: case Map _: break;
                 case View view:
-                    var type = view.GetType();
-                    if (type.GetProperty("Text")?.GetValue(view) is string text) node.Text = Flat(text);
-                    else if (type.GetProperty("Source")?.GetValue(view) is ImageSource source) node.Text = ImageName(source);
+                    // A control of a plugin or of the app's own: its Text, else its image Source.
+                    var properties = view.GetType().GetProperties();
+                    if (properties.FirstOrDefault(p => p.Name == "Text" && p.PropertyType == typeof(string))?.GetValue(view) is string text) node.Text = Flat(text);
+                    else if (properties.FirstOrDefault(p => p.Name == "Source" && typeof(ImageSource).IsAssignableFrom(p.PropertyType))?.GetValue(view) is ImageSource source) node.Text = ImageName(source);
                     else if (!view.GestureRecognizers.OfType<TapGestureRecognizer>().Any()) return null;
                     break;
                 default: return null;

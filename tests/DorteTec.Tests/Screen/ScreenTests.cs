@@ -1,6 +1,7 @@
 using System.IO;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xunit;
@@ -66,6 +67,7 @@ namespace DorteTec.Tests.Screen
             button.Clicked += async (s, e) =>
             {
                 for (int i = 0; i < 6; i++) await Task.Delay(100);
+                await Task.Run(() => Thread.Sleep(600));
                 await new HttpClient().GetAsync(url);
                 label.Text = "caricato";
             };

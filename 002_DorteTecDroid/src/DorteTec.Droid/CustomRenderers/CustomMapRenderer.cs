@@ -4,7 +4,6 @@ using Android.Gms.Maps.Model;
 using Android.Locations;
 using Android.Views;
 using DorteTec.Droid.CustomRenderers;
-using DorteTec.Droid.Views;
 using DorteTec.Models;
 using DorteTec.Services;
 using Xamarin.Forms;
@@ -18,7 +17,6 @@ using System.Linq;
 using Android.Util;
 using Color = Android.Graphics.Color;
 using Android.Gms.Maps.Utils.UI;
-using DorteTec.Models.Lambda.Response;
 
 [assembly: ExportRenderer(typeof(CustomMap), typeof(CustomMapRenderer))]
 namespace DorteTec.Droid.CustomRenderers
