@@ -50,18 +50,22 @@ namespace Android.Device
         public Screen(TextWriter output)
         {
             this.output = output;
-            Loop.Crashed += e => Emit($"!! {e.GetType().Name}: {e.Message}");
+            Loop.Crashed += Report;
             PlatformHost.MainThread = Loop;
             DeviceHooks.Show = line => Emit(">> " + line);
             DeviceHooks.Dialog = AskAsync;
         }
 
+        /// <summary>The device is switched off: its hooks are released and the dialogs still open are closed.</summary>
         public void Dispose()
         {
+            Loop.Dispose();
+            foreach (var dialog in PlatformHost.PendingDialogs) dialog.Answer(null);
+            lock (deviceDialogs) deviceDialogs.ForEach(d => d.Result.TrySetResult(null));
             if (PlatformHost.MainThread == Loop) PlatformHost.MainThread = null;
+            if (Activity != null) PlatformHost.PropertiesPath = null;
             DeviceHooks.Show = Console.WriteLine;
             DeviceHooks.Dialog = null;
-            Loop.Dispose();
         }
 
         /// <summary>Runs start on the main thread, waits until the app is idle and prints the screen; returns what was printed.</summary>
@@ -71,9 +75,13 @@ namespace Android.Device
             return Print();
         }
 
-        /// <summary>The launcher's start: the activity gets the Intent and is created, started and resumed on the main thread.</summary>
+        /// <summary>
+        /// The launcher's start: the activity gets the Intent and is created, started and resumed on the main thread. The app's
+        /// Application.Properties are kept in the device's data folder (DeviceHooks.DataFolder), like its other storage.
+        /// </summary>
         public string Launch(Android.App.Activity activity, Android.Content.Intent intent) => Run(() =>
         {
+            PlatformHost.PropertiesPath = Path.Combine(DeviceHooks.DataFolder, "properties.json");
             Activity = activity;
             activity.Intent = intent;
             activity.PerformCreate(null);
@@ -103,7 +111,7 @@ namespace Android.Device
                 if (echo) Emit("> " + line);
                 Execute(line);
             }
-            HasQuit = true;
+            if (!HasQuit) Execute("quit");
         }
 
         /// <summary>Runs one command and returns what the screen printed for it (and any device lines shown since the last command).</summary>
@@ -117,7 +125,7 @@ namespace Android.Device
                     case "tap": Perform(() => Tap(Find(rest, "tap", CanTap))); break;
                     case "type":
                         var (field, text) = Split(rest);
-                        Perform(() => Type(Find(field, "type into", n => n.Target is InputView || n.Target is SearchBar), Unquote(text)));
+                        Perform(() => Type(Find(field, "type into", n => n.Target is InputView), Unquote(text)));
                         break;
                     case "enter": Perform(() => Enter(Find(rest, "enter", n => n.Target is Entry || n.Target is Editor || n.Target is SearchBar))); break;
                     case "pick":
@@ -135,7 +143,10 @@ namespace Android.Device
                         if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds)) throw new CommandError("wait SECONDS");
                         Thread.Sleep(TimeSpan.FromSeconds(seconds));
                         break;
-                    case "quit": HasQuit = true; return Take();
+                    case "quit":
+                        if (!background && Application.Current != null) Perform(Sleep);  // leaving the app puts it to sleep (it saves its state)
+                        HasQuit = true;
+                        return Take();
                     default: throw new CommandError($"unknown command \"{verb}\" (tap, type, enter, pick, answer, back, sleep, resume, link, push, show, wait, quit)");
                 }
             }
@@ -189,6 +200,14 @@ namespace Android.Device
             return Take();
         }
 
+        /// <summary>An exception of the app's: one line on the screen, the whole of it on standard error.</summary>
+        void Report(Exception e)
+        {
+            if (e is AggregateException || e is System.Reflection.TargetInvocationException) e = e.GetBaseException();
+            Emit($"!! {e.GetType().Name}: {e.Message}");
+            Console.Error.WriteLine(e);
+        }
+
         void Emit(string text)
         {
             lock (gate)
@@ -217,7 +236,7 @@ namespace Android.Device
                 if (!Loop.Invoke(action, IdleTimeout)) Emit("!! the app is not responding");
             }
             catch (CommandError) { throw; }
-            catch (Exception e) { Emit($"!! {e.GetType().Name}: {e.Message}"); }
+            catch (Exception e) { Report(e); }
         }
 
         // ---- targets ----
@@ -293,11 +312,10 @@ namespace Android.Device
 
         static void Type(Node node, string text)
         {
-            var view = (VisualElement)node.Target;
-            if (!view.IsEnabled) throw new CommandError($"{node.Line().Trim()} is disabled");
-            view.Focus();
-            if (view is InputView input) input.Text = text;
-            else ((SearchBar)view).Text = text;
+            var input = (InputView)node.Target;
+            if (!input.IsEnabled) throw new CommandError($"{node.Line().Trim()} is disabled");
+            input.Focus();
+            input.Text = text;
         }
 
         static void Enter(Node node)

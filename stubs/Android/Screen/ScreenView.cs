@@ -42,7 +42,6 @@ namespace Android.Device
     {
         public readonly List<Node> Nodes = new List<Node>();
         public readonly List<string> Lines = new List<string>();
-        public Page Page;
         bool itemStart;
 
         public static ScreenView Read()
@@ -61,7 +60,6 @@ namespace Android.Device
                 else break;
                 chain.Add(page);
             }
-            view.Page = page;
             view.Lines.Add("== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{Flat(page.Title)}\""));
             if (tabs != null)
             {
@@ -104,7 +102,11 @@ namespace Android.Device
             switch (element)
             {
                 case ListView list:
-                    foreach (var cell in list.Cells) WalkItem(cell, cell is ViewCell vc ? vc.View : null, cell.BindingContext, list, indent);
+                    foreach (var child in element.LogicalChildren)
+                    {
+                        if (child is Cell cell) WalkItem(cell, (cell as ViewCell)?.View, cell.BindingContext, list, indent);
+                        else Walk(child, indent, itemsView, item);
+                    }
                     return;
                 case ItemsView items:
                     var views = items.ItemViews;
@@ -147,6 +149,7 @@ namespace Android.Device
             {
                 case Label label:
                     node.Text = Flat(label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text);
+                    if (string.IsNullOrEmpty(node.Text)) return null;
                     break;
                 case Button button:
                     node.Text = Flat(!string.IsNullOrEmpty(button.Text) ? button.Text : ImageName(button.ImageSource));
@@ -157,8 +160,7 @@ namespace Android.Device
                     node.Text = entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : Flat(entry.Text ?? "");
                     node.Placeholder = entry.Placeholder;
                     break;
-                case Editor editor: node.Text = Flat(editor.Text ?? ""); node.Placeholder = editor.Placeholder; break;
-                case SearchBar search: node.Text = Flat(search.Text ?? ""); node.Placeholder = search.Placeholder; break;
+                case InputView input: node.Text = Flat(input.Text ?? ""); node.Placeholder = input.Placeholder; break;
                 case Picker picker:
                     node.Text = Flat(picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "");
                     node.Placeholder = picker.Title;
@@ -190,6 +192,8 @@ namespace Android.Device
             _ => source.GetType().Name,
         };
 
-        static string Flat(string text) => text?.Replace("\r", "").Replace("\n", "\\n");
+        /// <summary>One line; icon-font glyphs (private use characters) as \uXXXX.</summary>
+        static string Flat(string text) => text == null ? null
+            : string.Concat(text.Replace("\r", "").Replace("\n", "\\n").Select(c => c >= '\uE000' && c <= '\uF8FF' ? $"\\u{(int)c:X4}" : c.ToString()));
     }
 }
