@@ -46,16 +46,16 @@ namespace DorteTec.Tests.Forms
     public class FormsTests
     {
         [Fact]
-        public void XamlLoadsNamedElementsConvertedValuesAndWiresHandlers()
+        public void AppViewLoadsFromItsXamlWithNamedFieldsAndHandlers()
         {
-            var page = new SamplePage();
-            var entry = page.FindByName<Entry>("nameEntry");
-            Assert.Same(page, page.FindByName("page"));
-            Assert.Equal(new Thickness(1, 2, 3, 4), entry.Margin);
-            Assert.Same(Keyboard.Email, entry.Keyboard);
-            Assert.Equal(2, Grid.GetRow(page.FindByName<Label>("nameLabel")));
-            Assert.True(PlatformHost.Tap(page.FindByName<Button>("okButton")));
-            Assert.Equal(1, page.Clicks);
+            new DorteTec.App("", DorteTec.Enums.AppVersion.Cliente, DorteTec.Enums.AppType.Standard);
+            var days = new DorteTec.Views.Utils.GiornoSelectorLayout();
+            Assert.False(days.lunediCheckbox.IsChecked);
+            Assert.True(PlatformHost.Tap((View)days.lunediCheckbox.Parent));
+            Assert.True(days.lunediCheckbox.IsChecked);
+            var tutti = days.Descendants().OfType<Label>().First(l => l.StyleId == "tuttiGiorniLabel");
+            Assert.True(PlatformHost.Tap(tutti));
+            Assert.True(days.domenicaCheckbox.IsChecked);
         }
 
         [Fact]
