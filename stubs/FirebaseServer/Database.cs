@@ -31,20 +31,24 @@ namespace Firebase.Server
                     case "PUT":
                         var value = ParseJson(body);
                         Set(keys, value);
+                        Functions();
                         Save();
                         return Json(200, value);
                     case "POST":
                         string id = PushId();
                         Set(keys.Append(id).ToArray(), ParseJson(body));
+                        Functions();
                         Save();
                         return Json(200, new JObject { ["name"] = id });
                     case "PATCH":
                         if (ParseJson(body) is not JObject patch) throw DatabaseError("Invalid data; a PATCH takes an object.");
                         foreach (var p in patch.Properties()) Set(keys.Concat(p.Name.Split('/', StringSplitOptions.RemoveEmptyEntries)).ToArray(), p.Value);
+                        Functions();
                         Save();
                         return Json(200, patch);
                     case "DELETE":
                         Set(keys, null);
+                        Functions();
                         Save();
                         return Json(200, null);
                 }

@@ -41,6 +41,7 @@ namespace Firebase.Server
             listener.Prefixes.Add(Url);
             listener.Prefixes.Add($"http://localhost:{port}/");
             state = dataFile != null && File.Exists(dataFile) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(dataFile), Settings) : new State();
+            WatchLoadedState();
         }
 
         /// <summary>Starts serving on that port (0: a free one), loading and saving the data file (null: kept in memory only); links are printed to log (default: the console).</summary>

@@ -4,6 +4,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Diagnostics.Tracing;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
@@ -22,7 +23,7 @@ namespace Android.Device
         readonly IDisposable httpWatch;
         readonly TaskWatch taskWatch = new TaskWatch();
         int pending, requests;
-        long lastActivity = Stopwatch.GetTimestamp();
+        long lastActivity = Stopwatch.GetTimestamp(), lastAnswer;
 
         /// <summary>An exception that escaped a piece of work (an async void handler, an event): the work ends, the loop goes on.</summary>
         public event Action<Exception> Crashed;
@@ -88,6 +89,9 @@ namespace Android.Device
 
         void Touch() => Interlocked.Exchange(ref lastActivity, Stopwatch.GetTimestamp());
 
+        /// <summary>The user answered a device dialog: the app's long-running tasks (which may poll for its result) are waited for again.</summary>
+        public void Answered() => Interlocked.Exchange(ref lastAnswer, Stopwatch.GetTimestamp());
+
         void Run()
         {
             SetSynchronizationContext(this);
@@ -106,14 +110,19 @@ namespace Android.Device
             queue.CompleteAdding();
         }
 
-        /// <summary>Counts the tasks scheduled from the main thread, or from such a task while it runs, until they complete.</summary>
+        /// <summary>
+        /// Counts the tasks scheduled from the main thread, or from such a task while it runs, until they complete. A task running longer
+        /// than LongWork since it was scheduled or since the user last answered a device dialog (a background loop that polls for a result, or
+        /// waits without end) no longer counts, as the user does not wait for it.
+        /// </summary>
         sealed class TaskWatch : EventListener
         {
             const int Scheduled = 7, Started = 8, Completed = 9;  // TplEventSource's events; the task's id is their third value
-            readonly ConcurrentDictionary<int, bool> tasks = new ConcurrentDictionary<int, bool>();
+            static readonly TimeSpan LongWork = TimeSpan.FromSeconds(6);
+            readonly ConcurrentDictionary<int, long> tasks = new ConcurrentDictionary<int, long>();
             readonly ThreadLocal<int> inside = new ThreadLocal<int>();
             public MainLoop Loop;
-            public int Count => tasks.Count;
+            public int Count => tasks.Values.Count(since => Stopwatch.GetElapsedTime(Math.Max(since, Interlocked.Read(ref Loop.lastAnswer))) < LongWork);
 
             protected override void OnEventSourceCreated(EventSource source)
             {
@@ -124,7 +133,7 @@ namespace Android.Device
             {
                 var loop = Loop;
                 if (loop == null || e.Payload == null || e.Payload.Count < 3 || !(e.Payload[2] is int id)) return;
-                if (e.EventId == Scheduled && (loop.IsMainThread || inside.Value > 0)) tasks[id] = true;
+                if (e.EventId == Scheduled && (loop.IsMainThread || inside.Value > 0)) tasks[id] = Stopwatch.GetTimestamp();
                 else if (e.EventId == Started && tasks.ContainsKey(id)) inside.Value++;
                 else if (e.EventId == Completed && tasks.TryRemove(id, out _) && inside.Value > 0) inside.Value--;
                 else return;

@@ -375,6 +375,7 @@ namespace Android.Device
             lock (deviceDialogs) device = deviceDialogs.LastOrDefault();
             if (device != null)
             {
+                Loop.Answered();
                 lock (deviceDialogs) deviceDialogs.Remove(device);
                 device.Result.SetResult(device.Answers.FirstOrDefault(a => string.Equals(a, text, StringComparison.OrdinalIgnoreCase)) ?? text);
                 return;

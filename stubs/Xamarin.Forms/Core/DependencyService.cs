@@ -62,10 +62,18 @@ namespace Xamarin.Forms
 
         static void Scan()
         {
-            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            // Android preloads all of the package's assemblies: the references of loaded ones are loaded and scanned too.
+            var pending = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+            while (pending.Count > 0)
             {
+                var assembly = pending.Dequeue();
                 if (!Scanned.Add(assembly) || assembly.IsDynamic) continue;
                 foreach (var attribute in assembly.GetCustomAttributes<DependencyAttribute>()) Types.Add(attribute.Implementor);
+                foreach (var name in assembly.GetReferencedAssemblies())
+                {
+                    if (name.Name.StartsWith("System") || name.Name.StartsWith("Microsoft") || name.Name == "netstandard") continue;
+                    try { pending.Enqueue(Assembly.Load(name)); } catch (Exception) { }
+                }
             }
         }
     }

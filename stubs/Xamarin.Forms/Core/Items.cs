@@ -126,31 +126,37 @@ namespace Xamarin.Forms
         public double HorizontalItemSpacing { get => (double)GetValue(HorizontalItemSpacingProperty); set => SetValue(HorizontalItemSpacingProperty, value); }
     }
 
-    // Realizes one element per item of an items source, kept in step with INotifyCollectionChanged.
+    // Realizes one element per item of an items source, kept in step with INotifyCollectionChanged. Like the platform's
+    // adapter, a new source is realized at the next layout: here when its items are first looked at.
     internal sealed class ItemRealizer<T> where T : Element
     {
         readonly Element _owner;
         readonly Func<object, T> _create;
         readonly Action _changed;
+        readonly List<T> _items = new List<T>();
         IEnumerable _source;
+        bool _pending;
 
         public ItemRealizer(Element owner, Func<object, T> create, Action changed) { _owner = owner; _create = create; _changed = changed; }
 
-        public List<T> Items { get; } = new List<T>();
+        public List<T> Items { get { if (_pending) Reset(); return _items; } }
 
         public void SetSource(IEnumerable source)
         {
             if (_source is INotifyCollectionChanged oldNcc) oldNcc.CollectionChanged -= OnCollectionChanged;
             _source = source;
             if (_source is INotifyCollectionChanged newNcc) newNcc.CollectionChanged += OnCollectionChanged;
-            Reset();
+            _pending = true;
         }
+
+        public void Invalidate() => _pending = true;
 
         public void Reset()
         {
-            foreach (var item in Items) if (item.Parent == _owner) item.Parent = null;
-            Items.Clear();
-            if (_source != null) foreach (var data in _source) Items.Add(Create(data));
+            _pending = false;
+            foreach (var item in _items) if (item.Parent == _owner) item.Parent = null;
+            _items.Clear();
+            if (_source != null) foreach (var data in _source) _items.Add(Create(data));
             _changed();
         }
 
@@ -163,13 +169,14 @@ namespace Xamarin.Forms
 
         void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            if (_pending) return;
             switch (e.Action)
             {
-                case NotifyCollectionChangedAction.Add when e.NewStartingIndex >= 0 && e.NewStartingIndex <= Items.Count:
-                    for (int i = 0; i < e.NewItems.Count; i++) Items.Insert(e.NewStartingIndex + i, Create(e.NewItems[i]));
+                case NotifyCollectionChangedAction.Add when e.NewStartingIndex >= 0 && e.NewStartingIndex <= _items.Count:
+                    for (int i = 0; i < e.NewItems.Count; i++) _items.Insert(e.NewStartingIndex + i, Create(e.NewItems[i]));
                     break;
-                case NotifyCollectionChangedAction.Remove when e.OldStartingIndex >= 0 && e.OldStartingIndex + e.OldItems.Count <= Items.Count:
-                    for (int i = 0; i < e.OldItems.Count; i++) { Items[e.OldStartingIndex].Parent = null; Items.RemoveAt(e.OldStartingIndex); }
+                case NotifyCollectionChangedAction.Remove when e.OldStartingIndex >= 0 && e.OldStartingIndex + e.OldItems.Count <= _items.Count:
+                    for (int i = 0; i < e.OldItems.Count; i++) { _items[e.OldStartingIndex].Parent = null; _items.RemoveAt(e.OldStartingIndex); }
                     break;
                 default:
                     Reset();
@@ -195,7 +202,7 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ItemsSourceProperty = BindableProperty.Create(nameof(ItemsSource), typeof(IEnumerable), typeof(ItemsView), null,
             propertyChanged: (b, o, n) => ((ItemsView)b).OnItemsSourceChanged());
         public static readonly BindableProperty ItemTemplateProperty = BindableProperty.Create(nameof(ItemTemplate), typeof(DataTemplate), typeof(ItemsView), null,
-            propertyChanged: (b, o, n) => ((ItemsView)b).Realizer.Reset());
+            propertyChanged: (b, o, n) => ((ItemsView)b).Realizer.Invalidate());
         public static readonly BindableProperty EmptyViewProperty = BindableProperty.Create(nameof(EmptyView), typeof(object), typeof(ItemsView), null,
             propertyChanged: (b, o, n) => ((ItemsView)b).Refresh());
         public static readonly BindableProperty EmptyViewTemplateProperty = BindableProperty.Create(nameof(EmptyViewTemplate), typeof(DataTemplate), typeof(ItemsView), null,
@@ -221,7 +228,7 @@ namespace Xamarin.Forms
 
         // One view per item (BindingContext = the item); for grouped sources the group headers/footers are among them.
         public IReadOnlyList<View> ItemViews => Realizer.Items;
-        public override IReadOnlyList<Element> LogicalChildren => _logical;
+        public override IReadOnlyList<Element> LogicalChildren { get { _ = Realizer.Items; return _logical; } }
 
         public event EventHandler<ItemsViewScrolledEventArgs> Scrolled;
         public event EventHandler RemainingItemsThresholdReached;
@@ -459,6 +466,9 @@ namespace Xamarin.Forms
         protected override void OnItemsSourceChanged()
         {
             base.OnItemsSourceChanged();
+            if (_observed != null) _observed.CollectionChanged -= OnItemsChanged;
+            _observed = ItemsSource as INotifyCollectionChanged;
+            if (_observed != null) _observed.CollectionChanged += OnItemsChanged;
             object first = null;
             if (ItemsSource != null) foreach (var x in ItemsSource) { first = x; break; }
             _syncing = true;
@@ -466,6 +476,14 @@ namespace Xamarin.Forms
             _syncing = false;
             CurrentItem = first;
             SyncIndicator();
+        }
+
+        INotifyCollectionChanged _observed;
+
+        // Like the platform's carousel: when the items change and the current item is not among them, the item at the position becomes current.
+        void OnItemsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            if (CurrentItem == null || IndexOf(CurrentItem) < 0) CurrentItem = ItemAt(Position) ?? ItemAt(0);
         }
 
         object ItemAt(int index)

@@ -140,7 +140,7 @@ namespace Xamarin.Forms
 
         // One cell per item (BindingContext = the item).
         public IReadOnlyList<Cell> Cells => _cells.Items;
-        public override IReadOnlyList<Element> LogicalChildren => _logical;
+        public override IReadOnlyList<Element> LogicalChildren { get { _ = _cells.Items; return _logical; } }
 
         public event EventHandler<SelectedItemChangedEventArgs> ItemSelected;
         public event EventHandler<ItemTappedEventArgs> ItemTapped;

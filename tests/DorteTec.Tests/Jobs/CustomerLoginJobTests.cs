@@ -15,6 +15,7 @@ namespace DorteTec.Tests.Jobs
         public void RegisterVerifyLoginAndCompleteTheProfile()
         {
             System.Environment.SetEnvironmentVariable("DEVICE_DATA", Directory.CreateTempSubdirectory().FullName);
+            typeof(DorteTec.Models.DorteTecModel).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             var links = new StringWriter();
             using var server = FirebaseServer.Start(port: 0, dataFile: null, log: links);
             using var screen = new Android.Device.Screen(TextWriter.Null);

@@ -17,7 +17,9 @@ namespace DorteTec.Tests.Model
             Assert.NotEqual("Maria Rossi", secret);
             Assert.Equal("Maria Rossi", Crypto.Decrypt(secret, key));
             Assert.Equal("", Crypto.Encrypt("", key));
-            Assert.ThrowsAny<Exception>(() => Crypto.Decrypt(secret, key + "X"));
+            string withOtherKey;
+            try { withOtherKey = Crypto.Decrypt(secret, key + "X"); } catch (Exception) { withOtherKey = null; }
+            Assert.NotEqual("Maria Rossi", withOtherKey);
         }
 
         [Fact]

@@ -556,7 +556,7 @@ namespace DorteTec.Database.Firebase
                 {
                     try
                     {
-                        listPesi = JsonConvert.DeserializeObject<List<FirebaseEnum>>(response.JSONContent);
+                        listPesi = JsonConvert.DeserializeObject<List<FirebaseEnum>>(response.JSONContent) ?? listPesi;
                     }
                     catch (Exception)
                     {

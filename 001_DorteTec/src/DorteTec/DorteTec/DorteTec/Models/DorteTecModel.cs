@@ -91,6 +91,8 @@ namespace DorteTec.Models
             GoogleLoginStatus = GoogleLoginStatus.Undefined;
             AppleLoginStatus = AppleLoginStatus.Undefined;
             CurrentZoomMap = 1.5d;
+            Pins = new List<Pin>();
+            CustomPins = new List<CustomPin>();
         }
 
         public static DorteTecModel Instance
