@@ -24,18 +24,11 @@ namespace Xamarin.Forms.Build
 
         public void Initialize(IncrementalGeneratorInitializationContext context)
         {
-            // Item metadata DefaultFieldModifier (e.g. <Xaml Include="..." DefaultFieldModifier="public" />) sets the modifier
-            // of the fields whose element has no x:FieldModifier.
             var files = context.AdditionalTextsProvider
                 .Where(f => f.Path.EndsWith(".xaml", System.StringComparison.OrdinalIgnoreCase))
-                .Combine(context.AnalyzerConfigOptionsProvider)
-                .Select((pair, ct) =>
-                {
-                    pair.Right.GetOptions(pair.Left).TryGetValue("build_metadata.AdditionalFiles.DefaultFieldModifier", out var modifier);
-                    return (pair.Left.Path, Text: pair.Left.GetText(ct)?.ToString(), Modifier: modifier);
-                });
+                .Select((f, ct) => (f.Path, Text: f.GetText(ct)?.ToString()));
             context.RegisterSourceOutput(files.Combine(context.CompilationProvider),
-                (spc, pair) => Generate(spc, pair.Left.Path, pair.Left.Text, pair.Left.Modifier, pair.Right));
+                (spc, pair) => Generate(spc, pair.Left.Path, pair.Left.Text, pair.Right));
         }
 
         sealed class Field
@@ -43,7 +36,7 @@ namespace Xamarin.Forms.Build
             public string Name, Type, Modifier;
         }
 
-        static void Generate(SourceProductionContext spc, string path, string text, string defaultModifier, Compilation compilation)
+        static void Generate(SourceProductionContext spc, string path, string text, Compilation compilation)
         {
             if (text == null) return;
             XDocument doc;
@@ -63,7 +56,7 @@ namespace Xamarin.Forms.Build
             bool HasMember(string name) => existing != null && existing.GetMembers(name).Length > 0;
 
             var fields = new List<Field>();
-            Collect(root, compilation, fields, defaultModifier);
+            Collect(root, compilation, fields);
             var baseType = ResolveType(root, root.Name, compilation);
 
             var sb = new StringBuilder();
@@ -76,12 +69,10 @@ namespace Xamarin.Forms.Build
             foreach (var f in fields.Where(f => !HasMember(f.Name)))
                 sb.Append("    [global::System.CodeDom.Compiler.GeneratedCode(\"Xamarin.Forms.Build\", \"1.0\")] ")
                   .Append(f.Modifier).Append(' ').Append(f.Type).Append(' ').Append(f.Name).AppendLine(";");
-            // A class that already has an InitializeComponent (compiled XAML) gets the run-time loader as __InitComponentRuntime.
-            var method = !HasMember("InitializeComponent") ? "InitializeComponent" : !HasMember("__InitComponentRuntime") ? "__InitComponentRuntime" : null;
-            if (method != null)
+            if (!HasMember("InitializeComponent"))
             {
                 sb.AppendLine("    [global::System.CodeDom.Compiler.GeneratedCode(\"Xamarin.Forms.Build\", \"1.0\")]");
-                sb.Append("    private void ").Append(method).AppendLine("() {");
+                sb.AppendLine("    private void InitializeComponent() {");
                 sb.Append("        global::Xamarin.Forms.Xaml.Extensions.LoadFromXaml(this, typeof(").Append(cls).AppendLine("));");
                 foreach (var f in fields)
                     sb.Append("        ").Append(f.Name).Append(" = global::Xamarin.Forms.NameScopeExtensions.FindByName<")
@@ -96,7 +87,7 @@ namespace Xamarin.Forms.Build
         }
 
         // x:Name'd elements of the document's name scope (DataTemplates have scopes of their own).
-        static void Collect(XElement el, Compilation compilation, List<Field> fields, string defaultModifier)
+        static void Collect(XElement el, Compilation compilation, List<Field> fields)
         {
             var name = (el.Attribute(XName.Get("Name", XNs)) ?? el.Attribute(XName.Get("Name", XNs2006)))?.Value;
             if (name != null && fields.All(f => f.Name != name))
@@ -104,13 +95,13 @@ namespace Xamarin.Forms.Build
                 {
                     Name = name,
                     Type = ResolveType(el, el.Name, compilation) ?? "global::System.Object",
-                    Modifier = Modifier(el.Attribute(XName.Get("FieldModifier", XNs))?.Value ?? defaultModifier),
+                    Modifier = Modifier(el.Attribute(XName.Get("FieldModifier", XNs))?.Value),
                 });
             foreach (var child in el.Elements())
             {
                 var local = child.Name.LocalName;
                 if (local == "DataTemplate" || local == "ControlTemplate") continue;
-                Collect(child, compilation, fields, defaultModifier);
+                Collect(child, compilation, fields);
             }
         }
 
