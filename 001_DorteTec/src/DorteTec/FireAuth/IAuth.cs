@@ -1,8 +1,8 @@
+using System.Threading.Tasks;
+using DorteTec.Controller.Interfaces;
+
 namespace FireAuth
 {
-    using System.Threading.Tasks;
-    using DorteTec.Controller.Interfaces;
-
     /// <summary>Firebase authentication of the platform (e-mail and password, Google).</summary>
     public interface IAuth
     {

@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>Photo story for a discount (ClienteCameraPage, TeamClienteCameraPage).</summary>
     public interface IClienteCameraController
     {

@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>Customer's photos and coupons (ClienteCouponPage).</summary>
     public interface IClienteCouponController
     {

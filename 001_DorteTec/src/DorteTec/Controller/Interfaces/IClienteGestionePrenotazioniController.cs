@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>Customer's booking requests and bookings (ClienteGestionePrenotazioniPage).</summary>
     public interface IClienteGestionePrenotazioniController
     {

@@ -1,8 +1,8 @@
+using System;
+using System.Threading.Tasks;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-    using System.Threading.Tasks;
-
     /// <summary>Customer's home feed (ClienteHomePage, TeamClienteHomePage).</summary>
     public interface IClienteHomeController
     {

@@ -1,8 +1,8 @@
+using System;
+using DorteTec.Database.Model;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-    using DorteTec.Database.Model;
-
     /// <summary>Venue search, filters and map (ClienteLocaliPage, TeamClienteLocaliPage).</summary>
     public interface IClienteLocaliController
     {

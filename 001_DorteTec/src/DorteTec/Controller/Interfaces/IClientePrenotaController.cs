@@ -1,10 +1,10 @@
+using System;
+using System.Collections.Generic;
+using DorteTec.Database.Model.Prenotazioni;
+using Xamarin.Forms;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-    using System.Collections.Generic;
-    using DorteTec.Database.Model.Prenotazioni;
-    using Xamarin.Forms;
-
     /// <summary>Customer's booking request (ClientePrenotaPage).</summary>
     public interface IClientePrenotaController
     {

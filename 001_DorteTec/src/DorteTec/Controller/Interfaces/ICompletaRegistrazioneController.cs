@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>Completes or edits the customer's profile (CompletaRegistrazionePage).</summary>
     public interface ICompletaRegistrazioneController
     {

@@ -1,7 +1,7 @@
+using DorteTec.Views.Models;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using DorteTec.Views.Models;
-
     /// <summary>Venue detail (DettaglioLocalePage, TeamDettaglioLocalePage).</summary>
     public interface IDettaglioLocaleController
     {

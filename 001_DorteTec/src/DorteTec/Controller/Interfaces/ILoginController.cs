@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>Login, registration and password reset (LoginPage, TeamLoginPage).</summary>
     public interface ILoginController
     {

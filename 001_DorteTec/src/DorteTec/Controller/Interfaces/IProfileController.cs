@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>User profile: sections, password, logout, account deletion (ProfilePage).</summary>
     public interface IProfileController
     {

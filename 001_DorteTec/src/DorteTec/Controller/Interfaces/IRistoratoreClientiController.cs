@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>Customers' stories of the venue (RistoratoreClientiPage).</summary>
     public interface IRistoratoreClientiController
     {

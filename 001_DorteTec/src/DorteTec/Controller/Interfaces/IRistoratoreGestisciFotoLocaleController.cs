@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-
     /// <summary>Venue's secondary photos (RistoratoreGestisciFotoLocalePage).</summary>
     public interface IRistoratoreGestisciFotoLocaleController
     {

@@ -1,8 +1,8 @@
+using System;
+using DorteTec.Views;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using System;
-    using DorteTec.Views;
-
     /// <summary>Venue management menu (RistoratoreLocaleManagementPage).</summary>
     public interface IRistoratoreLocaleManagementController
     {

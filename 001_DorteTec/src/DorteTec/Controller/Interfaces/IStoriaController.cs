@@ -1,7 +1,7 @@
+using DorteTec.Views.Models;
+
 namespace DorteTec.Controller.Interfaces
 {
-    using DorteTec.Views.Models;
-
     /// <summary>One story shown full screen (StoriaPage).</summary>
     public interface IStoriaController
     {

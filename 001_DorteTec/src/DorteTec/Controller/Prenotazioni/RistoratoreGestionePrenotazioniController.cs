@@ -206,8 +206,6 @@ namespace DorteTec.Controller.Prenotazioni
                         IdUtente = prenotazione.IdUtente,
                         IsRistoratore = true,
                     });
-                    prenotazione.Stato = STATO_PRENOTAZIONE.Annullata;
-                    DorteTecModel.Instance.DBPrenotazioni.CreatePrenotazione(prenotazione);
                 });
                 await _view.DisplayAlert(Lang.UndoReservation, "Prenotazione annullata", "Ok");
             }

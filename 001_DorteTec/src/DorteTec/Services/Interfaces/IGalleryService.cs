@@ -1,7 +1,7 @@
+using System.Threading.Tasks;
+
 namespace DorteTec.Services.Interfaces
 {
-    using System.Threading.Tasks;
-
     /// <summary>Saves an image to the device's gallery.</summary>
     public interface IGalleryService
     {

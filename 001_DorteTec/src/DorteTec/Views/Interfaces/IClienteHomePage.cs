@@ -1,7 +1,7 @@
+using System;
+
 namespace DorteTec.Views.Interfaces
 {
-    using System;
-
     /// <summary>The customer's home page, refreshed by the model and the venue detail.</summary>
     public interface IClienteHomePage : IPage
     {

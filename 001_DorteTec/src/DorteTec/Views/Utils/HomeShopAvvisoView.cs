@@ -1,0 +1,7 @@
+namespace DorteTec.Views.Utils
+{
+    // Card degli sconti del giorno: la stessa card del locale
+    public class HomeShopAvvisoView : HomeShopView
+    {
+    }
+}
