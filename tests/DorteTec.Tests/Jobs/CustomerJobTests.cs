@@ -1,9 +1,5 @@
 using System;
 using System.IO;
-using System.Net.Http;
-using System.Reflection;
-using DorteTec.Droid;
-using DorteTec.Models;
 using Firebase.Server;
 using Newtonsoft.Json.Linq;
 using SixLabors.ImageSharp;
@@ -34,33 +30,30 @@ namespace DorteTec.Tests.Jobs
 
         public CustomerJobFixture()
         {
-            CustomerJobTests.Http.PutAsync(Server.Url + ".json", new StringContent($$"""
+            Server.Put("", JToken.Parse($$"""
                 {"Localita":{"Italia":{"Genova":{"Nome":"Genova","Nazione":"Italia","Area":"Città Metropolitana di Genova","Latitudine":44.4056,"Longitudine":8.9463} } },
                  "Capoluoghi":{"Città Metropolitana di Genova":{"Localita":"Genova","Area":"Città Metropolitana di Genova"} },
                  "Versione":{"ClienteAndroid":1,"ClienteIos":1,"RistoratoreAndroid":1,"RistoratoreIos":1},
                  "Pesi":[{"Valore":8,"Nome":"DrinkOBibita"}],"Utenti":{"GoogleNetworkChecker":{"Valore":true} },
                  "InstagramLocale":{"gino":{"Nome":"https://www.instagram.com/gino"} },
                  "Locali":{"Italia":{"Genova":{"gino":{{Venue("gino", "Trattoria Da Gino", 2, 20, 3, 2, "44.407")}},"zen":{{Venue("zen", "Sushi Zen", 3, 30, 1, 6, "44.404")}} } } } }
-                """)).Result.EnsureSuccessStatusCode();
+                """));
             using var screen = Launch();
             foreach (var command in new[] { "answer Consenti", "tap loginGoogleButton", "answer marco@gmail.com" }) screen.Execute(command);
             // The first Google sign-in leaves a wait behind that never ends, so the app is never idle again: don't wait for it.
             screen.IdleTimeout = TimeSpan.FromSeconds(2);
             screen.Execute("type usernameEditorCompletaRegistrazione marco77");
             screen.Execute("tap avantiButton");
-            Uid = ((JProperty)Get("Utenti/Cliente").First).Name;
+            Uid = ((JProperty)Server.Get("Utenti/Cliente").First).Name;
         }
 
-        public JToken Get(string path) => JToken.Parse(CustomerJobTests.Http.GetStringAsync(Server.Url + path + ".json").Result);
-
-        /// <summary>Starts the app on the phone, as a new process: no model left from an earlier start.</summary>
+        /// <summary>Starts the app on the phone, as a new process.</summary>
         public Screen Launch()
         {
-            typeof(DorteTecModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Environment.SetEnvironmentVariable("DEVICE_DATA", Device);
             Environment.SetEnvironmentVariable("DEVICE_LOCATION", "44.4056,8.9463");
             var screen = new Screen(TextWriter.Null);
-            screen.Launch(new MainActivity(), Screen.LaunchIntent("Cliente", "Standard", Server.Url));
+            screen.Start("Cliente", "Standard", Server);
             return screen;
         }
 
@@ -70,7 +63,6 @@ namespace DorteTec.Tests.Jobs
     [Collection("Screen")]
     public class CustomerJobTests : IClassFixture<CustomerJobFixture>
     {
-        internal static readonly HttpClient Http = new HttpClient();
         readonly CustomerJobFixture phone;
         public CustomerJobTests(CustomerJobFixture phone) { this.phone = phone; }
 
@@ -85,9 +77,7 @@ namespace DorteTec.Tests.Jobs
         [Fact]
         public void GoogleLoginMakesTheCustomerAndSignsInAgainAtTheNextStart()
         {
-            var cliente = phone.Get("Utenti/Cliente/" + phone.Uid);
-            Assert.NotEqual("marco77", (string)cliente["NomeUtente"]);
-            Assert.NotNull(phone.Get("Utenti/Porco/" + phone.Uid)["Nome"]);
+            Assert.Equal("marco77", phone.Server.Decrypted("Cliente", phone.Uid, "NomeUtente"));
             using var screen = phone.Launch();
             Assert.Contains("!! Dialog \"Scegli un account Google", screen.Execute("show"));
             Assert.Contains("== ClienteHomePage", screen.Execute("answer marco@gmail.com"));
@@ -97,14 +87,14 @@ namespace DorteTec.Tests.Jobs
         public void AppLinkAndNotificationOpenTheVenueWhenTheAppComesBack()
         {
             using var screen = Home();
-            int accessi = (int)phone.Get("Analytics/AccessiCliente/" + phone.Uid)["Count"];
+            int accessi = (int)phone.Server.Get("Analytics/AccessiCliente/" + phone.Uid)["Count"];
             screen.Execute("sleep");
             string linked = screen.Execute("link https://dortetec.page.link/?link=https://www.dortetec.it/?N%3DItalia%26L%3DGenova%26ID%3Dzen&apn=com.dortetec");
             Assert.Contains("#dettaglioNomeAttività \"Sushi Zen\"", linked);
             screen.Execute("back");
             screen.Execute("sleep");
             Assert.Contains("#dettaglioNomeAttività \"Trattoria Da Gino\"", screen.Execute("push Stato=Italia Localita=Genova Id=gino"));
-            Assert.Equal(accessi + 2, (int)phone.Get("Analytics/AccessiCliente/" + phone.Uid)["Count"]);
+            Assert.Equal(accessi + 2, (int)phone.Server.Get("Analytics/AccessiCliente/" + phone.Uid)["Count"]);
         }
 
         [Fact]
@@ -115,8 +105,18 @@ namespace DorteTec.Tests.Jobs
             Assert.Matches("#AllLocalePranzoView\\s+- StackLayout\\s+CachedImage \"gino.jpg\"", home);
             Assert.Matches("#AllLocaleAperitivoView\\s+- StackLayout\\s+CachedImage \"zen.jpg\"", home);
             Assert.Matches("#cucineResultView\\s+- StackLayout\\s+CachedImage \"zen.jpg\"", screen.Execute("tap Sushi"));
-            Assert.NotNull(phone.Get("FCMToken/Cliente/" + phone.Uid)["Nome"]);
+            Assert.NotNull(phone.Server.Get("FCMToken/Cliente/" + phone.Uid)["Nome"]);
             Assert.Contains("== DettaglioLocalePage", screen.Execute("tap \"Trattoria Da Gino\""));
+        }
+
+        [Fact]
+        public void AnOutdatedAppAsksForTheUpdateAndShowsNoFeed()
+        {
+            using var app = new CustomerSession();
+            app.Server.Put("Versione/ClienteAndroid", 2);
+            string home = app.SignIn();
+            Assert.Contains("!! Alert \"Ops!\" \"Abbiamo introdotto un aggiornamento", home);
+            Assert.DoesNotContain("Trattoria Da Gino", home);
         }
 
         [Fact]
@@ -143,8 +143,8 @@ namespace DorteTec.Tests.Jobs
             Assert.Contains(">> Browser https://www.instagram.com/gino", screen.Execute("tap instagramIcona"));
             Assert.Contains(">> Chiamata 0101234567", screen.Execute("tap Chiama"));
             Assert.Contains(">> Mappa", screen.Execute("tap Trova"));
-            Assert.Equal("gino", (string)phone.Get($"Preferiti/{phone.Uid}/gino")["Nome"]);
-            Assert.True((int)phone.Get($"Analytics/VisualizzazioniLocale/gino/{phone.Uid}")["Count"] > 0);
+            Assert.Equal("gino", (string)phone.Server.Get($"Preferiti/{phone.Uid}/gino")["Nome"]);
+            Assert.True((int)phone.Server.Get($"Analytics/VisualizzazioniLocale/gino/{phone.Uid}")["Count"] > 0);
         }
 
         [Fact]
@@ -152,14 +152,14 @@ namespace DorteTec.Tests.Jobs
         {
             var photos = Directory.CreateTempSubdirectory().FullName;
             using (var image = new Image<Rgba32>(64, 48, new Rgba32(200, 120, 30))) image.SaveAsJpeg(Path.Combine(photos, "piatto.jpg"));
-            Environment.SetEnvironmentVariable("DEVICE_PHOTOS", photos);
+            using var setting = Harness.Device("DEVICE_PHOTOS", photos);
             using var screen = Home();
             foreach (var command in new[] { "tap Scatta", "tap scatta.png", "answer piatto.jpg", "tap PubblicaButton" }) screen.Execute(command);
             Assert.Contains("#selectedSconto \"30%\"", screen.Execute("tap \"Sushi Zen\""));
             Assert.Contains(">> [com.instagram.android]", screen.Execute("tap \"Condividi storia\""));
-            var storia = phone.Get("StoriaLoader/" + phone.Uid).First.First;
+            var storia = phone.Server.Get("StoriaLoader/" + phone.Uid).First.First;
             Assert.Equal(("zen", 3, "30%"), ((string)storia["IDLocale"], (int)storia["TipoPasto"], (string)storia["ScontoAsString"]));
-            Assert.Equal(0xFF, Http.GetByteArrayAsync((string)storia["Immagine"]).Result[0]);
+            Assert.Equal(0xFF, Harness.Http.GetByteArrayAsync((string)storia["Immagine"]).Result[0]);
         }
     }
 }

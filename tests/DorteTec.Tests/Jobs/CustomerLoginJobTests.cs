@@ -1,7 +1,4 @@
 using System.IO;
-using System.Text.RegularExpressions;
-using Android.Device;
-using DorteTec.Droid;
 using Firebase.Server;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -15,12 +12,11 @@ namespace DorteTec.Tests.Jobs
         public void RegisterVerifyLoginAndCompleteTheProfile()
         {
             System.Environment.SetEnvironmentVariable("DEVICE_DATA", Directory.CreateTempSubdirectory().FullName);
-            typeof(DorteTec.Models.DorteTecModel).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
             var links = new StringWriter();
             using var server = FirebaseServer.Start(port: 0, dataFile: null, log: links);
             using var screen = new Android.Device.Screen(TextWriter.Null);
 
-            string shown = screen.Launch(new MainActivity(), Android.Device.Screen.LaunchIntent("Cliente", "Standard", server.Url));
+            string shown = screen.Start("Cliente", "Standard", server);
             Assert.Contains("== LoginPage", shown);
             screen.Execute("answer Consenti");
 
@@ -40,8 +36,7 @@ namespace DorteTec.Tests.Jobs
             Assert.Contains("!! Alert", screen.Execute("tap loginClienteButton"));
             screen.Execute("answer Ok");
 
-            var link = Regex.Match(links.ToString(), @"http\S*verifyEmail\S*").Value;
-            new System.Net.Http.HttpClient().GetStringAsync(link).Wait();
+            Harness.VerifyMail(links);
             screen.Execute("tap loginClienteButton");
             string profile = screen.Execute("show");
             Assert.Contains("== CompletaRegistrazionePage", profile);
@@ -49,10 +44,8 @@ namespace DorteTec.Tests.Jobs
             screen.Execute("type usernameEditorCompletaRegistrazione anna90");
             screen.Execute("type nomeEditorCompletaRegistrazione Anna");
             screen.Execute("tap avantiButton");
-            var tree = JObject.Parse(new System.Net.Http.HttpClient().GetStringAsync(server.Url + ".json").Result);
-            var cliente = (JObject)((JObject)tree["Utenti"]["Cliente"]).First.First;
-            Assert.NotEqual("anna90", (string)cliente["NomeUtente"]);
-            Assert.NotNull(tree["Utenti"]["Porco"]);
+            string uid = ((JProperty)server.Get("Utenti/Cliente").First).Name;
+            Assert.Equal(("anna90", "Anna"), (server.Decrypted("Cliente", uid, "NomeUtente"), server.Decrypted("Cliente", uid, "Nome")));
         }
     }
 }

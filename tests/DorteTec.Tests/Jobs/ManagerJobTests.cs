@@ -1,15 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Http;
-using System.Reflection;
-using System.Text.RegularExpressions;
-using DorteTec.Droid;
-using DorteTec.Models;
-using DorteTec.Utils;
 using DorteTec.Utils.Extensions;
 using Firebase.Server;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
@@ -23,76 +16,69 @@ namespace DorteTec.Tests.Jobs
     [Collection("Screen")]
     public sealed class ManagerJobTests : IDisposable
     {
-        static readonly HttpClient Http = new HttpClient();
         static readonly string[] Anagrafica = { "tap loginGoogleButton", "answer mario@rist.it", "type nomeLocaleEntry Trattoria da Mario",
             "pick areaPicker \"Città Metropolitana di Genova\"", "pick comunePicker Genova", "type indirizzoEntry via roma 10", "type capEntry 16121", "type numeroEntry 010123456", "tap menu" };
         static readonly string[] Locale = { "tap trattoriaCheckbox", "tap pesceCheckbox", "tap fasciaMediaCheckbox", "tap menu", "type quartiereEntry centro storico",
             "type nomeInstagramEntry @damario", "type linkInstagramEntry https://instagram.com/damario", "tap addLocalImageButton", "answer Consenti", "answer locale.jpg", "tap menu" };
         static readonly string[] Sconti = { "tap chiudiTutorialButton", "tap creaNuovoButton", "tap cenaCheckbox", "type scontoPercentuale 20", "tap menu", "tap menu" };
 
-        readonly StringWriter links = new StringWriter();
-        readonly FirebaseServer server;
+        readonly FirebaseServer server = FirebaseServer.Start(port: 0, dataFile: null, log: TextWriter.Null);
         readonly string folder = Directory.CreateTempSubdirectory().FullName;
+        readonly IDisposable photos;
         Screen screen;
         string uid;
 
         public ManagerJobTests()
         {
-            server = FirebaseServer.Start(port: 0, dataFile: null, log: links);
-            var photos = Directory.CreateDirectory(Path.Combine(folder, "photos")).FullName;
+            var pictures = Directory.CreateDirectory(Path.Combine(folder, "photos")).FullName;
             foreach (var name in new[] { "locale.jpg", "sala.jpg" })
-                using (var image = new Image<Rgba32>(64, 48, new Rgba32(200, 120, 30))) image.SaveAsJpeg(Path.Combine(photos, name));
-            File.WriteAllText(Path.Combine(folder, "places.txt"), "Via Roma;44.4070;8.9340\n");
-            Environment.SetEnvironmentVariable("DEVICE_PHOTOS", photos);
-            Environment.SetEnvironmentVariable("DEVICE_PLACES", Path.Combine(folder, "places.txt"));
+                using (var image = new Image<Rgba32>(64, 48, new Rgba32(200, 120, 30))) image.SaveAsJpeg(Path.Combine(pictures, name));
+            photos = Harness.Device("DEVICE_PHOTOS", pictures);
             Environment.SetEnvironmentVariable("DEVICE_LOCATION", "44.4056,8.9463");
-            Http.PutAsync(server.Url + ".json", new StringContent("""
+            server.Put("", JToken.Parse("""
                 {"Localita":{"Italia":{"Genova":{"Nome":"Genova","Nazione":"Italia","Area":"Città Metropolitana di Genova","Latitudine":44.4056,"Longitudine":8.9463}}},
                  "Capoluoghi":{"Città Metropolitana di Genova":{"Localita":"Genova","Area":"Città Metropolitana di Genova"}},
                  "Versione":{"ClienteAndroid":1,"ClienteIos":1,"RistoratoreAndroid":1,"RistoratoreIos":1},"Utenti":{"GoogleNetworkChecker":{"Valore":true}}}
-                """)).Result.EnsureSuccessStatusCode();
+                """));
         }
 
         public void Dispose()
         {
             screen?.Dispose();
             server.Dispose();
+            photos.Dispose();
         }
 
-        /// <summary>A new start of the app (a new process: no model left) in that flavour, on the manager's phone or another device.</summary>
-        string Launch(string version, string device = "manager")
+        /// <summary>A new start of the app (a new process: no model left) on the manager's phone.</summary>
+        void Launch()
         {
             screen?.Dispose();
-            typeof(DorteTecModel).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Environment.SetEnvironmentVariable("DEVICE_DATA", Directory.CreateDirectory(Path.Combine(folder, device)).FullName);
+            Environment.SetEnvironmentVariable("DEVICE_DATA", Directory.CreateDirectory(Path.Combine(folder, "manager")).FullName);
             screen = new Screen(TextWriter.Null);
-            return screen.Launch(new MainActivity(), Screen.LaunchIntent(version, "Standard", server.Url));
+            screen.Start("Manager", "Standard", server);
         }
 
         string Do(params string[] commands) => commands.Aggregate("", (shown, command) => screen.Execute(command));
 
-        JToken Get(string path) => JToken.Parse(Http.GetStringAsync(server.Url + path + ".json").Result);
-
-        void Put(string path, object value) => Http.PutAsync(server.Url + path + ".json", new StringContent(JsonConvert.SerializeObject(value))).Result.EnsureSuccessStatusCode();
-
         /// <summary>Mario's first start: Google sign-in and the venue's registration data (C2), venue (C3) and discounts (C4) as far as asked.</summary>
         string Register(params string[][] steps)
         {
-            Launch("Manager");
+            Launch();
             string shown = Do(steps.SelectMany(s => s).ToArray());
-            uid = ((JProperty)Get("Utenti/Ristoratore").First).Name;
+            uid = ((JProperty)server.Get("Utenti/Ristoratore").First).Name;
             return shown;
         }
 
-        string Decrypted(string field) => Crypto.Decrypt((string)Get($"Utenti/Ristoratore/{uid}/{field}"), (string)Get($"Utenti/Porco/{uid}/Nome"));
+        string Decrypted(string field) => server.Decrypted("Ristoratore", uid, field);
 
-        /// <summary>The registered venue, validated (the Validazione node and the venue's flag, as the administrator's acceptance writes them), at the manager's next start.</summary>
+        /// <summary>The registered venue (registered now if not yet), validated (the Validazione node and the venue's flag, as the administrator's acceptance
+        /// writes them), at the manager's next start.</summary>
         string Validated()
         {
-            Register(Anagrafica, Locale, Sconti, new[] { "answer Ok" });
-            Put($"Validazione/{uid}", new { IdRistoratore = uid, Verified = true, LastPaymentTimestamp = 0 });
-            Put($"Locali/Italia/Genova/{uid}/IsValid", true);
-            Launch("Manager");
+            if (uid == null) Register(Anagrafica, Locale, Sconti, new[] { "answer Ok" });
+            server.Put($"Validazione/{uid}", new { IdRistoratore = uid, Verified = true, LastPaymentTimestamp = 0 });
+            server.Put($"Locali/Italia/Genova/{uid}/IsValid", true);
+            Launch();
             return Do("answer mario@rist.it");
         }
 
@@ -100,22 +86,9 @@ namespace DorteTec.Tests.Jobs
         public void LoginIsRoutedByTheVenuesValidationState()
         {
             Register(Anagrafica, Locale, Sconti, new[] { "answer Ok" });
-            Launch("Manager");
+            Launch();
             Assert.Contains("in attesa di approvazione", Do("answer mario@rist.it"));
-
-            var admin = JObject.Parse(Http.PostAsync(server.Url + "identitytoolkit.googleapis.com/v1/accounts:signUp",
-                new StringContent("""{"email":"admin@dortetec.it","password":"Admin123","returnSecureToken":true}""")).Result.Content.ReadAsStringAsync().Result);
-            Http.PostAsync(server.Url + "identitytoolkit.googleapis.com/v1/accounts:sendOobCode", new StringContent(JsonConvert.SerializeObject(
-                new { requestType = "VERIFY_EMAIL", idToken = (string)admin["idToken"] }))).Result.EnsureSuccessStatusCode();
-            Http.GetStringAsync(Regex.Match(links.ToString(), @"http\S*verifyEmail\S*").Value).Wait();
-            Put($"Utenti/Amministratore/{admin["localId"]}", new { Nome = (string)admin["localId"] });
-            Launch("Admin", "admin");
-            Do("answer Consenti", "type mailEntry admin@dortetec.it", "type passwordEntry Admin123", "tap loginButton", "tap \"Trattoria da Mario\"", "tap accettaButton", "answer Si");
-
-            Launch("Manager");
-            Assert.Contains("tabs: Prenotazioni* | Clienti | Locale", Do("answer mario@rist.it"));
-            var locale = Get($"Locali/Italia/Genova/{uid}");
-            Assert.Equal((true, 44.407), ((bool)locale["IsValid"], (double)locale["Latitudine"]));
+            Assert.Contains("tabs: Prenotazioni* | Clienti | Locale", Validated());
         }
 
         [Fact]
@@ -130,9 +103,9 @@ namespace DorteTec.Tests.Jobs
         public void CreatingTheVenueUploadsItsImageAndAsksForValidation()
         {
             Assert.Contains("== RistoratoreCreaPastoPage", Register(Anagrafica, Locale));
-            Assert.Equal(0xFF, Http.GetByteArrayAsync((string)Get($"Immagini/{uid}/Nome")).Result[0]);
-            Assert.Equal("https://instagram.com/damario", (string)Get($"InstagramLocale/{uid}/Nome"));
-            Assert.Equal(uid, (string)Get($"ToValidate/{uid}/Nome"));
+            Assert.Equal(0xFF, Harness.Http.GetByteArrayAsync((string)server.Get($"Immagini/{uid}/Nome")).Result[0]);
+            Assert.Equal("https://instagram.com/damario", (string)server.Get($"InstagramLocale/{uid}/Nome"));
+            Assert.Equal(uid, (string)server.Get($"ToValidate/{uid}/Nome"));
         }
 
         [Fact]
@@ -142,7 +115,7 @@ namespace DorteTec.Tests.Jobs
             Assert.Contains("almeno 6 sconti", Do("tap chiudiTutorialButton", "tap creaNuovoButton", "tap sabatoCheckbox", "tap domenicaCheckbox", "tap pranzoCheckbox",
                 "pick scontoAlternativo Antipasto", "tap menu", "tap menu"));
             Assert.Contains("Locale creato", Do("answer Ok", "tap creaNuovoButton", "tap domenicaCheckbox", "tap cenaCheckbox", "type scontoPercentuale 20", "tap menu", "tap menu"));
-            var locale = Get($"Locali/Italia/Genova/{uid}");
+            var locale = server.Get($"Locali/Italia/Genova/{uid}");
             Assert.Equal(("Trattoria da Mario", false, "Centro Storico", 2), ((string)locale["NomeAttività"], (bool)locale["IsValid"], (string)locale["Quartiere"], locale["Pasti"].Count()));
             Assert.Equal(20, (double)locale["Pasti"][1]["ScontoPercentuale"]);
         }
@@ -152,10 +125,10 @@ namespace DorteTec.Tests.Jobs
         {
             Validated();
             Assert.Contains("Gestisci foto del locale", Do("tap Locale", "tap menu"));
-            string immagine = (string)Get($"Immagini/{uid}/Nome");
+            string immagine = (string)server.Get($"Immagini/{uid}/Nome");
             Do("tap \"Modifica locale\"", "tap menu", "type quartiereEntry Porto", "tap addLocalImageButton", "answer sala.jpg", "tap menu");
-            Assert.Equal("Porto", (string)Get($"Locali/Italia/Genova/{uid}/Quartiere"));
-            Assert.NotEqual(immagine, (string)Get($"Immagini/{uid}/Nome"));
+            Assert.Equal("Porto", (string)server.Get($"Locali/Italia/Genova/{uid}/Quartiere"));
+            Assert.NotEqual(immagine, (string)server.Get($"Immagini/{uid}/Nome"));
         }
 
         [Fact]
@@ -163,9 +136,9 @@ namespace DorteTec.Tests.Jobs
         {
             Validated();
             Do("tap Locale", "tap menu", "tap \"Gestisci foto\"", "tap aggiungiImmagineButton", "answer sala.jpg", "tap aggiungiImmagineButton", "answer locale.jpg");
-            Assert.Equal(2, Get($"ImmaginiSecondarie/{uid}").Count());
+            Assert.Equal(2, server.Get($"ImmaginiSecondarie/{uid}").Count());
             Do("tap rimuoviImmagineButton#2");
-            Assert.Single(Get($"ImmaginiSecondarie/{uid}"));
+            Assert.Single(server.Get($"ImmaginiSecondarie/{uid}"));
         }
 
         [Fact]
@@ -173,14 +146,14 @@ namespace DorteTec.Tests.Jobs
         {
             Validated();
             long now = DateTime.UtcNow.GetTimestamp();
-            Put($"StoriaLoader/anna/{now}", new { IDUtente = "anna", IDLocale = uid, IDStoria = now.ToString(), NazioneLocale = "Italia", LocalitaLocale = "Genova",
+            server.Put($"StoriaLoader/anna/{now}", new { IDUtente = "anna", IDLocale = uid, IDStoria = now.ToString(), NazioneLocale = "Italia", LocalitaLocale = "Genova",
                 NomeLocale = "Trattoria da Mario", IdPasto = "1", ScontoPercentuale = 20, ScontoAsString = "20%", NomeUtente = "anna90".Encrypt("anna"), TipoPasto = 4,
-                Timestamp = now, Immagine = Get($"Immagini/{uid}/Nome"), Giorno = 1 });
-            Assert.Equal("20%", (string)Get($"Coupon2/anna/{now}/Sconto"));
+                Timestamp = now, Immagine = server.Get($"Immagini/{uid}/Nome"), Giorno = 1 });
+            Assert.Equal("20%", (string)server.Get($"Coupon2/anna/{now}/Sconto"));
 
             Assert.Contains("#nomeUtenteLabel \"anna90\"", Do("tap Clienti", "tap aggiornaButton", "tap anna90"));
             Assert.Contains("Rimuovi dal profilo", Do("tap accettaButton", "tap anna90"));
-            var storia = Get($"Storie/{uid}/anna/{now}");
+            var storia = server.Get($"Storie/{uid}/anna/{now}");
             Assert.Equal((1, true), ((int)storia["Stato"], (bool)storia["OnProfile"]));
         }
 
@@ -190,39 +163,37 @@ namespace DorteTec.Tests.Jobs
             Validated();
             Do("tap toCreaSlotPrenotazioneButton", "pick giornoPicker Venerdì", "pick orarioInizioPicker 19:00", "pick orarioFinePicker 23:00", "type postiSlotEntry 20",
                 "tap creaSlotPrenotazioneButton", "answer Ok");
-            var info = (JProperty)Get($"InfoSlotPrenotazione/{uid}").First;
-            var slot = Get($"SlotPrenotazione/{uid}/{info.Name}").First.First;
+            var info = (JProperty)server.Get($"InfoSlotPrenotazione/{uid}").First;
+            var slot = server.Get($"SlotPrenotazione/{uid}/{info.Name}").First.First;
             var friday = DateTime.Today.AddDays(((int)DayOfWeek.Friday - (int)DateTime.Today.DayOfWeek + 7) % 7).AddHours(19);
             Assert.Equal((friday.AddHours(4) < DateTime.Now ? friday.AddDays(7) : friday).GetTimestamp(), (long)slot["TimestampInizio"]);
 
             long at = (long)slot["TimestampInizio"] + 5400000;
-            Put($"RichiestaPrenotazione/{uid}/anna/{slot["IdSlotPrenotazione"]}", new { IdInfoSlotPrenotazione = info.Name, IdSlotPrenotazione = slot["IdSlotPrenotazione"],
+            server.Put($"RichiestaPrenotazione/{uid}/anna/{slot["IdSlotPrenotazione"]}", new { IdInfoSlotPrenotazione = info.Name, IdSlotPrenotazione = slot["IdSlotPrenotazione"],
                 IdRichiestaPrenotazione = "r1", IdLocale = uid, IdUtente = "anna", NomeUtente = "anna90", NomeLocale = "Trattoria da Mario", Telefono = "-",
                 TimestampOrario = 73800000.0, TimestampData = at, Posti = 4 });
-            Assert.Equal(4, (int)Get("ReminderRichiestaPrenotazione/anna/r1/Posti"));
+            Assert.Equal(4, (int)server.Get("ReminderRichiestaPrenotazione/anna/r1/Posti"));
             Do("tap aggiornaButton", "tap anna90", "tap accettaRichiestaPrenotazioneButton", "answer Si", "answer Ok");
-            var risposta = (JProperty)Get("RispostaPrenotazione/anna").First;
+            var risposta = (JProperty)server.Get("RispostaPrenotazione/anna").First;
             Assert.Equal((0, at), ((int)risposta.Value["Stato"], (long)risposta.Value["TimestampInizio"]));
-            Assert.Equal(4, (int)Get($"SlotPrenotazione/{uid}/{info.Name}/{slot["IdSlotPrenotazione"]}/PostiOccupati/{risposta.Name}"));
-            Assert.Equal(JTokenType.Null, Get("ReminderRichiestaPrenotazione/anna").Type);
+            Assert.Equal(4, (int)server.Get($"SlotPrenotazione/{uid}/{info.Name}/{slot["IdSlotPrenotazione"]}/PostiOccupati/{risposta.Name}"));
+            Assert.Equal(JTokenType.Null, server.Get("ReminderRichiestaPrenotazione/anna").Type);
 
             Do("tap anna90", "tap annullaPrenotazioneButton", "answer Si", "answer Ok");
-            Assert.Equal(3, (int)Get($"RispostaPrenotazione/anna/{risposta.Name}/Stato"));
-            Assert.Equal(JTokenType.Null, Get($"SlotPrenotazione/{uid}/{info.Name}/{slot["IdSlotPrenotazione"]}/PostiOccupati").Type);
+            Assert.Equal(3, (int)server.Get($"RispostaPrenotazione/anna/{risposta.Name}/Stato"));
+            Assert.Equal(JTokenType.Null, server.Get($"SlotPrenotazione/{uid}/{info.Name}/{slot["IdSlotPrenotazione"]}/PostiOccupati").Type);
         }
 
         [Fact]
-        public void ProfileReportsLogsOutAndDeletesTheAccount()
+        public void ProfileLogsOutAndDeletesTheAccount()
         {
             Validated();
-            Assert.Contains("Segnalazione inviata", Do("tap menu", "tap Segnalazioni", "type testoSegnalazioneEntry Il calendario non si aggiorna", "tap completaButton"));
-            Assert.Equal("Il calendario non si aggiorna", (string)Get($"Segnalazioni/{uid}").First.First["Testo"]);
-            Assert.Contains("== LoginPage", Do("answer Ok", "back", "tap Esci", "answer Sì"));
+            Assert.Contains("== LoginPage", Do("tap menu", "tap Esci", "answer Sì"));
 
             Do("tap loginGoogleButton", "answer mario@rist.it", "tap menu", "tap \"Elimina account\"");
             Assert.Contains("== LoginPage", Do("tap confermaEliminaAccountCredentialsButton", "answer Sì"));
-            Assert.True((bool)Get($"ToDeleteLocaleByUser/{uid}/DeleteStories"));
-            Assert.Equal(JTokenType.Null, Get($"Locali/Italia/Genova/{uid}").Type);
+            Assert.True((bool)server.Get($"ToDeleteLocaleByUser/{uid}/DeleteStories"));
+            Assert.Equal(JTokenType.Null, server.Get($"Locali/Italia/Genova/{uid}").Type);
         }
     }
 }

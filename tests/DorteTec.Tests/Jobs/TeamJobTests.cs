@@ -1,6 +1,4 @@
 using System.Linq;
-using System.Net.Http;
-using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -16,13 +14,13 @@ namespace DorteTec.Tests.Jobs
             Assert.Contains("== TeamLoginPage", app.Launch("Team"));
             app.Do("answer Consenti", "tap switchToRegistrazioneButton", "type mailClienteEditorRegister luca@test.it",
                 "type passwordClienteEditorRegister Segreta12", "type confermaPasswordClienteEditorRegister Segreta12", "tap registerClienteButton", "answer Ok");
-            new HttpClient().GetStringAsync(Regex.Match(app.Links.ToString(), @"http\S*verifyEmail\S*").Value).Wait();
+            Harness.VerifyMail(app.Links);
 
             app.Do("type mailClienteEditorLogin luca@test.it", "type passwordClienteEditorLogin Segreta12");
             Assert.Contains("== CompletaRegistrazionePage", app.Do("tap loginClienteButton"));
             app.Do("type usernameEditorCompletaRegistrazione luca88");
             Assert.Contains("== TeamClienteHomePage", app.Do("tap avantiButton"));
-            Assert.Single((JObject)app.Get("Utenti/Cliente"));
+            Assert.Single((JObject)app.Server.Get("Utenti/Cliente"));
         }
 
         [Fact]
@@ -43,7 +41,7 @@ namespace DorteTec.Tests.Jobs
             app.SignIn("Team");
             Assert.Contains("Genera coupon", app.Do("tap Trattoria Da Gino", "tap Scatta"));
             Assert.Contains("Generazione del coupon riuscita", app.Do("tap shareButton"));
-            var loader = ((JObject)app.Get($"StoriaLoader/{app.Uid}")).Properties().Single().Value;
+            var loader = ((JObject)app.Server.Get($"StoriaLoader/{app.Uid}")).Properties().Single().Value;
             Assert.Equal("loc1", (string)loader["IDLocale"]);
             Assert.Equal("20%", (string)loader["ScontoAsString"]);
             Assert.Equal("-", (string)loader["Immagine"]);
