@@ -77,12 +77,12 @@ namespace Firebase.Server
             throw ApiError(404, "Unknown operation " + operation);
         }
 
-        /// <summary>The Google sign-in: the id_token is Google's (an unsigned JWT whose email claim names the account) or just the e-mail; the account is made on first use.</summary>
+        /// <summary>The Google sign-in: the id_token is Google's (an unsigned JWT whose email claim names the account); the account is made on first use.</summary>
         Reply SignInWithGoogle(Dictionary<string, string> post)
         {
             if (post.GetValueOrDefault("providerId") != "google.com") throw AuthError("INVALID_PROVIDER_ID");
             string token = post.GetValueOrDefault("id_token") ?? "";
-            string email = (string)Claims(token)?["email"] ?? (token.Contains('@') ? token : null);
+            string email = (string)Claims(token)?["email"];
             if (email == null) throw AuthError("INVALID_IDP_RESPONSE");
             var found = FindAccount(email.Trim().ToLowerInvariant());
             var (uid, account) = found ?? (RandomId(28), new Account { Email = email.Trim().ToLowerInvariant(), Provider = "google.com", Secret = RandomId(40) });

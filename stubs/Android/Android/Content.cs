@@ -24,16 +24,15 @@ namespace Android.Content
     }
 
     [Flags]
-    public enum ActivityFlags { NewTask = 0x10000000, ClearTop = 0x04000000, GrantReadUriPermission = 1 }
+    public enum ActivityFlags { GrantReadUriPermission = 1 }
 
     public class ComponentName : Java.Lang.Object
     {
-        public ComponentName(string package, string className) { PackageName = package; ClassName = className; }
+        public ComponentName(string package) { PackageName = package; }
         public string PackageName { get; }
-        public string ClassName { get; }
     }
 
-    /// <summary>An intent: action, data and type, flags, target activity and extras.</summary>
+    /// <summary>An intent: action, data and type, target activity and extras (its flags grant nothing more here).</summary>
     public class Intent : Java.Lang.Object
     {
         public const string ActionMediaScannerScanFile = "android.intent.action.MEDIA_SCANNER_SCAN_FILE";
@@ -46,14 +45,13 @@ namespace Android.Content
         public string Action { get; set; }
         public Android.Net.Uri Data { get; private set; }
         public string Type { get; private set; }
-        public ActivityFlags Flags { get; private set; }
         /// <summary>The activity class this intent starts, when it names one.</summary>
         public Type ComponentType { get; }
         public Bundle Extras { get; private set; }
 
         public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
         public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; Type = type; return this; }
-        public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
+        public Intent SetFlags(ActivityFlags flags) => this;
 
         public Intent PutExtra(string name, string value) { (Extras ??= new Bundle()).PutString(name, value); return this; }
         public string GetStringExtra(string name) => Extras?.GetString(name);
@@ -82,7 +80,6 @@ namespace Android.Content
         }
 
         public Stream OpenOutputStream(Android.Net.Uri uri) => File.Create(uri.Path);
-        public Stream OpenInputStream(Android.Net.Uri uri) => File.OpenRead(uri.Path);
     }
 }
 
@@ -90,7 +87,7 @@ namespace Android.Content.PM
 {
     [Flags]
     public enum ConfigChanges { Orientation = 0x80, ScreenSize = 0x400 }
-    public enum ScreenOrientation { Unspecified = -1, Portrait = 1 }
+    public enum ScreenOrientation { Portrait = 1 }
 
     /// <summary>The apps installed on the device and the intent actions their activities handle.</summary>
     public class PackageManager : Java.Lang.Object
@@ -103,9 +100,9 @@ namespace Android.Content.PM
 
         internal ComponentName Resolve(Intent intent)
         {
-            if (intent.ComponentType != null) return new ComponentName(Android.App.Application.Context.PackageName, intent.ComponentType.FullName);
+            if (intent.ComponentType != null) return new ComponentName(Android.App.Application.Context.PackageName);
             return intent.Action != null && InstalledActivities.TryGetValue(intent.Action, out var package)
-                ? new ComponentName(package, intent.Action) : null;
+                ? new ComponentName(package) : null;
         }
     }
 }

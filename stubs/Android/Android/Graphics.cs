@@ -8,15 +8,6 @@ using SixLabors.ImageSharp.Processing;
 
 namespace Android.Graphics
 {
-    public struct Color
-    {
-        public Color(byte r, byte g, byte b, byte a = 255) { R = r; G = g; B = b; A = a; }
-        public byte R { get; }
-        public byte G { get; }
-        public byte B { get; }
-        public byte A { get; }
-    }
-
     /// <summary>A decoded image in memory (RGBA pixels).</summary>
     public class Bitmap : Java.Lang.Object
     {
@@ -41,8 +32,6 @@ namespace Android.Graphics
             else Image.Save(stream, new PngEncoder());
             return true;
         }
-
-        public void Recycle() => Dispose();
 
         protected override void Dispose(bool disposing)
         {

@@ -9,7 +9,6 @@ namespace Android.Net
         public static Uri Parse(string uriString) => new Uri(uriString);
         public static Uri FromFile(Java.IO.File file) => new Uri(new System.Uri(file.AbsolutePath).AbsoluteUri);
 
-        public string Scheme => text.Contains(':') ? text.Substring(0, text.IndexOf(':')) : null;
         /// <summary>The path; for a file: uri, the file's path on the device.</summary>
         public string Path => System.Uri.TryCreate(text, System.UriKind.Absolute, out var u) ? (u.IsFile ? u.LocalPath : u.AbsolutePath) : text;
         public override string ToString() => text;

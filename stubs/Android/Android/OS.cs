@@ -14,7 +14,7 @@ namespace Android.OS
 
     public interface IBinder : Android.Runtime.IJavaObject { }
 
-    public enum BuildVersionCodes { P = 28, Q = 29, Tiramisu = 33 }
+    public enum BuildVersionCodes { Q = 29, Tiramisu = 33 }
 
     public static class Build
     {

@@ -25,7 +25,7 @@ namespace Android.Views
 
 namespace Android.Views.InputMethods
 {
-    public enum HideSoftInputFlags { None = 0, ImplicitOnly = 1, NotAlways = 2 }
+    public enum HideSoftInputFlags { None = 0 }
 
     /// <summary>The soft keyboard: the device types through its command line, so it is never up.</summary>
     public class InputMethodManager : Java.Lang.Object

@@ -11,14 +11,12 @@ namespace Xamarin.Forms
     {
         /// <summary>The activity Forms was initialised with.</summary>
         public static Context Context { get; private set; }
-        public static bool IsInitialized { get; private set; }
 
         /// <summary>Keeps the activity; Application.Properties are stored in the device's PropertyStore.forms (unless the host chose a file).</summary>
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
             PlatformHost.PropertiesPath ??= Path.Combine(DeviceHooks.DataFolder, "PropertyStore.forms");
-            IsInitialized = true;
         }
     }
 }

@@ -17,8 +17,8 @@ namespace Xamarin
 {
     public static class FormsMaps
     {
-        public static bool IsInitialized { get; private set; }
-        public static void Init(Activity activity, Bundle bundle) => IsInitialized = true;
+        /// <summary>Nothing to set up: the map renderer needs no Play services key here.</summary>
+        public static void Init(Activity activity, Bundle bundle) { }
     }
 }
 

@@ -17,25 +17,22 @@ namespace Firebase
         public static FirebaseApp InitializeApp(Context context, FirebaseOptions options) => instance = new FirebaseApp(options);
     }
 
-    /// <summary>The project's settings. Auth is served by the host of DatabaseUrl (e.g. http://127.0.0.1:9000/).</summary>
+    /// <summary>The project's settings: Auth uses the API key and is served by the host of DatabaseUrl (e.g. http://127.0.0.1:9000/); the others are kept by the app's own FirebaseSettings.</summary>
     public class FirebaseOptions : Java.Lang.Object
     {
-        FirebaseOptions(Builder b) { ApiKey = b.ApiKey; ApplicationId = b.ApplicationId; ProjectId = b.ProjectId; DatabaseUrl = b.DatabaseUrl; StorageBucket = b.StorageBucket; }
+        FirebaseOptions(Builder b) { ApiKey = b.ApiKey; DatabaseUrl = b.DatabaseUrl; }
 
         public string ApiKey { get; }
-        public string ApplicationId { get; }
-        public string ProjectId { get; }
         public string DatabaseUrl { get; }
-        public string StorageBucket { get; }
 
         public class Builder : Java.Lang.Object
         {
-            internal string ApiKey, ApplicationId, ProjectId, DatabaseUrl, StorageBucket;
+            internal string ApiKey, DatabaseUrl;
             public Builder SetApiKey(string apiKey) { ApiKey = apiKey; return this; }
-            public Builder SetApplicationId(string applicationId) { ApplicationId = applicationId; return this; }
-            public Builder SetProjectId(string projectId) { ProjectId = projectId; return this; }
+            public Builder SetApplicationId(string applicationId) => this;
+            public Builder SetProjectId(string projectId) => this;
             public Builder SetDatabaseUrl(string databaseUrl) { DatabaseUrl = databaseUrl; return this; }
-            public Builder SetStorageBucket(string storageBucket) { StorageBucket = storageBucket; return this; }
+            public Builder SetStorageBucket(string storageBucket) => this;
             public FirebaseOptions Build() => new FirebaseOptions(this);
         }
     }

@@ -10,20 +10,19 @@ namespace Xamarin.Essentials
     public class Location
     {
         public Location() { }
-        public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; Timestamp = DateTimeOffset.UtcNow; }
+        public Location(double latitude, double longitude) { Latitude = latitude; Longitude = longitude; }
 
         public double Latitude { get; set; }
         public double Longitude { get; set; }
-        public DateTimeOffset Timestamp { get; set; }
         public override string ToString() => FormattableString.Invariant($"Latitude: {Latitude}, Longitude: {Longitude}");
     }
 
-    public enum GeolocationAccuracy { Default, Lowest, Low, Medium, High, Best }
+    public enum GeolocationAccuracy { Medium }
 
+    /// <summary>The device has one fix, whatever the accuracy asked.</summary>
     public class GeolocationRequest
     {
-        public GeolocationRequest(GeolocationAccuracy accuracy) { DesiredAccuracy = accuracy; }
-        public GeolocationAccuracy DesiredAccuracy { get; set; }
+        public GeolocationRequest(GeolocationAccuracy accuracy) { }
     }
 
     public static class Geolocation
@@ -39,9 +38,7 @@ namespace Xamarin.Essentials
 
     public class Placemark
     {
-        public Location Location { get; set; }
         public string CountryName { get; set; }
-        public string SubLocality { get; set; }
         public string Thoroughfare { get; set; }
         public string Locality { get; set; }
         public string AdminArea { get; set; }
@@ -58,20 +55,14 @@ namespace Xamarin.Essentials
             return Task.FromResult(found);
         }
 
-        public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(Location location) => GetPlacemarksAsync(location.Latitude, location.Longitude);
-
-        /// <summary>The nearest place of the gazetteer as locality, sub-locality and area (the gazetteer has names only).</summary>
-        public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
+        /// <summary>The nearest place of the gazetteer as locality and area (the gazetteer has names only).</summary>
+        public static Task<IEnumerable<Placemark>> GetPlacemarksAsync(Location location)
         {
             var places = DeviceSettings.Places;
             if (places.Count == 0) return Task.FromResult<IEnumerable<Placemark>>(Array.Empty<Placemark>());
             var results = new float[1];
-            var nearest = places.OrderBy(p => { Android.Locations.Location.DistanceBetween(latitude, longitude, p.Latitude, p.Longitude, results); return results[0]; }).First();
-            var placemark = new Placemark
-            {
-                Location = new Location(nearest.Latitude, nearest.Longitude),
-                Locality = nearest.Name, SubLocality = nearest.Name, SubAdminArea = nearest.Name,
-            };
+            var nearest = places.OrderBy(p => { Android.Locations.Location.DistanceBetween(location.Latitude, location.Longitude, p.Latitude, p.Longitude, results); return results[0]; }).First();
+            var placemark = new Placemark { Locality = nearest.Name, SubAdminArea = nearest.Name };
             return Task.FromResult<IEnumerable<Placemark>>(new[] { placemark });
         }
     }

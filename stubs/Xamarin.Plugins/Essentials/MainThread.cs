@@ -8,18 +8,11 @@ namespace Xamarin.Essentials
     {
         /// <summary>True on the host's UI loop; with no host there is only one thread of the app's and it is the main one.</summary>
         public static bool IsMainThread => PlatformHost.MainThread?.IsMainThread ?? true;
-
-        public static void BeginInvokeOnMainThread(Action action)
-        {
-            if (IsMainThread) action();
-            else PlatformHost.MainThread.BeginInvoke(action);
-        }
     }
 
     public static class Platform
     {
-        public static Android.App.Activity CurrentActivity { get; private set; }
-
-        public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle) => CurrentActivity = activity;
+        /// <summary>Nothing of Essentials' here needs the activity.</summary>
+        public static void Init(Android.App.Activity activity, Android.OS.Bundle bundle) { }
     }
 }

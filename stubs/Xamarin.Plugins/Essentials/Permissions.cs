@@ -4,7 +4,7 @@ using Xamarin.Plugins;
 
 namespace Xamarin.Essentials
 {
-    public enum PermissionStatus { Unknown, Denied, Disabled, Granted, Restricted }
+    public enum PermissionStatus { Denied, Granted }
 
     public class PermissionException : System.UnauthorizedAccessException
     {

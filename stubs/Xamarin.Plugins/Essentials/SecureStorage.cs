@@ -23,13 +23,6 @@ namespace Xamarin.Essentials
             return Task.CompletedTask;
         }
 
-        public static bool Remove(string key)
-        {
-            var removed = false;
-            lock (gate) Update(values => removed = values.Remove(key));
-            return removed;
-        }
-
         public static void RemoveAll()
         {
             lock (gate) File.Delete(StoreFile);

@@ -4,9 +4,9 @@ using Xamarin.Plugins;
 
 namespace Plugin.Permissions.Abstractions
 {
-    public enum PermissionStatus { Denied, Disabled, Granted, Restricted, Unknown }
+    public enum PermissionStatus { Denied, Granted, Unknown }
 
-    public enum Permission { Unknown, Calendar, Camera, Contacts, Location, Microphone, Phone, Photos, Reminders, Sensors, Sms, Storage, Speech, LocationAlways, LocationWhenInUse, MediaLibrary }
+    public enum Permission { Camera, Storage, LocationWhenInUse }
 
     public interface IPermissions
     {

@@ -10,12 +10,9 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps.Android;
 using XFMap = Xamarin.Forms.Maps;
 using View = Android.Views.View;
-using ViewOrientation = Android.Widget.Orientation;
 using Android.Widget;
 using Android.Content;
 using System.Linq;
-using Android.Util;
-using Color = Android.Graphics.Color;
 using Android.Gms.Maps.Utils.UI;
 
 [assembly: ExportRenderer(typeof(CustomMap), typeof(CustomMapRenderer))]

@@ -6,7 +6,6 @@ using DorteTec.Models;
 using System;
 using System.Diagnostics;
 using System.Threading.Tasks;
-using Xamarin.Auth;
 using Java.Lang;
 using DorteTec.Services.Interfaces;
 using DorteTec.Enums;

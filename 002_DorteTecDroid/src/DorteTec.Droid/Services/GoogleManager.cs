@@ -2,7 +2,6 @@ using System;
 using Android.Gms.Common;
 using Android.Gms.Common.Apis;
 using Android.Gms.Auth.Api.SignIn;
-using Android.Gms.Common.Util;
 using Android.OS;
 using Android.Content;
 using DorteTec.Services.Interfaces;

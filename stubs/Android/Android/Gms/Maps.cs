@@ -135,7 +135,6 @@ namespace Android.Gms.Maps
             return marker;
         }
 
-        public void Clear() => markers.Clear();
         internal void Remove(Marker marker) => markers.Remove(marker);
 
         /// <summary>The user taps a marker: MarkerClick; unless handled, the marker's info window opens (its adapter's view, else title and snippet).</summary>

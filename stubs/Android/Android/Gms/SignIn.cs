@@ -14,33 +14,20 @@ using Android.Runtime;
 
 namespace Android.Gms.Common
 {
-    public class ConnectionResult : Java.Lang.Object
-    {
-        public int ErrorCode { get; set; }
-    }
-}
-
-namespace Android.Gms.Common.Util
-{
-    /// <summary>Play services' utility namespace (imported by the Google sign-in code).</summary>
-    public static class PlatformVersion
-    {
-        public static bool IsAtLeastO() => Build.VERSION.SdkInt >= BuildVersionCodes.P;
-    }
+    public class ConnectionResult : Java.Lang.Object { }
 }
 
 namespace Android.Gms.Common.Apis
 {
+    /// <summary>A scope asked for; the account chooser grants the profile whatever the scopes.</summary>
     public class Scope : Java.Lang.Object
     {
-        public Scope(string scopeUri) { ScopeUri = scopeUri; }
-        public string ScopeUri { get; }
+        public Scope(string scopeUri) { }
     }
 
     public class Api : Java.Lang.Object
     {
-        public Api(string name) { Name = name; }
-        public string Name { get; }
+        internal Api() { }
     }
 
     public class Statuses : Java.Lang.Object
@@ -55,8 +42,7 @@ namespace Android.Gms.Common.Apis
     {
         readonly List<IConnectionCallbacks> callbacks;
         internal readonly Android.Gms.Auth.Api.SignIn.GoogleSignInOptions SignInOptions;
-        internal readonly List<Scope> Scopes;
-        GoogleApiClient(Builder builder) { callbacks = builder.Callbacks; SignInOptions = builder.SignInOptions; Scopes = builder.Scopes; }
+        GoogleApiClient(Builder builder) { callbacks = builder.Callbacks; SignInOptions = builder.SignInOptions; }
 
         public bool IsConnected { get; private set; }
 
@@ -83,14 +69,13 @@ namespace Android.Gms.Common.Apis
         public class Builder : Java.Lang.Object
         {
             internal readonly List<IConnectionCallbacks> Callbacks = new List<IConnectionCallbacks>();
-            internal readonly List<Scope> Scopes = new List<Scope>();
             internal Android.Gms.Auth.Api.SignIn.GoogleSignInOptions SignInOptions;
 
             public Builder(Context context) { }
             public Builder AddConnectionCallbacks(IConnectionCallbacks listener) { Callbacks.Add(listener); return this; }
             public Builder AddOnConnectionFailedListener(IOnConnectionFailedListener listener) => this;
             public Builder AddApi(Api api, Android.Gms.Auth.Api.SignIn.GoogleSignInOptions options) { SignInOptions = options; return this; }
-            public Builder AddScope(Scope scope) { Scopes.Add(scope); return this; }
+            public Builder AddScope(Scope scope) => this;
             public GoogleApiClient Build() => new GoogleApiClient(this);
         }
     }
@@ -103,7 +88,7 @@ namespace Android.Gms.Auth.Api
 
     public static class Auth
     {
-        public static readonly Api GOOGLE_SIGN_IN_API = new Api("Auth.GOOGLE_SIGN_IN_API");
+        public static readonly Api GOOGLE_SIGN_IN_API = new Api();
         public static readonly IGoogleSignInApi GoogleSignInApi = new GoogleSignInApi();
     }
 }

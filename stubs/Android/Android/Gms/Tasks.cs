@@ -11,13 +11,6 @@ namespace Android.Gms.Tasks
         public Task(System.Threading.Tasks.Task<Java.Lang.Object> work) { Work = work; }
 
         internal System.Threading.Tasks.Task<Java.Lang.Object> Work { get; }
-        public bool IsComplete => Work.IsCompleted;
-        public bool IsSuccessful => Work.Status == System.Threading.Tasks.TaskStatus.RanToCompletion;
-        public bool IsCanceled => Work.IsCanceled;
-        public Java.Lang.Object Result => Work.GetAwaiter().GetResult();
-        public Java.Lang.Exception Exception => Work.IsFaulted ? Wrap(Work.Exception.InnerException) : null;
-
-        static Java.Lang.Exception Wrap(System.Exception e) => e as Java.Lang.Exception ?? new Java.Lang.Exception(e.Message, e);
     }
 }
 
@@ -26,10 +19,5 @@ namespace Android.Gms.Extensions
     public static class TasksExtensions
     {
         public static TaskAwaiter<Java.Lang.Object> GetAwaiter(this Android.Gms.Tasks.Task task) => task.Work.GetAwaiter();
-
-        public static async System.Threading.Tasks.Task<TResult> AsAsync<TResult>(this Android.Gms.Tasks.Task task) where TResult : IJavaObject
-            => (TResult)(object)await task.Work;
-
-        public static System.Threading.Tasks.Task<Java.Lang.Object> AsAsync(this Android.Gms.Tasks.Task task) => task.Work;
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using DorteTec.Controller.Interfaces;
 using DorteTec.Database.Model.Prenotazioni;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using System.Threading.Tasks;
 using DorteTec.Views;

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using DorteTec.Controller.Interfaces;
-using Xamarin.CommunityToolkit.Effects;
 using Xamarin.Forms;
 using DorteTec.Database.Models;
 using DorteTec.Enums;

@@ -1,6 +1,5 @@
 using Plugin.Media;
 using Plugin.Media.Abstractions;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

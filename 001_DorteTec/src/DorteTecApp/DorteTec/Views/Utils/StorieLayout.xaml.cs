@@ -5,7 +5,6 @@ using DorteTec.Services;
 using DorteTec.Services.Interfaces;
 using DorteTec.Utils.Extensions;
 using DorteTec.Views.Models;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
