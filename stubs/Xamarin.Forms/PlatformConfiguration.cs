@@ -64,23 +64,6 @@ namespace Xamarin.Forms.PlatformConfiguration.iOSSpecific
 
 namespace Xamarin.Forms.PlatformConfiguration.AndroidSpecific
 {
-    public sealed class Android : IConfigPlatform { }
-
-    public enum WindowSoftInputModeAdjust { Pan, Resize, Unspecified }
-
-    public static class WindowConfiguration
-    {
-        public static readonly BindableProperty WindowSoftInputModeAdjustProperty = BindableProperty.Create(
-            "WindowSoftInputModeAdjust", typeof(WindowSoftInputModeAdjust), typeof(Element), WindowSoftInputModeAdjust.Pan);
-
-        public static IPlatformElementConfiguration<Android, T> SetWindowSoftInputModeAdjust<T>(
-            this IPlatformElementConfiguration<Android, T> config, WindowSoftInputModeAdjust value) where T : Element
-        {
-            config.Element.SetValue(WindowSoftInputModeAdjustProperty, value);
-            return config;
-        }
-    }
-
     public enum ToolbarPlacement { Default, Top, Bottom }
 
     // Attached properties for Xamarin.Forms.TabbedPage (used from XAML as android:TabbedPage.ToolbarPlacement).
@@ -88,8 +71,5 @@ namespace Xamarin.Forms.PlatformConfiguration.AndroidSpecific
     {
         public static readonly BindableProperty ToolbarPlacementProperty = BindableProperty.CreateAttached("ToolbarPlacement",
             typeof(ToolbarPlacement), typeof(TabbedPage), ToolbarPlacement.Top);
-
-        public static ToolbarPlacement GetToolbarPlacement(BindableObject element) => (ToolbarPlacement)element.GetValue(ToolbarPlacementProperty);
-        public static void SetToolbarPlacement(BindableObject element, ToolbarPlacement value) => element.SetValue(ToolbarPlacementProperty, value);
     }
 }

@@ -39,7 +39,7 @@ namespace Android.Device
         bool background;
 
         /// <summary>How long the app must stay quiet to count as idle, and the longest wait for it.</summary>
-        public TimeSpan QuietPeriod { get; set; } = TimeSpan.FromMilliseconds(300);
+        public TimeSpan QuietPeriod { get; } = TimeSpan.FromMilliseconds(300);
         public TimeSpan IdleTimeout { get; set; } = TimeSpan.FromSeconds(8);
 
         public MainLoop Loop { get; } = new MainLoop();
@@ -127,7 +127,7 @@ namespace Android.Device
                         var (field, text) = Split(rest);
                         Perform(() => Type(Find(field, "type into", n => n.Target is InputView), Unquote(text)));
                         break;
-                    case "enter": Perform(() => Enter(Find(rest, "enter", n => n.Target is Entry || n.Target is Editor || n.Target is SearchBar))); break;
+                    case "enter": Perform(() => Enter(Find(rest, "enter", n => n.Target is Entry || n.Target is SearchBar))); break;
                     case "pick":
                         var (control, value) = Split(rest);
                         Perform(() => Pick(Find(control, "pick", n => n.Target is Picker || n.Target is DatePicker || n.Target is TimePicker), Unquote(value)));
@@ -182,13 +182,8 @@ namespace Android.Device
             if (device != null) { yield return $"!! Dialog \"{device.Title}\" [{string.Join(" | ", device.Answers)}]"; yield break; }
             var dialog = PlatformHost.PendingDialogs.LastOrDefault();
             if (dialog == null) yield break;
-            var line = new StringBuilder("!! ").Append(dialog.Kind).Append(" \"").Append(dialog.Title).Append('"');
+            var line = new StringBuilder("!! Alert \"").Append(dialog.Title).Append('"');
             if (!string.IsNullOrEmpty(dialog.Message)) line.Append(" \"").Append(dialog.Message.Replace("\r", "").Replace("\n", "\\n")).Append('"');
-            if (dialog.Kind == DialogKind.Prompt)
-            {
-                if (!string.IsNullOrEmpty(dialog.InitialValue)) line.Append(" \"").Append(dialog.InitialValue).Append('"');
-                if (!string.IsNullOrEmpty(dialog.Placeholder)) line.Append(" (").Append(dialog.Placeholder).Append(')');
-            }
             line.Append(" [").Append(string.Join(" | ", dialog.Buttons)).Append(']');
             yield return line.ToString();
         }
@@ -266,8 +261,8 @@ namespace Android.Device
             return found[index];
         }
 
-        static bool CanTap(Node n) => n.Tabs != null || n.Item != null || n.Target is MenuItem || n.Target is Button || n.Target is ImageButton
-            || n.Target is CheckBox || n.Target is Switch || Tappable(n.Target as Element) != null || SpanTaps(n.Target) != null;
+        static bool CanTap(Node n) => n.Tabs != null || n.Item != null || n.Target is Button
+            || n.Target is CheckBox || Tappable(n.Target as Element) != null || SpanTaps(n.Target) != null;
 
         /// <summary>The element itself or its nearest ancestor with a tap gesture (a touch lands on what is under the finger).</summary>
         static Element Tappable(Element element)
@@ -286,12 +281,9 @@ namespace Android.Device
             switch (node.Target)
             {
                 case Page tab when node.Tabs != null: node.Tabs.CurrentPage = tab; return;
-                case MenuItem item: item.Activate(); return;
                 case Pin pin: pin.SendMarkerClick(); return;
                 case Button button: button.SendClicked(); return;
-                case ImageButton button: button.SendClicked(); return;
                 case CheckBox check: check.IsChecked = !check.IsChecked; return;
-                case Switch toggle: toggle.IsToggled = !toggle.IsToggled; return;
             }
             var tappable = Tappable(node.Target as Element);
             if (tappable != null && (node.ItemsView == null || IsInside(tappable, node.ItemsView))) { PlatformHost.Tap(tappable); return; }
@@ -314,7 +306,6 @@ namespace Android.Device
         {
             var input = (InputView)node.Target;
             if (!input.IsEnabled) throw new CommandError($"{node.Line().Trim()} is disabled");
-            input.Focus();
             input.Text = text;
         }
 
@@ -323,10 +314,8 @@ namespace Android.Device
             switch (node.Target)
             {
                 case Entry entry: entry.SendCompleted(); break;
-                case Editor editor: editor.SendCompleted(); break;
                 case SearchBar search: search.OnSearchButtonPressed(); break;
             }
-            ((VisualElement)node.Target).Unfocus();
         }
 
         static void Pick(Node node, string value)
@@ -368,7 +357,7 @@ namespace Android.Device
             return dialog.Result.Task;
         }
 
-        /// <summary>Answers the dialog on top: a device dialog, else the app's last alert, action sheet, prompt or picker.</summary>
+        /// <summary>Answers the dialog on top: a device dialog, else the app's last alert.</summary>
         void Answer(string text)
         {
             DeviceDialog device;
@@ -381,11 +370,6 @@ namespace Android.Device
                 return;
             }
             var dialog = PlatformHost.PendingDialogs.LastOrDefault() ?? throw new CommandError("no dialog to answer");
-            if (dialog.Kind == DialogKind.Prompt)
-            {
-                dialog.Answer(string.Equals(text, dialog.Cancel, StringComparison.OrdinalIgnoreCase) ? dialog.Cancel : text);
-                return;
-            }
             var button = dialog.Buttons.FirstOrDefault(b => b == text) ?? dialog.Buttons.FirstOrDefault(b => string.Equals(b, text, StringComparison.OrdinalIgnoreCase));
             if (button == null)
             {

@@ -11,11 +11,11 @@ using Xamarin.Forms.Maps;
 
 namespace Android.Device
 {
-    /// <summary>One printed line: an element (or tab, toolbar item, pin, list item) with what a command can match it by.</summary>
+    /// <summary>One printed line: an element (or tab, pin, list item) with what a command can match it by.</summary>
     sealed class Node
     {
         public string Indent, Type, Name, Text, Placeholder, State;
-        public object Target;            // Element, ToolbarItem, Pin, or the tab's page
+        public object Target;            // Element, Pin, or the tab's page
         public TabbedPage Tabs;          // set for a tab
         public Element ItemsView;        // the list or carousel the line belongs to, with its item
         public object Item;
@@ -51,14 +51,12 @@ namespace Android.Device
             if (main == null) { view.Lines.Add("== (no page)"); return view; }
             var modal = main.Navigation.ModalStack;
             Page page = modal.Count > 0 ? modal[modal.Count - 1] : main;
-            var chain = new List<Page> { page };
             TabbedPage tabs = null;
             while (true)
             {
                 if (page is NavigationPage nav && nav.CurrentPage != null) page = nav.CurrentPage;
                 else if (page is TabbedPage tabbed && tabbed.CurrentPage != null) { tabs = tabbed; page = tabbed.CurrentPage; }
                 else break;
-                chain.Add(page);
             }
             view.Lines.Add("== " + page.GetType().Name + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{Flat(page.Title)}\""));
             if (tabs != null)
@@ -71,8 +69,6 @@ namespace Android.Device
                 }
                 view.Lines.Add("  tabs: " + string.Join(" | ", titles));
             }
-            foreach (var item in chain.SelectMany(p => p.ToolbarItems))
-                view.Add(new Node { Indent = "  ", Type = item.GetType().Name, Name = NameOf(item), Text = Flat(item.Text), Target = item });
             if (NavigationPage.GetTitleView(page) is View title) view.Walk(title, "  ", null, null);
             view.Walk(page, "  ", null, null);
             return view;
@@ -129,9 +125,7 @@ namespace Android.Device
         {
             item ??= holder;
             int before = Nodes.Count;
-            if (holder is TextCell text)
-                Add(new Node { Indent = indent + "- ", Type = holder.GetType().Name, Text = Flat(text.Text), Placeholder = text.Detail, Target = holder, ItemsView = itemsView, Item = item });
-            else if (view != null)
+            if (view != null)
             {
                 itemStart = true;
                 Walk(view, indent + "  ", itemsView, item);
@@ -151,10 +145,7 @@ namespace Android.Device
                     node.Text = Flat(label.FormattedText != null ? string.Concat(label.FormattedText.Spans.Select(s => s.Text)) : label.Text);
                     if (string.IsNullOrEmpty(node.Text)) return null;
                     break;
-                case Button button:
-                    node.Text = Flat(!string.IsNullOrEmpty(button.Text) ? button.Text : ImageName(button.ImageSource));
-                    break;
-                case ImageButton imageButton: node.Text = ImageName(imageButton.Source); break;
+                case Button button: node.Text = Flat(button.Text); break;
                 case Image image: node.Text = ImageName(image.Source); break;
                 case Entry entry:
                     node.Text = entry.IsPassword ? new string('*', entry.Text?.Length ?? 0) : Flat(entry.Text ?? "");
@@ -168,7 +159,6 @@ namespace Android.Device
                 case DatePicker date: node.Text = date.Date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture); break;
                 case TimePicker time: node.Text = time.Time.ToString(@"hh\:mm", CultureInfo.InvariantCulture); break;
                 case CheckBox check: node.State = check.IsChecked ? "[x]" : "[ ]"; break;
-                case Switch toggle: node.State = toggle.IsToggled ? "[x]" : "[ ]"; break;
                 case ItemsView _: case ListView _: case Map _: break;
                 case View view:
                     // A control of a plugin or of the app's own: its Text, else its image Source.

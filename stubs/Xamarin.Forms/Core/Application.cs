@@ -39,7 +39,6 @@ namespace Xamarin.Forms
             {
                 if (value == null) throw new ArgumentNullException(nameof(value));
                 if (_mainPage == value) return;
-                OnPropertyChanging();
                 var top = TopPage;
                 foreach (var modal in _modalStack) if (modal.Parent == this) modal.Parent = null;
                 _modalStack.Clear();
@@ -85,9 +84,6 @@ namespace Xamarin.Forms
 
         public IDictionary<string, object> Properties => _properties ?? (_properties = LoadProperties());
 
-        public event EventHandler<ModalPushedEventArgs> ModalPushed;
-        public event EventHandler<ModalPoppedEventArgs> ModalPopped;
-
         internal void PushModal(Page page)
         {
             if (page == null) throw new ArgumentNullException(nameof(page));
@@ -96,7 +92,6 @@ namespace Xamarin.Forms
             page.Parent = this;
             previous?.SendDisappearing();
             page.SendAppearing();
-            ModalPushed?.Invoke(this, new ModalPushedEventArgs(page));
         }
 
         internal Page PopModal(Page page = null)
@@ -107,7 +102,6 @@ namespace Xamarin.Forms
             _modalStack.Remove(page);
             if (wasTop) { page.SendDisappearing(); TopPage?.SendAppearing(); }
             if (page.Parent == this) page.Parent = null;
-            ModalPopped?.Invoke(this, new ModalPoppedEventArgs(page));
             return page;
         }
 
@@ -159,17 +153,5 @@ namespace Xamarin.Forms
             }
             return properties;
         }
-    }
-
-    public class ModalPushedEventArgs : EventArgs
-    {
-        public ModalPushedEventArgs(Page modal) { Modal = modal; }
-        public Page Modal { get; }
-    }
-
-    public class ModalPoppedEventArgs : EventArgs
-    {
-        public ModalPoppedEventArgs(Page modal) { Modal = modal; }
-        public Page Modal { get; }
     }
 }

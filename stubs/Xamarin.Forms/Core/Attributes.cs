@@ -3,7 +3,6 @@ using System;
 
 [assembly: Xamarin.Forms.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms")]
 [assembly: Xamarin.Forms.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms.Xaml")]
-[assembly: Xamarin.Forms.XmlnsDefinition("http://xamarin.com/schemas/2014/forms", "Xamarin.Forms.StyleSheets")]
 
 namespace Xamarin.Forms
 {
@@ -14,7 +13,6 @@ namespace Xamarin.Forms
         public XmlnsDefinitionAttribute(string xmlNamespace, string clrNamespace) { XmlNamespace = xmlNamespace; ClrNamespace = clrNamespace; }
         public string XmlNamespace { get; }
         public string ClrNamespace { get; }
-        public string AssemblyName { get; set; }
     }
 
     // Pairs a Forms type with the platform renderer a host may create for it.
@@ -36,23 +34,6 @@ namespace Xamarin.Forms.Xaml
     {
         public XamlCompilationAttribute(XamlCompilationOptions xamlCompilationOptions) { XamlCompilationOptions = xamlCompilationOptions; }
         public XamlCompilationOptions XamlCompilationOptions { get; set; }
-    }
-
-    // Names the embedded resource holding a type's XAML (the loader also finds it by x:Class without this).
-    [AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class XamlResourceIdAttribute : Attribute
-    {
-        public XamlResourceIdAttribute(string resourceId, string path, Type type) { ResourceId = resourceId; Path = path; Type = type; }
-        public string ResourceId { get; set; }
-        public string Path { get; set; }
-        public Type Type { get; set; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public sealed class XamlFilePathAttribute : Attribute
-    {
-        public XamlFilePathAttribute(string filePath = "") { FilePath = filePath; }
-        public string FilePath { get; }
     }
 
     public class XamlParseException : Exception

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms' BindableObject and BindableProperty: a per-object property store with defaults,
-// validation, coercion, change callbacks, bindings, style values, dynamic resources and an inherited BindingContext.
+// validation, coercion, change callbacks, bindings, style values and an inherited BindingContext.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -21,7 +21,7 @@ namespace Xamarin.Forms
 
         BindableProperty(string name, Type returnType, Type declaringType, object defaultValue, BindingMode mode,
             ValidateValueDelegate validate, BindingPropertyChangedDelegate changed, BindingPropertyChangingDelegate changing,
-            CoerceValueDelegate coerce, CreateDefaultValueDelegate creator, bool attached, bool readOnly)
+            CoerceValueDelegate coerce, CreateDefaultValueDelegate creator)
         {
             PropertyName = name ?? throw new ArgumentNullException(nameof(name));
             ReturnType = returnType ?? throw new ArgumentNullException(nameof(returnType));
@@ -31,7 +31,7 @@ namespace Xamarin.Forms
             DefaultValue = defaultValue;
             DefaultBindingMode = mode == BindingMode.Default ? BindingMode.OneWay : mode;
             ValidateValue = validate; PropertyChanged = changed; PropertyChanging = changing;
-            CoerceValue = coerce; DefaultValueCreator = creator; IsAttached = attached; IsReadOnly = readOnly;
+            CoerceValue = coerce; DefaultValueCreator = creator;
         }
 
         public string PropertyName { get; }
@@ -39,8 +39,6 @@ namespace Xamarin.Forms
         public Type DeclaringType { get; }
         public object DefaultValue { get; }
         public BindingMode DefaultBindingMode { get; }
-        public bool IsReadOnly { get; }
-        internal bool IsAttached { get; }
         internal ValidateValueDelegate ValidateValue { get; }
         internal BindingPropertyChangedDelegate PropertyChanged { get; }
         internal BindingPropertyChangingDelegate PropertyChanging { get; }
@@ -52,44 +50,30 @@ namespace Xamarin.Forms
             BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
             CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
             => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
-                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, false, false);
+                propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
 
         public static BindableProperty CreateAttached(string propertyName, Type returnType, Type declaringType, object defaultValue,
             BindingMode defaultBindingMode = BindingMode.OneWay, ValidateValueDelegate validateValue = null,
             BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
             CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
             => new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode, validateValue,
-                propertyChanged, propertyChanging, coerceValue, defaultValueCreator, true, false);
-
-        public static BindablePropertyKey CreateReadOnly(string propertyName, Type returnType, Type declaringType, object defaultValue,
-            BindingMode defaultBindingMode = BindingMode.OneWayToSource, ValidateValueDelegate validateValue = null,
-            BindingPropertyChangedDelegate propertyChanged = null, BindingPropertyChangingDelegate propertyChanging = null,
-            CoerceValueDelegate coerceValue = null, CreateDefaultValueDelegate defaultValueCreator = null)
-            => new BindablePropertyKey(new BindableProperty(propertyName, returnType, declaringType, defaultValue, defaultBindingMode,
-                validateValue, propertyChanged, propertyChanging, coerceValue, defaultValueCreator, false, true));
+                propertyChanged, propertyChanging, coerceValue, defaultValueCreator);
 
         internal object GetDefault(BindableObject bindable) => DefaultValueCreator != null ? DefaultValueCreator(bindable) : DefaultValue;
 
         public override string ToString() => (DeclaringType?.Name + "." + PropertyName);
     }
 
-    public sealed class BindablePropertyKey
-    {
-        internal BindablePropertyKey(BindableProperty property) { BindableProperty = property; }
-        public BindableProperty BindableProperty { get; }
-    }
-
     public abstract class BindableObject : INotifyPropertyChanged
     {
         [Flags]
-        internal enum SetFlags { None = 0, Manual = 1, FromStyle = 2, FromBinding = 4, FromDynamic = 8 }
+        internal enum SetFlags { None = 0, Manual = 1, FromStyle = 2, FromBinding = 4 }
 
         internal sealed class Slot
         {
             public object Value;
             public bool HasValue, FromStyle, DefaultCreated;
             public BindingExpression Binding;
-            public string DynamicKey;
         }
 
         public static readonly BindableProperty BindingContextProperty = BindableProperty.Create(nameof(BindingContext), typeof(object),
@@ -99,16 +83,12 @@ namespace Xamarin.Forms
         object _inheritedContext;
 
         public event PropertyChangedEventHandler PropertyChanged;
-        public event PropertyChangingEventHandler PropertyChanging;
-        public event EventHandler BindingContextChanged;
 
         public object BindingContext
         {
             get => _slots.TryGetValue(BindingContextProperty, out var s) && s.HasValue ? s.Value : _inheritedContext;
             set => SetValue(BindingContextProperty, value);
         }
-
-        internal IEnumerable<KeyValuePair<BindableProperty, Slot>> Slots => _slots;
 
         Slot GetSlot(BindableProperty property, bool create)
         {
@@ -133,11 +113,8 @@ namespace Xamarin.Forms
         public void SetValue(BindableProperty property, object value)
         {
             if (property == null) throw new ArgumentNullException(nameof(property));
-            if (property.IsReadOnly) throw new InvalidOperationException($"The BindableProperty \"{property.PropertyName}\" is readonly.");
             SetValueCore(property, value, SetFlags.Manual);
         }
-
-        public void SetValue(BindablePropertyKey propertyKey, object value) => SetValueCore(propertyKey.BindableProperty, value, SetFlags.Manual);
 
         public bool IsSet(BindableProperty property) => GetSlot(property, false)?.HasValue == true;
 
@@ -151,20 +128,14 @@ namespace Xamarin.Forms
             if (!Equals(old, now)) Changed(property, old, now);
         }
 
-        public void ClearValue(BindablePropertyKey propertyKey) => ClearValue(propertyKey.BindableProperty);
-
         internal void SetValueCore(BindableProperty property, object value, SetFlags flags)
         {
             var slot = GetSlot(property, true);
             if ((flags & SetFlags.FromStyle) != 0 && slot.HasValue && !slot.FromStyle) return;
-            if ((flags & SetFlags.Manual) != 0)
+            if ((flags & SetFlags.Manual) != 0 && slot.Binding != null && !slot.Binding.Applying)
             {
-                slot.DynamicKey = null;
-                if (slot.Binding != null && !slot.Binding.Applying)
-                {
-                    var mode = slot.Binding.Mode;
-                    if (mode == BindingMode.OneWay || mode == BindingMode.OneTime) RemoveBinding(property);
-                }
+                var mode = slot.Binding.Mode;
+                if (mode == BindingMode.OneWay || mode == BindingMode.OneTime) RemoveBinding(property);
             }
             if (value != null && !property.ReturnType.IsInstanceOfType(value) && value != BindableProperty.UnsetValue)
             {
@@ -177,11 +148,7 @@ namespace Xamarin.Forms
             if (property.CoerceValue != null) value = property.CoerceValue(this, value);
             var old = GetValue(property);
             bool same = Equals(old, value);
-            if (!same)
-            {
-                OnPropertyChanging(property.PropertyName);
-                property.PropertyChanging?.Invoke(this, old, value);
-            }
+            if (!same) property.PropertyChanging?.Invoke(this, old, value);
             slot.Value = value; slot.HasValue = true;
             slot.FromStyle = (flags & SetFlags.FromStyle) != 0;
             if (!same) Changed(property, old, value);
@@ -210,7 +177,6 @@ namespace Xamarin.Forms
             if (binding == null) throw new ArgumentNullException(nameof(binding));
             RemoveBinding(targetProperty);
             var slot = GetSlot(targetProperty, true);
-            slot.DynamicKey = null;
             slot.Binding = new BindingExpression(binding, this, targetProperty);
             slot.Binding.Apply(BindingSourceFor(targetProperty));
         }
@@ -228,44 +194,6 @@ namespace Xamarin.Forms
         object BindingSourceFor(BindableProperty property) => property == BindingContextProperty ? _inheritedContext : BindingContext;
 
         internal void SetValueFromBinding(BindableProperty property, object value) => SetValueCore(property, value, SetFlags.FromBinding);
-
-        // Dynamic resources: the key is looked up through the element tree (see Element.TryGetResource).
-        internal void SetDynamicKey(BindableProperty property, string key)
-        {
-            RemoveBinding(property);
-            GetSlot(property, true).DynamicKey = key;
-            ApplyDynamicResource(property);
-        }
-
-        internal void RemoveDynamicKey(BindableProperty property)
-        {
-            var slot = GetSlot(property, false);
-            if (slot != null) slot.DynamicKey = null;
-        }
-
-        internal void ApplyDynamicResources(ICollection<string> keys = null)
-        {
-            foreach (var pair in new List<KeyValuePair<BindableProperty, Slot>>(_slots))
-                if (pair.Value.DynamicKey != null && (keys == null || keys.Contains(pair.Value.DynamicKey)))
-                    ApplyDynamicResource(pair.Key);
-        }
-
-        void ApplyDynamicResource(BindableProperty property)
-        {
-            var slot = GetSlot(property, false);
-            if (slot?.DynamicKey != null && TryGetDynamicResource(slot.DynamicKey, out var value))
-            {
-                var key = slot.DynamicKey;
-                SetValueCore(property, value, SetFlags.FromDynamic);
-                slot.DynamicKey = key;
-            }
-        }
-
-        internal virtual bool TryGetDynamicResource(string key, out object value)
-        {
-            value = null;
-            return Application.Current?.Resources.TryGetValue(key, out value) == true;
-        }
 
         public static void SetInheritedBindingContext(BindableObject bindable, object value)
         {
@@ -298,24 +226,9 @@ namespace Xamarin.Forms
                     pair.Value.Binding.Apply(context, true);
         }
 
-        protected virtual void OnBindingContextChanged() => BindingContextChanged?.Invoke(this, EventArgs.Empty);
+        protected virtual void OnBindingContextChanged() { }
 
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
             => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
-
-        protected virtual void OnPropertyChanging([CallerMemberName] string propertyName = null)
-            => PropertyChanging?.Invoke(this, new PropertyChangingEventArgs(propertyName));
-
-        protected void UnapplyBindings()
-        {
-            foreach (var slot in _slots.Values) slot.Binding?.Unapply();
-        }
-    }
-
-    public static class BindableObjectExtensions
-    {
-        public static void SetBinding(this BindableObject self, BindableProperty targetProperty, string path,
-            BindingMode mode = BindingMode.Default, IValueConverter converter = null, string stringFormat = null)
-            => self.SetBinding(targetProperty, new Binding(path, mode, converter, stringFormat: stringFormat));
     }
 }

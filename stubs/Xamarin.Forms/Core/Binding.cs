@@ -102,7 +102,7 @@ namespace Xamarin.Forms
             return value;
         }
 
-        // The target changed by itself (typed text, toggled switch...): two-way bindings write back.
+        // The target changed by itself (typed text, a ticked check box...): two-way bindings write back.
         public void TargetChanged()
         {
             var mode = Mode;

@@ -40,8 +40,6 @@ namespace Xamarin.Forms
         public static Color FromRgba(double r, double g, double b, double a) => new Color(r, g, b, a);
         public static Color FromUint(uint argb) => FromRgba((int)(argb >> 16 & 0xff), (int)(argb >> 8 & 0xff), (int)(argb & 0xff), (int)(argb >> 24));
 
-        public Color MultiplyAlpha(double alpha) => new Color(R, G, B, A * alpha);
-
         public static Color FromHex(string hex)
         {
             if (hex == null || hex.Length < 3) return Default;

@@ -1,4 +1,4 @@
-// Stand-in for Xamarin.Forms' Command and Command<T>: ICommand over delegates with CanExecute and ChangeCanExecute.
+// Stand-in for Xamarin.Forms' Command: ICommand over delegates with CanExecute.
 using System;
 using System.Windows.Input;
 
@@ -17,15 +17,5 @@ namespace Xamarin.Forms
         public event EventHandler CanExecuteChanged;
         public bool CanExecute(object parameter) => _canExecute == null || _canExecute(parameter);
         public void Execute(object parameter) => _execute(parameter);
-        public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-    }
-
-    public sealed class Command<T> : Command
-    {
-        public Command(Action<T> execute) : base(o => execute(Cast(o))) { }
-        public Command(Action<T> execute, Func<T, bool> canExecute) : base(o => execute(Cast(o)), o => IsValid(o) && canExecute(Cast(o))) { }
-
-        static bool IsValid(object o) => o == null ? !typeof(T).IsValueType || Nullable.GetUnderlyingType(typeof(T)) != null : o is T;
-        static T Cast(object o) => o == null ? default : (T)o;
     }
 }

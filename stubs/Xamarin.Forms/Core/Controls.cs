@@ -1,5 +1,5 @@
-// Stand-in for Xamarin.Forms' controls: Label/Span/FormattedString, Button, ImageButton, Image, Entry, Editor,
-// SearchBar, CheckBox, Switch, Picker, DatePicker, TimePicker, ActivityIndicator and BoxView. The host raises the
+// Stand-in for Xamarin.Forms' controls: Label/Span/FormattedString, Button, Image, Entry, SearchBar, CheckBox,
+// Picker, DatePicker, TimePicker, ActivityIndicator and BoxView. The host raises the
 // user's actions through the public Send*/On* methods or by setting the input properties.
 using System;
 using System.Collections;
@@ -18,14 +18,10 @@ namespace Xamarin.Forms
         public static readonly BindableProperty FontSize = BindableProperty.Create("FontSize", typeof(double), typeof(View), -1d);
         public static readonly BindableProperty FontFamily = BindableProperty.Create("FontFamily", typeof(string), typeof(View), null);
         public static readonly BindableProperty FontAttributes = BindableProperty.Create("FontAttributes", typeof(FontAttributes), typeof(View), Forms.FontAttributes.None);
-        public static readonly BindableProperty TextTransform = BindableProperty.Create("TextTransform", typeof(TextTransform), typeof(View), Forms.TextTransform.Default);
         public static readonly BindableProperty HorizontalTextAlignment = BindableProperty.Create("HorizontalTextAlignment", typeof(TextAlignment), typeof(View), TextAlignment.Start);
-        public static readonly BindableProperty VerticalTextAlignment = BindableProperty.Create("VerticalTextAlignment", typeof(TextAlignment), typeof(View), TextAlignment.Start);
         public static readonly BindableProperty Placeholder = BindableProperty.Create("Placeholder", typeof(string), typeof(View), null);
         public static readonly BindableProperty PlaceholderColor = BindableProperty.Create("PlaceholderColor", typeof(Color), typeof(View), Color.Default);
         public static readonly BindableProperty TextDecorations = BindableProperty.Create("TextDecorations", typeof(TextDecorations), typeof(View), Forms.TextDecorations.None);
-        public static readonly BindableProperty LineHeight = BindableProperty.Create("LineHeight", typeof(double), typeof(View), -1d);
-        public static readonly BindableProperty CharacterSpacing = BindableProperty.Create("CharacterSpacing", typeof(double), typeof(View), 0d);
     }
 
     public class TextChangedEventArgs : EventArgs
@@ -52,14 +48,8 @@ namespace Xamarin.Forms
         public static readonly BindableProperty FontSizeProperty = TextProps.FontSize;
         public static readonly BindableProperty FontFamilyProperty = TextProps.FontFamily;
         public static readonly BindableProperty FontAttributesProperty = TextProps.FontAttributes;
-        public static readonly BindableProperty TextTransformProperty = TextProps.TextTransform;
         public static readonly BindableProperty HorizontalTextAlignmentProperty = TextProps.HorizontalTextAlignment;
-        public static readonly BindableProperty VerticalTextAlignmentProperty = TextProps.VerticalTextAlignment;
         public static readonly BindableProperty TextDecorationsProperty = TextProps.TextDecorations;
-        public static readonly BindableProperty LineHeightProperty = TextProps.LineHeight;
-        public static readonly BindableProperty LineBreakModeProperty = BindableProperty.Create(nameof(LineBreakMode), typeof(LineBreakMode), typeof(Label), LineBreakMode.WordWrap);
-        public static readonly BindableProperty MaxLinesProperty = BindableProperty.Create(nameof(MaxLines), typeof(int), typeof(Label), -1);
-        public static readonly BindableProperty TextTypeProperty = BindableProperty.Create(nameof(TextType), typeof(TextType), typeof(Label), TextType.Text);
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Label), default(Thickness));
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
@@ -68,14 +58,8 @@ namespace Xamarin.Forms
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
-        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
-        public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
         public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
-        public double LineHeight { get => (double)GetValue(LineHeightProperty); set => SetValue(LineHeightProperty, value); }
-        public LineBreakMode LineBreakMode { get => (LineBreakMode)GetValue(LineBreakModeProperty); set => SetValue(LineBreakModeProperty, value); }
-        public int MaxLines { get => (int)GetValue(MaxLinesProperty); set => SetValue(MaxLinesProperty, value); }
-        public TextType TextType { get => (TextType)GetValue(TextTypeProperty); set => SetValue(TextTypeProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
     }
 
@@ -95,8 +79,6 @@ namespace Xamarin.Forms
         }
 
         public IList<Span> Spans => _spans;
-        public static implicit operator FormattedString(string text) => new FormattedString { Spans = { new Span { Text = text } } };
-        public static explicit operator string(FormattedString formatted) => formatted?.ToString();
         public override string ToString() => string.Concat(System.Linq.Enumerable.Select(_spans, s => s.Text));
     }
 
@@ -110,7 +92,6 @@ namespace Xamarin.Forms
         public static readonly BindableProperty FontFamilyProperty = TextProps.FontFamily;
         public static readonly BindableProperty FontAttributesProperty = TextProps.FontAttributes;
         public static readonly BindableProperty TextDecorationsProperty = TextProps.TextDecorations;
-        public static readonly BindableProperty LineHeightProperty = TextProps.LineHeight;
         public static readonly BindableProperty StyleProperty = BindableProperty.Create(nameof(Style), typeof(Style), typeof(Span), null,
             propertyChanged: (b, o, n) => { ((Style)o)?.Unapply(b); ((Style)n)?.Apply(b); });
 
@@ -132,7 +113,6 @@ namespace Xamarin.Forms
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
         public TextDecorations TextDecorations { get => (TextDecorations)GetValue(TextDecorationsProperty); set => SetValue(TextDecorationsProperty, value); }
-        public double LineHeight { get => (double)GetValue(LineHeightProperty); set => SetValue(LineHeightProperty, value); }
         public Style Style { get => (Style)GetValue(StyleProperty); set => SetValue(StyleProperty, value); }
         public IList<IGestureRecognizer> GestureRecognizers { get; }
     }
@@ -146,13 +126,9 @@ namespace Xamarin.Forms
         public static readonly BindableProperty FontSizeProperty = TextProps.FontSize;
         public static readonly BindableProperty FontFamilyProperty = TextProps.FontFamily;
         public static readonly BindableProperty FontAttributesProperty = TextProps.FontAttributes;
-        public static readonly BindableProperty TextTransformProperty = TextProps.TextTransform;
         public static readonly BindableProperty BorderColorProperty = BindableProperty.Create(nameof(BorderColor), typeof(Color), typeof(Button), Color.Default);
         public static readonly BindableProperty BorderWidthProperty = BindableProperty.Create(nameof(BorderWidth), typeof(double), typeof(Button), -1d);
         public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(int), typeof(Button), -1);
-        public static readonly BindableProperty ImageSourceProperty = BindableProperty.Create(nameof(ImageSource), typeof(ImageSource), typeof(Button), null);
-        public static readonly BindableProperty ContentLayoutProperty = BindableProperty.Create(nameof(ContentLayout), typeof(ButtonContentLayout), typeof(Button),
-            new ButtonContentLayout(ButtonContentLayout.ImagePosition.Left, 10));
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Button), default(Thickness));
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
@@ -162,17 +138,12 @@ namespace Xamarin.Forms
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
-        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
         public Color BorderColor { get => (Color)GetValue(BorderColorProperty); set => SetValue(BorderColorProperty, value); }
         public double BorderWidth { get => (double)GetValue(BorderWidthProperty); set => SetValue(BorderWidthProperty, value); }
         public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
-        public ImageSource ImageSource { get => (ImageSource)GetValue(ImageSourceProperty); set => SetValue(ImageSourceProperty, value); }
-        public ButtonContentLayout ContentLayout { get => (ButtonContentLayout)GetValue(ContentLayoutProperty); set => SetValue(ContentLayoutProperty, value); }
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
 
         public event EventHandler Clicked;
-        public event EventHandler Pressed;
-        public event EventHandler Released;
 
         // The user tapped the button: runs Command (if it can execute) then Clicked, as a real tap does on an enabled button.
         public void SendClicked()
@@ -183,63 +154,15 @@ namespace Xamarin.Forms
             Clicked?.Invoke(this, EventArgs.Empty);
         }
 
-        public void SendPressed() { if (IsEnabled) Pressed?.Invoke(this, EventArgs.Empty); }
-        public void SendReleased() { if (IsEnabled) Released?.Invoke(this, EventArgs.Empty); }
-
-        public sealed class ButtonContentLayout
-        {
-            public enum ImagePosition { Left, Top, Right, Bottom }
-            public ButtonContentLayout(ImagePosition position, double spacing) { Position = position; Spacing = spacing; }
-            public ImagePosition Position { get; }
-            public double Spacing { get; }
-
-            internal static ButtonContentLayout Parse(string text)
-            {
-                var parts = text.Split(',');
-                var position = (ImagePosition)Enum.Parse(typeof(ImagePosition), parts[0].Trim(), true);
-                var spacing = parts.Length > 1 ? double.Parse(parts[1].Trim(), CultureInfo.InvariantCulture) : 10;
-                return new ButtonContentLayout(position, spacing);
-            }
-        }
-    }
-
-    public class ImageButton : View
-    {
-        public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(ImageButton), null);
-        public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(ImageButton), Aspect.AspectFit);
-        public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(ImageButton), null);
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(ImageButton), null);
-        public static readonly BindableProperty CornerRadiusProperty = BindableProperty.Create(nameof(CornerRadius), typeof(int), typeof(ImageButton), 0);
-        public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(ImageButton), default(Thickness));
-
-        public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
-        public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
-        public ICommand Command { get => (ICommand)GetValue(CommandProperty); set => SetValue(CommandProperty, value); }
-        public object CommandParameter { get => GetValue(CommandParameterProperty); set => SetValue(CommandParameterProperty, value); }
-        public int CornerRadius { get => (int)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
-        public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-
-        public event EventHandler Clicked;
-
-        public void SendClicked()
-        {
-            if (!IsEnabled) return;
-            if (Command != null && Command.CanExecute(CommandParameter)) Command.Execute(CommandParameter);
-            Clicked?.Invoke(this, EventArgs.Empty);
-        }
     }
 
     public class Image : View
     {
         public static readonly BindableProperty SourceProperty = BindableProperty.Create(nameof(Source), typeof(ImageSource), typeof(Image), null);
         public static readonly BindableProperty AspectProperty = BindableProperty.Create(nameof(Aspect), typeof(Aspect), typeof(Image), Aspect.AspectFit);
-        public static readonly BindableProperty IsOpaqueProperty = BindableProperty.Create(nameof(IsOpaque), typeof(bool), typeof(Image), false);
-        public static readonly BindableProperty IsAnimationPlayingProperty = BindableProperty.Create(nameof(IsAnimationPlaying), typeof(bool), typeof(Image), false);
 
         public ImageSource Source { get => (ImageSource)GetValue(SourceProperty); set => SetValue(SourceProperty, value); }
         public Aspect Aspect { get => (Aspect)GetValue(AspectProperty); set => SetValue(AspectProperty, value); }
-        public bool IsOpaque { get => (bool)GetValue(IsOpaqueProperty); set => SetValue(IsOpaqueProperty, value); }
-        public bool IsAnimationPlaying { get => (bool)GetValue(IsAnimationPlayingProperty); set => SetValue(IsAnimationPlayingProperty, value); }
     }
 
     public class InputView : View
@@ -247,33 +170,23 @@ namespace Xamarin.Forms
         public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(InputView), null, BindingMode.TwoWay,
             propertyChanged: (b, o, n) => ((InputView)b).TextChanged?.Invoke(b, new TextChangedEventArgs((string)o, (string)n)));
         public static readonly BindableProperty KeyboardProperty = BindableProperty.Create(nameof(Keyboard), typeof(Keyboard), typeof(InputView), Keyboard.Default);
-        public static readonly BindableProperty IsSpellCheckEnabledProperty = BindableProperty.Create(nameof(IsSpellCheckEnabled), typeof(bool), typeof(InputView), true);
-        public static readonly BindableProperty MaxLengthProperty = BindableProperty.Create(nameof(MaxLength), typeof(int), typeof(InputView), int.MaxValue);
-        public static readonly BindableProperty IsReadOnlyProperty = BindableProperty.Create(nameof(IsReadOnly), typeof(bool), typeof(InputView), false);
         public static readonly BindableProperty PlaceholderProperty = TextProps.Placeholder;
         public static readonly BindableProperty PlaceholderColorProperty = TextProps.PlaceholderColor;
         public static readonly BindableProperty TextColorProperty = TextProps.TextColor;
         public static readonly BindableProperty FontSizeProperty = TextProps.FontSize;
         public static readonly BindableProperty FontFamilyProperty = TextProps.FontFamily;
         public static readonly BindableProperty FontAttributesProperty = TextProps.FontAttributes;
-        public static readonly BindableProperty TextTransformProperty = TextProps.TextTransform;
         public static readonly BindableProperty HorizontalTextAlignmentProperty = TextProps.HorizontalTextAlignment;
-        public static readonly BindableProperty VerticalTextAlignmentProperty = TextProps.VerticalTextAlignment;
 
         public string Text { get => (string)GetValue(TextProperty); set => SetValue(TextProperty, value); }
         public Keyboard Keyboard { get => (Keyboard)GetValue(KeyboardProperty); set => SetValue(KeyboardProperty, value); }
-        public bool IsSpellCheckEnabled { get => (bool)GetValue(IsSpellCheckEnabledProperty); set => SetValue(IsSpellCheckEnabledProperty, value); }
-        public int MaxLength { get => (int)GetValue(MaxLengthProperty); set => SetValue(MaxLengthProperty, value); }
-        public bool IsReadOnly { get => (bool)GetValue(IsReadOnlyProperty); set => SetValue(IsReadOnlyProperty, value); }
         public string Placeholder { get => (string)GetValue(PlaceholderProperty); set => SetValue(PlaceholderProperty, value); }
         public Color PlaceholderColor { get => (Color)GetValue(PlaceholderColorProperty); set => SetValue(PlaceholderColorProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public FontAttributes FontAttributes { get => (FontAttributes)GetValue(FontAttributesProperty); set => SetValue(FontAttributesProperty, value); }
-        public TextTransform TextTransform { get => (TextTransform)GetValue(TextTransformProperty); set => SetValue(TextTransformProperty, value); }
         public TextAlignment HorizontalTextAlignment { get => (TextAlignment)GetValue(HorizontalTextAlignmentProperty); set => SetValue(HorizontalTextAlignmentProperty, value); }
-        public TextAlignment VerticalTextAlignment { get => (TextAlignment)GetValue(VerticalTextAlignmentProperty); set => SetValue(VerticalTextAlignmentProperty, value); }
 
         public event EventHandler<TextChangedEventArgs> TextChanged;
     }
@@ -281,61 +194,26 @@ namespace Xamarin.Forms
     public class Entry : InputView
     {
         public static readonly BindableProperty IsPasswordProperty = BindableProperty.Create(nameof(IsPassword), typeof(bool), typeof(Entry), false);
-        public static readonly BindableProperty ReturnTypeProperty = BindableProperty.Create(nameof(ReturnType), typeof(ReturnType), typeof(Entry), ReturnType.Default);
-        public static readonly BindableProperty ReturnCommandProperty = BindableProperty.Create(nameof(ReturnCommand), typeof(ICommand), typeof(Entry), null);
-        public static readonly BindableProperty ReturnCommandParameterProperty = BindableProperty.Create(nameof(ReturnCommandParameter), typeof(object), typeof(Entry), null);
-        public static readonly BindableProperty ClearButtonVisibilityProperty = BindableProperty.Create(nameof(ClearButtonVisibility), typeof(ClearButtonVisibility), typeof(Entry), ClearButtonVisibility.Never);
-        public static readonly BindableProperty IsTextPredictionEnabledProperty = BindableProperty.Create(nameof(IsTextPredictionEnabled), typeof(bool), typeof(Entry), true);
 
         public bool IsPassword { get => (bool)GetValue(IsPasswordProperty); set => SetValue(IsPasswordProperty, value); }
-        public ReturnType ReturnType { get => (ReturnType)GetValue(ReturnTypeProperty); set => SetValue(ReturnTypeProperty, value); }
-        public ICommand ReturnCommand { get => (ICommand)GetValue(ReturnCommandProperty); set => SetValue(ReturnCommandProperty, value); }
-        public object ReturnCommandParameter { get => GetValue(ReturnCommandParameterProperty); set => SetValue(ReturnCommandParameterProperty, value); }
-        public ClearButtonVisibility ClearButtonVisibility { get => (ClearButtonVisibility)GetValue(ClearButtonVisibilityProperty); set => SetValue(ClearButtonVisibilityProperty, value); }
-        public bool IsTextPredictionEnabled { get => (bool)GetValue(IsTextPredictionEnabledProperty); set => SetValue(IsTextPredictionEnabledProperty, value); }
 
         public event EventHandler Completed;
 
         // The user pressed the keyboard's return key.
         public void SendCompleted()
         {
-            if (!IsEnabled) return;
-            Completed?.Invoke(this, EventArgs.Empty);
-            if (ReturnCommand != null && ReturnCommand.CanExecute(ReturnCommandParameter)) ReturnCommand.Execute(ReturnCommandParameter);
+            if (IsEnabled) Completed?.Invoke(this, EventArgs.Empty);
         }
     }
 
-    public class Editor : InputView
-    {
-        public static readonly BindableProperty AutoSizeProperty = BindableProperty.Create(nameof(AutoSize), typeof(EditorAutoSizeOption), typeof(Editor), EditorAutoSizeOption.Disabled);
-        public EditorAutoSizeOption AutoSize { get => (EditorAutoSizeOption)GetValue(AutoSizeProperty); set => SetValue(AutoSizeProperty, value); }
-
-        public event EventHandler Completed;
-        public void SendCompleted() { if (IsEnabled) Completed?.Invoke(this, EventArgs.Empty); }
-    }
-
-    public enum EditorAutoSizeOption { Disabled, TextChanges }
-
     public class SearchBar : InputView
     {
-        public static readonly BindableProperty SearchCommandProperty = BindableProperty.Create(nameof(SearchCommand), typeof(ICommand), typeof(SearchBar), null);
-        public static readonly BindableProperty SearchCommandParameterProperty = BindableProperty.Create(nameof(SearchCommandParameter), typeof(object), typeof(SearchBar), null);
-        public static readonly BindableProperty CancelButtonColorProperty = BindableProperty.Create(nameof(CancelButtonColor), typeof(Color), typeof(SearchBar), Color.Default);
-
-        public ICommand SearchCommand { get => (ICommand)GetValue(SearchCommandProperty); set => SetValue(SearchCommandProperty, value); }
-        public object SearchCommandParameter { get => GetValue(SearchCommandParameterProperty); set => SetValue(SearchCommandParameterProperty, value); }
-        public Color CancelButtonColor { get => (Color)GetValue(CancelButtonColorProperty); set => SetValue(CancelButtonColorProperty, value); }
-
         public event EventHandler SearchButtonPressed;
 
         // The user pressed the keyboard's search key.
         public void OnSearchButtonPressed()
         {
-            if (!IsEnabled) return;
-            var command = SearchCommand;
-            if (command != null && !command.CanExecute(SearchCommandParameter)) return;
-            command?.Execute(SearchCommandParameter);
-            SearchButtonPressed?.Invoke(this, EventArgs.Empty);
+            if (IsEnabled) SearchButtonPressed?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -356,27 +234,9 @@ namespace Xamarin.Forms
         public event EventHandler<CheckedChangedEventArgs> CheckedChanged;
     }
 
-    public class ToggledEventArgs : EventArgs
-    {
-        public ToggledEventArgs(bool value) { Value = value; }
-        public bool Value { get; }
-    }
-
-    public class Switch : View
-    {
-        public static readonly BindableProperty IsToggledProperty = BindableProperty.Create(nameof(IsToggled), typeof(bool), typeof(Switch), false, BindingMode.TwoWay,
-            propertyChanged: (b, o, n) => ((Switch)b).Toggled?.Invoke(b, new ToggledEventArgs((bool)n)));
-        public static readonly BindableProperty OnColorProperty = BindableProperty.Create(nameof(OnColor), typeof(Color), typeof(Switch), Color.Default);
-
-        public bool IsToggled { get => (bool)GetValue(IsToggledProperty); set => SetValue(IsToggledProperty, value); }
-        public Color OnColor { get => (Color)GetValue(OnColorProperty); set => SetValue(OnColorProperty, value); }
-        public event EventHandler<ToggledEventArgs> Toggled;
-    }
-
     public class Picker : View
     {
         public static readonly BindableProperty TitleProperty = BindableProperty.Create(nameof(Title), typeof(string), typeof(Picker), default(string));
-        public static readonly BindableProperty TitleColorProperty = BindableProperty.Create(nameof(TitleColor), typeof(Color), typeof(Picker), Color.Default);
         public static readonly BindableProperty TextColorProperty = TextProps.TextColor;
         public static readonly BindableProperty FontSizeProperty = TextProps.FontSize;
         public static readonly BindableProperty FontFamilyProperty = TextProps.FontFamily;
@@ -391,7 +251,6 @@ namespace Xamarin.Forms
             propertyChanged: (b, o, n) => ((Picker)b).OnSelectedItemChanged(n));
 
         readonly ObservableCollection<string> _items = new ObservableCollection<string>();
-        BindingBase _itemDisplayBinding;
         bool _syncing;
 
         public Picker()
@@ -400,7 +259,6 @@ namespace Xamarin.Forms
         }
 
         public string Title { get => (string)GetValue(TitleProperty); set => SetValue(TitleProperty, value); }
-        public Color TitleColor { get => (Color)GetValue(TitleColorProperty); set => SetValue(TitleColorProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
@@ -410,12 +268,6 @@ namespace Xamarin.Forms
         public IList ItemsSource { get => (IList)GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
         public int SelectedIndex { get => (int)GetValue(SelectedIndexProperty); set => SetValue(SelectedIndexProperty, value); }
         public object SelectedItem { get => GetValue(SelectedItemProperty); set => SetValue(SelectedItemProperty, value); }
-
-        public BindingBase ItemDisplayBinding
-        {
-            get => _itemDisplayBinding;
-            set { _itemDisplayBinding = value; ResetItems(); }
-        }
 
         public event EventHandler SelectedIndexChanged;
 
@@ -434,18 +286,9 @@ namespace Xamarin.Forms
             var selected = SelectedItem;
             _syncing = true;
             _items.Clear();
-            foreach (var item in ItemsSource) _items.Add(DisplayText(item));
+            foreach (var item in ItemsSource) _items.Add(item?.ToString());
             _syncing = false;
             SelectedIndex = ItemsSource.IndexOf(selected);
-        }
-
-        // The text shown for an item: ItemDisplayBinding applied to it, else its ToString().
-        string DisplayText(object item)
-        {
-            if (_itemDisplayBinding == null || item == null) return item?.ToString();
-            var probe = new Label { BindingContext = item };
-            probe.SetBinding(Label.TextProperty, _itemDisplayBinding);
-            return probe.Text;
         }
 
         void OnSelectedIndexChanged()
@@ -465,21 +308,12 @@ namespace Xamarin.Forms
         }
     }
 
-    public class DateChangedEventArgs : EventArgs
-    {
-        public DateChangedEventArgs(DateTime oldDate, DateTime newDate) { OldDate = oldDate; NewDate = newDate; }
-        public DateTime OldDate { get; }
-        public DateTime NewDate { get; }
-    }
-
     public class DatePicker : View
     {
         public static readonly BindableProperty DateProperty = BindableProperty.Create(nameof(Date), typeof(DateTime), typeof(DatePicker), default(DateTime), BindingMode.TwoWay,
-            coerceValue: (b, v) => { var p = (DatePicker)b; var d = ((DateTime)v).Date; return d < p.MinimumDate ? p.MinimumDate : d > p.MaximumDate ? p.MaximumDate : d; },
-            propertyChanged: (b, o, n) => ((DatePicker)b).DateSelected?.Invoke(b, new DateChangedEventArgs((DateTime)o, (DateTime)n)),
+            coerceValue: (b, v) => { var p = (DatePicker)b; var d = ((DateTime)v).Date; return d < p.MinimumDate ? p.MinimumDate : d; },
             defaultValueCreator: b => DateTime.Today);
         public static readonly BindableProperty MinimumDateProperty = BindableProperty.Create(nameof(MinimumDate), typeof(DateTime), typeof(DatePicker), new DateTime(1900, 1, 1));
-        public static readonly BindableProperty MaximumDateProperty = BindableProperty.Create(nameof(MaximumDate), typeof(DateTime), typeof(DatePicker), new DateTime(2100, 12, 31));
         public static readonly BindableProperty FormatProperty = BindableProperty.Create(nameof(Format), typeof(string), typeof(DatePicker), "d");
         public static readonly BindableProperty TextColorProperty = TextProps.TextColor;
         public static readonly BindableProperty FontSizeProperty = TextProps.FontSize;
@@ -487,12 +321,10 @@ namespace Xamarin.Forms
 
         public DateTime Date { get => (DateTime)GetValue(DateProperty); set => SetValue(DateProperty, value); }
         public DateTime MinimumDate { get => (DateTime)GetValue(MinimumDateProperty); set => SetValue(MinimumDateProperty, value); }
-        public DateTime MaximumDate { get => (DateTime)GetValue(MaximumDateProperty); set => SetValue(MaximumDateProperty, value); }
         public string Format { get => (string)GetValue(FormatProperty); set => SetValue(FormatProperty, value); }
         public Color TextColor { get => (Color)GetValue(TextColorProperty); set => SetValue(TextColorProperty, value); }
         public double FontSize { get => (double)GetValue(FontSizeProperty); set => SetValue(FontSizeProperty, value); }
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
-        public event EventHandler<DateChangedEventArgs> DateSelected;
     }
 
     public class TimePicker : View

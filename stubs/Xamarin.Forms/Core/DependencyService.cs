@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms' DependencyService: registered implementations and [assembly: Dependency] types found in
-// the loaded assemblies, created once (global) or per call (new instance).
+// the loaded assemblies, each created once.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,8 +14,6 @@ namespace Xamarin.Forms
         public Type Implementor { get; }
     }
 
-    public enum DependencyFetchTarget { GlobalInstance, NewInstance }
-
     public static class DependencyService
     {
         static readonly object Gate = new object();
@@ -24,28 +22,17 @@ namespace Xamarin.Forms
         static readonly Dictionary<Type, object> Instances = new Dictionary<Type, object>();
         static readonly HashSet<Assembly> Scanned = new HashSet<Assembly>();
 
-        public static void Register<T>() where T : class
-        {
-            lock (Gate) if (!Types.Contains(typeof(T))) Types.Add(typeof(T));
-        }
-
         public static void Register<T, TImpl>() where T : class where TImpl : class, T
         {
             lock (Gate) { Registered[typeof(T)] = typeof(TImpl); Instances.Remove(typeof(T)); }
         }
 
-        public static void RegisterSingleton<T>(T instance) where T : class
-        {
-            lock (Gate) { Registered[typeof(T)] = instance.GetType(); Instances[typeof(T)] = instance; }
-        }
-
-        public static T Get<T>(DependencyFetchTarget fetchTarget = DependencyFetchTarget.GlobalInstance) where T : class
+        public static T Get<T>() where T : class
         {
             lock (Gate)
             {
                 var impl = Implementation(typeof(T));
                 if (impl == null) return null;
-                if (fetchTarget == DependencyFetchTarget.NewInstance) return (T)Activator.CreateInstance(impl);
                 if (!Instances.TryGetValue(typeof(T), out var instance)) Instances[typeof(T)] = instance = Activator.CreateInstance(impl);
                 return (T)instance;
             }

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms' Element: the parent/children tree, BindingContext inheritance down the tree,
-// x:Name scopes, dynamic resources and resource lookup up to Application.Current.Resources.
+// x:Name scopes and resource lookup up to Application.Current.Resources.
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms.Internals;
@@ -12,27 +12,14 @@ namespace Xamarin.Forms
         ResourceDictionary Resources { get; set; }
     }
 
-    public class ElementEventArgs : EventArgs
-    {
-        public ElementEventArgs(Element element) { Element = element; }
-        public Element Element { get; }
-    }
-
     public abstract class Element : BindableObject
     {
         Element _parent;
         readonly List<Element> _owned = new List<Element>();
         static readonly IReadOnlyList<Element> NoChildren = new Element[0];
 
-        public Guid Id { get; } = Guid.NewGuid();
         public string StyleId { get; set; }
         public string AutomationId { get; set; }
-        public string ClassId { get; set; }
-        public IList<Effect> Effects { get; } = new List<Effect>();
-
-        public event EventHandler<ElementEventArgs> ChildAdded;
-        public event EventHandler<ElementEventArgs> ChildRemoved;
-        public event EventHandler ParentChanged;
 
         public Element Parent
         {
@@ -40,18 +27,16 @@ namespace Xamarin.Forms
             set
             {
                 if (_parent == value) return;
-                OnPropertyChanging(nameof(Parent));
                 _parent = value;
                 OnParentSet();
                 OnPropertyChanged(nameof(Parent));
-                ParentChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
         // The visible children in order (used to walk and print the tree).
         public virtual IReadOnlyList<Element> LogicalChildren => NoChildren;
 
-        // Children that are not views (gesture recognizers, spans, toolbar items...) but follow BindingContext and resources.
+        // Children that are not views (gesture recognizers, spans, the title view...) but follow BindingContext and resources.
         internal void AddOwned(Element element)
         {
             if (element == null || _owned.Contains(element)) return;
@@ -87,16 +72,11 @@ namespace Xamarin.Forms
             OnParentResourcesChanged();
         }
 
-        protected virtual void OnChildAdded(Element child)
-        {
-            child.Parent = this;
-            ChildAdded?.Invoke(this, new ElementEventArgs(child));
-        }
+        protected virtual void OnChildAdded(Element child) => child.Parent = this;
 
         protected virtual void OnChildRemoved(Element child, int oldLogicalIndex)
         {
             if (child.Parent == this) child.Parent = null;
-            ChildRemoved?.Invoke(this, new ElementEventArgs(child));
         }
 
         protected override void OnBindingContextChanged()
@@ -112,9 +92,6 @@ namespace Xamarin.Forms
             if (oldChild != null && oldChild.Parent == this) OnChildRemoved(oldChild, 0);
             if (newChild != null) OnChildAdded(newChild);
         }
-
-        public void SetDynamicResource(BindableProperty property, string key) => SetDynamicKey(property, key);
-        public void RemoveDynamicResource(BindableProperty property) => RemoveDynamicKey(property);
 
         // Resource lookup: this element's resources, then its ancestors', then the application's.
         public bool TryGetResource(string key, out object value)
@@ -132,35 +109,13 @@ namespace Xamarin.Forms
             return false;
         }
 
-        internal override bool TryGetDynamicResource(string key, out object value) => TryGetResource(key, out value);
-
-        // Resources in scope changed: re-resolve dynamic resources and implicit styles here and below.
+        // Resources in scope changed: re-resolve implicit styles here and below.
         internal virtual void OnParentResourcesChanged(ICollection<string> keys = null)
         {
-            ApplyDynamicResources(keys);
             foreach (var child in new List<Element>(AllChildren())) child.OnParentResourcesChanged(keys);
         }
-
-        // Depth-first walk over the logical tree (this element first).
-        public IEnumerable<Element> Descendants()
-        {
-            yield return this;
-            foreach (var child in LogicalChildren)
-                foreach (var e in child.Descendants()) yield return e;
-        }
     }
 
-    public class Effect
-    {
-        public string ResolveId { get; protected set; }
-        public Element Element { get; internal set; }
-        public static Effect Resolve(string name) => new Effect { ResolveId = name };
-    }
-
-    public class RoutingEffect : Effect
-    {
-        protected RoutingEffect(string effectId) { ResolveId = effectId; }
-    }
 }
 
 namespace Xamarin.Forms.Internals
@@ -169,7 +124,6 @@ namespace Xamarin.Forms.Internals
     {
         object FindByName(string name);
         void RegisterName(string name, object scopedElement);
-        void UnregisterName(string name);
     }
 
     public class NameScope : INameScope
@@ -184,10 +138,6 @@ namespace Xamarin.Forms.Internals
             _names[name] = scopedElement;
         }
 
-        public void UnregisterName(string name) => _names.Remove(name);
-
-        public static INameScope GetNameScope(BindableObject bindable) => (bindable as Element)?.NameScope;
-        public static void SetNameScope(BindableObject bindable, INameScope value) { if (bindable is Element e) e.NameScope = value; }
     }
 }
 

@@ -9,17 +9,9 @@ namespace Xamarin.Forms
 {
     public abstract class ImageSource : Element
     {
-        public virtual bool IsEmpty => false;
-
         public static ImageSource FromFile(string file) => new FileImageSource { File = file };
         public static ImageSource FromUri(Uri uri) => uri.IsAbsoluteUri ? new UriImageSource { Uri = uri } : throw new ArgumentException("uri is relative");
         public static ImageSource FromStream(Func<Stream> stream) => new StreamImageSource { Stream = _ => Task.FromResult(stream()) };
-
-        public static ImageSource FromResource(string resource, Assembly sourceAssembly = null)
-        {
-            sourceAssembly = sourceAssembly ?? Assembly.GetCallingAssembly();
-            return new StreamImageSource { Stream = _ => Task.FromResult(sourceAssembly.GetManifestResourceStream(resource)) };
-        }
 
         public static implicit operator ImageSource(string source)
             => source == null ? null : Uri.TryCreate(source, UriKind.Absolute, out var uri) && uri.Scheme != "file" ? FromUri(uri) : FromFile(source);
@@ -31,9 +23,6 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty FileProperty = BindableProperty.Create(nameof(File), typeof(string), typeof(FileImageSource), null);
         public string File { get => (string)GetValue(FileProperty); set => SetValue(FileProperty, value); }
-        public override bool IsEmpty => string.IsNullOrEmpty(File);
-        public static implicit operator FileImageSource(string file) => (FileImageSource)FromFile(file);
-        public static implicit operator string(FileImageSource file) => file?.File;
         public override string ToString() => $"File: {File}";
     }
 
@@ -41,16 +30,12 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty UriProperty = BindableProperty.Create(nameof(Uri), typeof(Uri), typeof(UriImageSource), null);
         public Uri Uri { get => (Uri)GetValue(UriProperty); set => SetValue(UriProperty, value); }
-        public bool CachingEnabled { get; set; } = true;
-        public TimeSpan CacheValidity { get; set; } = TimeSpan.FromDays(1);
-        public override bool IsEmpty => Uri == null;
         public override string ToString() => $"Uri: {Uri}";
     }
 
     public class StreamImageSource : ImageSource
     {
         public Func<CancellationToken, Task<Stream>> Stream { get; set; }
-        public override bool IsEmpty => Stream == null;
         public override string ToString() => "Stream";
     }
 
@@ -64,7 +49,6 @@ namespace Xamarin.Forms
         public string FontFamily { get => (string)GetValue(FontFamilyProperty); set => SetValue(FontFamilyProperty, value); }
         public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
         public double Size { get => (double)GetValue(SizeProperty); set => SetValue(SizeProperty, value); }
-        public override bool IsEmpty => string.IsNullOrEmpty(Glyph);
         public override string ToString() => $"Glyph: {Glyph}";
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for Xamarin.Forms' layouts: StackLayout, Grid (rows, columns and the Row/Column attached properties),
-// AbsoluteLayout, ContentView, Frame and ScrollView. They keep their children in order; nothing is measured.
+// ContentView, Frame and ScrollView. They keep their children in order; nothing is measured.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -56,13 +56,9 @@ namespace Xamarin.Forms
     public abstract class Layout : View
     {
         public static readonly BindableProperty PaddingProperty = BindableProperty.Create(nameof(Padding), typeof(Thickness), typeof(Layout), default(Thickness));
-        public static readonly BindableProperty IsClippedToBoundsProperty = BindableProperty.Create(nameof(IsClippedToBounds), typeof(bool), typeof(Layout), false);
 
         public Thickness Padding { get => (Thickness)GetValue(PaddingProperty); set => SetValue(PaddingProperty, value); }
-        public bool IsClippedToBounds { get => (bool)GetValue(IsClippedToBoundsProperty); set => SetValue(IsClippedToBoundsProperty, value); }
 
-        public event EventHandler LayoutChanged;
-        public void ForceLayout() => LayoutChanged?.Invoke(this, EventArgs.Empty);
         internal virtual void RemoveChildView(View view) { }
     }
 
@@ -73,16 +69,13 @@ namespace Xamarin.Forms
 
         protected Layout()
         {
-            _children = new ElementCollection<T>(this, c => { OnChildAdded(c); OnAdded(c); }, (c, i) => { OnChildRemoved(c, i); OnRemoved(c); });
+            _children = new ElementCollection<T>(this, OnChildAdded, OnChildRemoved);
         }
 
         public IList<T> Children => _children;
         public override IReadOnlyList<Element> LogicalChildren => _children;
 
         internal override void RemoveChildView(View view) { if (view is T t) _children.Remove(t); }
-
-        protected virtual void OnAdded(T view) { }
-        protected virtual void OnRemoved(T view) { }
     }
 
     public class StackLayout : Layout<View>
@@ -117,8 +110,6 @@ namespace Xamarin.Forms
     {
         public static readonly BindableProperty RowProperty = BindableProperty.CreateAttached("Row", typeof(int), typeof(Grid), 0, validateValue: (b, v) => (int)v >= 0);
         public static readonly BindableProperty ColumnProperty = BindableProperty.CreateAttached("Column", typeof(int), typeof(Grid), 0, validateValue: (b, v) => (int)v >= 0);
-        public static readonly BindableProperty RowSpanProperty = BindableProperty.CreateAttached("RowSpan", typeof(int), typeof(Grid), 1, validateValue: (b, v) => (int)v >= 1);
-        public static readonly BindableProperty ColumnSpanProperty = BindableProperty.CreateAttached("ColumnSpan", typeof(int), typeof(Grid), 1, validateValue: (b, v) => (int)v >= 1);
         public static readonly BindableProperty RowSpacingProperty = BindableProperty.Create(nameof(RowSpacing), typeof(double), typeof(Grid), 6d);
         public static readonly BindableProperty ColumnSpacingProperty = BindableProperty.Create(nameof(ColumnSpacing), typeof(double), typeof(Grid), 6d);
         public static readonly BindableProperty RowDefinitionsProperty = BindableProperty.Create(nameof(RowDefinitions), typeof(RowDefinitionCollection), typeof(Grid), null,
@@ -126,74 +117,10 @@ namespace Xamarin.Forms
         public static readonly BindableProperty ColumnDefinitionsProperty = BindableProperty.Create(nameof(ColumnDefinitions), typeof(ColumnDefinitionCollection), typeof(Grid), null,
             defaultValueCreator: b => new ColumnDefinitionCollection());
 
-        public Grid() { Children = new GridChildren(this); }
-
-        public new IGridList<View> Children { get; }
         public RowDefinitionCollection RowDefinitions { get => (RowDefinitionCollection)GetValue(RowDefinitionsProperty); set => SetValue(RowDefinitionsProperty, value); }
         public ColumnDefinitionCollection ColumnDefinitions { get => (ColumnDefinitionCollection)GetValue(ColumnDefinitionsProperty); set => SetValue(ColumnDefinitionsProperty, value); }
         public double RowSpacing { get => (double)GetValue(RowSpacingProperty); set => SetValue(RowSpacingProperty, value); }
         public double ColumnSpacing { get => (double)GetValue(ColumnSpacingProperty); set => SetValue(ColumnSpacingProperty, value); }
-
-        public static int GetRow(BindableObject bindable) => (int)bindable.GetValue(RowProperty);
-        public static void SetRow(BindableObject bindable, int value) => bindable.SetValue(RowProperty, value);
-        public static int GetColumn(BindableObject bindable) => (int)bindable.GetValue(ColumnProperty);
-        public static void SetColumn(BindableObject bindable, int value) => bindable.SetValue(ColumnProperty, value);
-        public static int GetRowSpan(BindableObject bindable) => (int)bindable.GetValue(RowSpanProperty);
-        public static void SetRowSpan(BindableObject bindable, int value) => bindable.SetValue(RowSpanProperty, value);
-        public static int GetColumnSpan(BindableObject bindable) => (int)bindable.GetValue(ColumnSpanProperty);
-        public static void SetColumnSpan(BindableObject bindable, int value) => bindable.SetValue(ColumnSpanProperty, value);
-
-        public interface IGridList<T> : IList<T> where T : View
-        {
-            void Add(View view, int left, int top);
-            void Add(View view, int left, int right, int top, int bottom);
-        }
-
-        sealed class GridChildren : IGridList<View>
-        {
-            readonly Grid _grid;
-            public GridChildren(Grid grid) { _grid = grid; }
-            IList<View> Inner => ((Layout<View>)_grid).Children;
-
-            public void Add(View view, int left, int top)
-            {
-                SetColumn(view, left); SetRow(view, top);
-                Inner.Add(view);
-            }
-
-            public void Add(View view, int left, int right, int top, int bottom)
-            {
-                SetColumn(view, left); SetRow(view, top);
-                SetColumnSpan(view, right - left); SetRowSpan(view, bottom - top);
-                Inner.Add(view);
-            }
-
-            public View this[int index] { get => Inner[index]; set => Inner[index] = value; }
-            public int Count => Inner.Count;
-            public bool IsReadOnly => false;
-            public void Add(View item) => Inner.Add(item);
-            public void Clear() => Inner.Clear();
-            public bool Contains(View item) => Inner.Contains(item);
-            public void CopyTo(View[] array, int arrayIndex) => Inner.CopyTo(array, arrayIndex);
-            public IEnumerator<View> GetEnumerator() => Inner.GetEnumerator();
-            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-            public int IndexOf(View item) => Inner.IndexOf(item);
-            public void Insert(int index, View item) => Inner.Insert(index, item);
-            public bool Remove(View item) => Inner.Remove(item);
-            public void RemoveAt(int index) => Inner.RemoveAt(index);
-        }
-    }
-
-    public class AbsoluteLayout : Layout<View>
-    {
-        public const double AutoSize = -1;
-        public static readonly BindableProperty LayoutBoundsProperty = BindableProperty.CreateAttached("LayoutBounds", typeof(Rectangle), typeof(AbsoluteLayout), new Rectangle(0, 0, AutoSize, AutoSize));
-        public static readonly BindableProperty LayoutFlagsProperty = BindableProperty.CreateAttached("LayoutFlags", typeof(AbsoluteLayoutFlags), typeof(AbsoluteLayout), AbsoluteLayoutFlags.None);
-
-        public static Rectangle GetLayoutBounds(BindableObject bindable) => (Rectangle)bindable.GetValue(LayoutBoundsProperty);
-        public static void SetLayoutBounds(BindableObject bindable, Rectangle bounds) => bindable.SetValue(LayoutBoundsProperty, bounds);
-        public static AbsoluteLayoutFlags GetLayoutFlags(BindableObject bindable) => (AbsoluteLayoutFlags)bindable.GetValue(LayoutFlagsProperty);
-        public static void SetLayoutFlags(BindableObject bindable, AbsoluteLayoutFlags flags) => bindable.SetValue(LayoutFlagsProperty, flags);
     }
 
     // Holds one child view in its Content property.
@@ -220,13 +147,6 @@ namespace Xamarin.Forms
         public float CornerRadius { get => (float)GetValue(CornerRadiusProperty); set => SetValue(CornerRadiusProperty, value); }
     }
 
-    public class ScrolledEventArgs : EventArgs
-    {
-        public ScrolledEventArgs(double x, double y) { ScrollX = x; ScrollY = y; }
-        public double ScrollX { get; }
-        public double ScrollY { get; }
-    }
-
     [ContentProperty(nameof(Content))]
     public class ScrollView : Layout
     {
@@ -240,20 +160,10 @@ namespace Xamarin.Forms
         public ScrollOrientation Orientation { get => (ScrollOrientation)GetValue(OrientationProperty); set => SetValue(OrientationProperty, value); }
         public ScrollBarVisibility HorizontalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(HorizontalScrollBarVisibilityProperty); set => SetValue(HorizontalScrollBarVisibilityProperty, value); }
         public ScrollBarVisibility VerticalScrollBarVisibility { get => (ScrollBarVisibility)GetValue(VerticalScrollBarVisibilityProperty); set => SetValue(VerticalScrollBarVisibilityProperty, value); }
-        public double ScrollX { get; private set; }
-        public double ScrollY { get; private set; }
         public override IReadOnlyList<Element> LogicalChildren => Content == null ? new Element[0] : new Element[] { Content };
         internal override void RemoveChildView(View view) { if (Content == view) Content = null; }
 
-        public event EventHandler<ScrolledEventArgs> Scrolled;
-
-        public Task ScrollToAsync(double x, double y, bool animated)
-        {
-            ScrollX = x; ScrollY = y;
-            Scrolled?.Invoke(this, new ScrolledEventArgs(x, y));
-            return Task.CompletedTask;
-        }
-
-        public Task ScrollToAsync(Element element, ScrollToPosition position, bool animated) => Task.CompletedTask;
+        // Nothing is drawn, so there is no scroll position to keep.
+        public Task ScrollToAsync(double x, double y, bool animated) => Task.CompletedTask;
     }
 }

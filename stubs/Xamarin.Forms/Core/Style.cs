@@ -24,10 +24,6 @@ namespace Xamarin.Forms
         internal event EventHandler<ICollection<string>> ValuesChanged;
 
         public ICollection<ResourceDictionary> MergedDictionaries => _merged;
-        public Uri Source { get; set; }
-        public int Count => _values.Count;
-        public ICollection<string> Keys => _values.Keys;
-        public ICollection<object> Values => _values.Values;
 
         public object this[string index]
         {
@@ -55,10 +51,6 @@ namespace Xamarin.Forms
 
         public void Add(ResourceDictionary mergedResourceDictionary) => _merged.Add(mergedResourceDictionary);
 
-        public bool ContainsKey(string key) => TryGetValue(key, out _);
-        public bool Remove(string key) { var removed = _values.Remove(key); if (removed) OnValuesChanged(new[] { key }); return removed; }
-        public void Clear() { _values.Clear(); OnValuesChanged(null); }
-
         public bool TryGetValue(string key, out object value)
         {
             if (key != null && _values.TryGetValue(key, out value)) return true;
@@ -79,12 +71,10 @@ namespace Xamarin.Forms
     {
         public BindableProperty Property { get; set; }
         public object Value { get; set; }
-        public string TargetName { get; set; }
 
         internal void Apply(BindableObject target)
         {
             if (Value is BindingBase binding) { if (!target.IsSet(Property)) target.SetBinding(Property, binding); }
-            else if (Value is Internals.DynamicResource dynamic) { if (!target.IsSet(Property) && target is Element e) e.SetDynamicResource(Property, dynamic.Key); }
             else target.SetStyleValue(Property, Value);
         }
 
@@ -102,10 +92,6 @@ namespace Xamarin.Forms
 
         public Type TargetType { get; }
         public Style BasedOn { get; set; }
-        public string BaseResourceKey { get; set; }
-        public bool ApplyToDerivedTypes { get; set; }
-        public bool CanCascade { get; set; }
-        public string Class { get; set; }
         public IList<Setter> Setters { get; } = new List<Setter>();
 
         IEnumerable<Setter> AllSetters()

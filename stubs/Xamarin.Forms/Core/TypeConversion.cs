@@ -11,7 +11,6 @@ namespace Xamarin.Forms
     {
         public static bool TryConvert(object value, Type target, out object result)
         {
-            if (value is IOnPlatformValue onPlatform) value = onPlatform.ValueForHost;
             result = value;
             if (target == null || target == typeof(object)) return true;
             var underlying = Nullable.GetUnderlyingType(target);
@@ -67,7 +66,6 @@ namespace Xamarin.Forms
             if (target == typeof(Thickness)) { var ok = Thickness.TryParse(t, out var v); result = v; return ok; }
             if (target == typeof(LayoutOptions)) { var ok = LayoutOptions.TryParse(t, out var v); result = v; return ok; }
             if (target == typeof(GridLength)) { var ok = GridLength.TryParse(t, out var v); result = v; return ok; }
-            if (target == typeof(Rectangle)) { var ok = Rectangle.TryParse(t, out var v); result = v; return ok; }
             if (target == typeof(Keyboard)) { var ok = Keyboard.TryParse(t, out var v); result = v; return ok; }
             if (target == typeof(CornerRadius))
             {
@@ -99,8 +97,6 @@ namespace Xamarin.Forms
                 result = cols;
                 return true;
             }
-            if (typeof(IItemsLayout).IsAssignableFrom(target)) { result = ItemsLayout.Parse(t); return result != null; }
-            if (target == typeof(Button.ButtonContentLayout)) { result = Button.ButtonContentLayout.Parse(t); return true; }
             if (target == typeof(IList<string>)) { result = t.Split(',').Select(s => s.Trim()).ToList(); return true; }
             if (target == typeof(ImageSource)) { result = (ImageSource)t; return true; }
             var op = ImplicitOperator(typeof(string), target);

@@ -1,5 +1,5 @@
-// Stand-in for Xamarin.Forms' layout and text values: Thickness, LayoutOptions, GridLength, Rectangle, Point, Size,
-// CornerRadius, Keyboard, Brush and the enums the views use.
+// Stand-in for Xamarin.Forms' layout and text values: Thickness, LayoutOptions, GridLength, CornerRadius, Keyboard, Brush
+// and the enums the views use.
 using System;
 using System.Globalization;
 
@@ -15,8 +15,6 @@ namespace Xamarin.Forms
         public double Top { get; set; }
         public double Right { get; set; }
         public double Bottom { get; set; }
-        public double HorizontalThickness => Left + Right;
-        public double VerticalThickness => Top + Bottom;
 
         public static implicit operator Thickness(double uniformSize) => new Thickness(uniformSize);
 
@@ -84,7 +82,6 @@ namespace Xamarin.Forms
 
         public double Value { get; }
         public GridUnitType GridUnitType { get; }
-        public bool IsAbsolute => GridUnitType == GridUnitType.Absolute;
         public bool IsAuto => GridUnitType == GridUnitType.Auto;
         public bool IsStar => GridUnitType == GridUnitType.Star;
 
@@ -117,50 +114,6 @@ namespace Xamarin.Forms
         public override string ToString() => IsAuto ? "Auto" : IsStar ? Value + "*" : Value.ToString(CultureInfo.InvariantCulture);
     }
 
-    public struct Point
-    {
-        public Point(double x, double y) { X = x; Y = y; }
-        public double X { get; set; }
-        public double Y { get; set; }
-    }
-
-    public struct Size
-    {
-        public Size(double width, double height) { Width = width; Height = height; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-    }
-
-    public struct Rectangle : IEquatable<Rectangle>
-    {
-        public Rectangle(double x, double y, double width, double height) { X = x; Y = y; Width = width; Height = height; }
-        public Rectangle(Point loc, Size sz) : this(loc.X, loc.Y, sz.Width, sz.Height) { }
-        public double X { get; set; }
-        public double Y { get; set; }
-        public double Width { get; set; }
-        public double Height { get; set; }
-
-        public static bool TryParse(string text, out Rectangle rect)
-        {
-            rect = default;
-            var p = text.Split(',');
-            if (p.Length != 4) return false;
-            var v = new double[4];
-            for (int i = 0; i < 4; i++)
-            {
-                var s = p[i].Trim();
-                if (s.Equals("AutoSize", StringComparison.OrdinalIgnoreCase)) v[i] = AbsoluteLayout.AutoSize;
-                else if (!double.TryParse(s, NumberStyles.Number, CultureInfo.InvariantCulture, out v[i])) return false;
-            }
-            rect = new Rectangle(v[0], v[1], v[2], v[3]);
-            return true;
-        }
-
-        public bool Equals(Rectangle o) => X == o.X && Y == o.Y && Width == o.Width && Height == o.Height;
-        public override bool Equals(object obj) => obj is Rectangle r && Equals(r);
-        public override int GetHashCode() => HashCode.Combine(X, Y, Width, Height);
-    }
-
     public struct CornerRadius
     {
         public CornerRadius(double uniformRadius) : this(uniformRadius, uniformRadius, uniformRadius, uniformRadius) { }
@@ -174,38 +127,23 @@ namespace Xamarin.Forms
     }
 
     [Flags] public enum FontAttributes { None = 0, Bold = 1, Italic = 2 }
-    public enum NamedSize { Default, Micro, Small, Medium, Large, Body, Header, Title, Subtitle, Caption }
+    public enum NamedSize { Default, Medium }
     public enum TextAlignment { Start, Center, End }
-    public enum LineBreakMode { NoWrap, WordWrap, CharacterWrap, HeadTruncation, TailTruncation, MiddleTruncation }
     [Flags] public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2 }
-    public enum TextTransform { None, Default, Lowercase, Uppercase }
-    public enum TextType { Text, Html }
     public enum StackOrientation { Vertical, Horizontal }
     public enum FlowDirection { MatchParent, LeftToRight, RightToLeft }
     public enum Aspect { AspectFit, AspectFill, Fill }
     public enum ScrollOrientation { Vertical, Horizontal, Both, Neither }
     public enum ScrollBarVisibility { Default, Always, Never }
     public enum ScrollToPosition { MakeVisible, Start, Center, End }
-    public enum ReturnType { Default, Done, Go, Next, Search, Send }
-    public enum ClearButtonVisibility { Never, WhileEditing }
-    [Flags] public enum AbsoluteLayoutFlags { None = 0, XProportional = 1, YProportional = 2, WidthProportional = 4, HeightProportional = 8, PositionProportional = 3, SizeProportional = 12, All = -1 }
-    public enum TargetIdiom { Unsupported, Phone, Tablet, Desktop, TV, Watch }
-
-    [Flags] public enum KeyboardFlags { None = 0, CapitalizeSentence = 1, Spellcheck = 2, Suggestions = 4, CapitalizeWord = 8, CapitalizeCharacter = 16, CapitalizeNone = 32, All = -1 }
 
     public class Keyboard
     {
         readonly string _name;
         Keyboard(string name) { _name = name; }
         public static Keyboard Default { get; } = new Keyboard("Default");
-        public static Keyboard Chat { get; } = new Keyboard("Chat");
         public static Keyboard Email { get; } = new Keyboard("Email");
         public static Keyboard Numeric { get; } = new Keyboard("Numeric");
-        public static Keyboard Plain { get; } = new Keyboard("Plain");
-        public static Keyboard Telephone { get; } = new Keyboard("Telephone");
-        public static Keyboard Text { get; } = new Keyboard("Text");
-        public static Keyboard Url { get; } = new Keyboard("Url");
-        public static Keyboard Create(KeyboardFlags flags) => new Keyboard("Custom:" + flags);
 
         public static bool TryParse(string text, out Keyboard keyboard)
         {
@@ -218,11 +156,7 @@ namespace Xamarin.Forms
         public override string ToString() => _name;
     }
 
-    public abstract class Brush : Element
-    {
-        public static Brush Default => new SolidColorBrush(Color.Default);
-        public virtual bool IsEmpty => true;
-    }
+    public abstract class Brush : Element { }
 
     public class SolidColorBrush : Brush
     {
@@ -230,7 +164,6 @@ namespace Xamarin.Forms
         public SolidColorBrush() { }
         public SolidColorBrush(Color color) { Color = color; }
         public Color Color { get => (Color)GetValue(ColorProperty); set => SetValue(ColorProperty, value); }
-        public override bool IsEmpty => Color.IsDefault;
         public static implicit operator SolidColorBrush(Color color) => new SolidColorBrush(color);
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Xamarin.Forms platform layer (what an Android renderer host provides): the hook surface through which
-// a host (the device screen, or tests) runs the main thread, answers dialogs, persists Application.Properties and
+// a host (the device screen, or tests) runs the main thread, answers alerts, persists Application.Properties and
 // raises the user's taps.
 using System;
 using System.Collections.Generic;
@@ -14,34 +14,23 @@ namespace Xamarin.Forms.Internals
         void BeginInvoke(Action action);
     }
 
-    public enum DialogKind { Alert, ActionSheet, Prompt, Picker }
-
-    // A dialog waiting for the user's answer.
+    // An alert waiting for the user's answer.
     public sealed class PendingDialog
     {
         readonly TaskCompletionSource<string> _answer = new TaskCompletionSource<string>();
 
-        public PendingDialog(DialogKind kind, Page page, string title, string message, string accept, string cancel, string destruction, IReadOnlyList<string> buttons)
+        public PendingDialog(string title, string message, IReadOnlyList<string> buttons)
         {
-            Kind = kind; Page = page; Title = title; Message = message; Accept = accept; Cancel = cancel; Destruction = destruction;
+            Title = title; Message = message;
             Buttons = buttons ?? new string[0];
         }
 
-        public DialogKind Kind { get; }
-        public Page Page { get; }
         public string Title { get; }
         public string Message { get; }
-        public string Accept { get; }
-        public string Cancel { get; }
-        public string Destruction { get; }
         public IReadOnlyList<string> Buttons { get; }
-        public string Placeholder { get; set; }
-        public string InitialValue { get; set; }
-        public int MaxLength { get; set; } = -1;
-        public Keyboard Keyboard { get; set; }
         public Task<string> Result => _answer.Task;
 
-        // Completes the dialog with a button's text (or a prompt's text; null = dismissed).
+        // Completes the alert with a button's text (null = dismissed).
         public void Answer(string text)
         {
             if (_answer.Task.IsCompleted || !PlatformHost.Close(this)) return;
@@ -59,23 +48,17 @@ namespace Xamarin.Forms.Internals
         // File where Application.Properties are saved (SavePropertiesAsync, sleep); null = memory only.
         public static string PropertiesPath { get; set; }
 
-        public static event EventHandler<PendingDialog> DialogOpened;
-        public static event EventHandler<PendingDialog> DialogClosed;
-
         public static IReadOnlyList<PendingDialog> PendingDialogs { get { lock (Dialogs) return Dialogs.ToArray(); } }
 
         public static Task<string> ShowDialog(PendingDialog dialog)
         {
             lock (Dialogs) Dialogs.Add(dialog);
-            DialogOpened?.Invoke(null, dialog);
             return dialog.Result;
         }
 
         internal static bool Close(PendingDialog dialog)
         {
-            lock (Dialogs) if (!Dialogs.Remove(dialog)) return false;
-            DialogClosed?.Invoke(null, dialog);
-            return true;
+            lock (Dialogs) return Dialogs.Remove(dialog);
         }
 
         // Hardware back on the page on screen (top modal, else MainPage). False: nothing handled it (the app would close).
@@ -85,17 +68,12 @@ namespace Xamarin.Forms.Internals
             return page != null && page.SendBackButtonPressed();
         }
 
-        // Taps an element: a Button/ImageButton clicks; a view or span runs its tap gesture recognizers.
-        // False when the element takes no taps (none to run, or disabled / input-transparent).
+        // Taps an element: a Button clicks; a view or span runs its tap gesture recognizers.
+        // False when the element takes no taps (none to run, or disabled).
         public static bool Tap(Element element)
         {
-            if (element is VisualElement visual && (!visual.IsEnabled || visual.InputTransparent)) return false;
-            switch (element)
-            {
-                case Button b: b.SendClicked(); return true;
-                case ImageButton ib: ib.SendClicked(); return true;
-                case MenuItem m: m.Activate(); return true;
-            }
+            if (element is VisualElement visual && !visual.IsEnabled) return false;
+            if (element is Button b) { b.SendClicked(); return true; }
             IList<IGestureRecognizer> gestures = element is View v ? v.GestureRecognizers : element is Span s ? s.GestureRecognizers : null;
             var taps = gestures?.OfType<TapGestureRecognizer>().ToList();
             if (taps == null || taps.Count == 0) return false;

@@ -1,7 +1,7 @@
 // Stand-in for Xamarin.Forms' run-time XAML loader (Extensions.LoadFromXaml): builds the element tree of a XAML document
 // onto its code-behind instance: types from the Forms and clr-namespace xmlns (searched in the loaded assemblies, whatever
-// assembly the XAML names), attribute conversion, property elements, attached and content properties, markup extensions,
-// event handlers on the code-behind, x:Name scopes, DataTemplates and resource lookup.
+// assembly the XAML names), attribute conversion, property elements, attached and content properties, the markup
+// extensions the app's XAML uses, event handlers on the code-behind, x:Name scopes, DataTemplates and resource lookup.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -24,31 +24,22 @@ namespace Xamarin.Forms.Xaml
             XamlBuilder.Load(view, XamlSources.Find(callingType));
             return view;
         }
-
-        public static TXaml LoadFromXaml<TXaml>(this TXaml view, string xaml)
-        {
-            XamlBuilder.Load(view, xaml);
-            return view;
-        }
     }
 
-    // Finds a type's XAML: the file provider hook, an XamlResourceId, or any .xaml resource whose x:Class names the type.
+    // Finds a type's XAML: the .xaml resource whose x:Class names the type.
     internal static class XamlSources
     {
         static readonly Dictionary<Assembly, Dictionary<string, string>> ByClass = new Dictionary<Assembly, Dictionary<string, string>>();
 
         public static string Find(Type type)
         {
-            var provided = Internals.XamlLoader.XamlFileProvider?.Invoke(type);
-            if (provided != null) return provided;
             var assembly = type.Assembly;
-            var id = assembly.GetCustomAttributes<XamlResourceIdAttribute>().FirstOrDefault(a => a.Type == type)?.ResourceId;
-            if (id == null)
-                lock (ByClass)
-                {
-                    if (!ByClass.TryGetValue(assembly, out var map)) ByClass[assembly] = map = IndexResources(assembly);
-                    map.TryGetValue(type.FullName, out id);
-                }
+            string id;
+            lock (ByClass)
+            {
+                if (!ByClass.TryGetValue(assembly, out var map)) ByClass[assembly] = map = IndexResources(assembly);
+                map.TryGetValue(type.FullName, out id);
+            }
             if (id == null) throw new XamlParseException($"No embedded XAML resource found for {type.FullName}");
             using (var reader = new StreamReader(assembly.GetManifestResourceStream(id))) return reader.ReadToEnd();
         }
@@ -64,14 +55,6 @@ namespace Xamarin.Forms.Xaml
                     if (cls != null) map[cls] = name;
                 }
             return map;
-        }
-
-        public static string FindByPath(Assembly assembly, string path)
-        {
-            var file = path.Replace('\\', '/').Split('/').Last();
-            var name = assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith(file, StringComparison.OrdinalIgnoreCase));
-            if (name == null) return null;
-            using (var reader = new StreamReader(assembly.GetManifestResourceStream(name))) return reader.ReadToEnd();
         }
     }
 
@@ -151,30 +134,12 @@ namespace Xamarin.Forms.Xaml
 
         object CreateObject(XElement el)
         {
-            var ns = el.Name.NamespaceName;
-            var local = el.Name.LocalName;
-            if (ns == XNs || ns == XNs2006)
-                switch (local)
-                {
-                    case "Null": return null;
-                    case "Static": return ResolveStatic(el, Attr(el, "Member"));
-                    case "Type": return ResolveTypeName(el, Attr(el, "TypeName"));
-                    case "Reference": return FindName(Attr(el, "Name")) ?? throw new UnresolvedReference(Attr(el, "Name"));
-                    case "Array": return CreateArray(el);
-                }
-            if (ns == FormsNs && local == "StaticResource") return LookupStaticResource(el, Attr(el, "Key"));
-            if (ns == FormsNs && local == "DynamicResource") return new DynamicResource(Attr(el, "Key"));
-
-            var type = ResolveType(el, ns, local, TypeArguments(el));
+            var type = ResolveType(el, el.Name.NamespaceName, el.Name.LocalName);
             if (type == typeof(Setter)) return CreateSetter(el);
             object instance;
-            var args = el.Element(XName.Get("Arguments", XNs)) ?? el.Element(XName.Get("Arguments", XNs2006));
-            var factory = el.Attribute(XName.Get("FactoryMethod", XNs))?.Value;
             var text = Text(el);
             if (type == typeof(Style))
                 instance = new Style(ResolveTypeName(el, Attr(el, "TargetType")));
-            else if (args != null || factory != null)
-                instance = Construct(el, type, factory, args == null ? new object[0] : args.Elements().Select(CreateValue).ToArray());
             else if (text != null && !el.HasElements && GetContentProperty(type) == null)
                 return TypeConversion.TryConvert(text, type, out var converted) ? converted : throw Error(el, $"Cannot convert \"{text}\" into {type}");
             else
@@ -182,44 +147,17 @@ namespace Xamarin.Forms.Xaml
                 try { instance = Activator.CreateInstance(type, true); }
                 catch (Exception e) { throw Error(el, $"Cannot create an instance of {type}: {(e.InnerException ?? e).Message}", e); }
             }
-            if (instance is DataTemplate template && !(instance is DataTemplateSelector))
+            if (instance is DataTemplate template)
             {
                 PopulateTemplate(template, el);
                 return template;
             }
             Populate(instance, el);
-            if (instance is ResourceDictionary rd && rd.Source != null) MergeSource(rd, el);
             return instance;
         }
 
-        // A value from an element: objects, and the markup extension element forms.
+        // A value from an element.
         object CreateValue(XElement el) => CreateObject(el);
-
-        object Construct(XElement el, Type type, string factory, object[] args)
-        {
-            IEnumerable<MethodBase> candidates = factory != null
-                ? type.GetMethods(BindingFlags.Public | BindingFlags.Static).Where(m => m.Name == factory)
-                : (IEnumerable<MethodBase>)type.GetConstructors();
-            foreach (var method in candidates)
-            {
-                var ps = method.GetParameters();
-                if (ps.Length != args.Length) continue;
-                var converted = new object[args.Length];
-                bool ok = true;
-                for (int i = 0; i < args.Length && ok; i++) ok = TypeConversion.TryConvert(args[i], ps[i].ParameterType, out converted[i]);
-                if (ok) return method is ConstructorInfo c ? c.Invoke(converted) : method.Invoke(null, converted);
-            }
-            throw Error(el, $"No constructor or factory method of {type} takes these x:Arguments");
-        }
-
-        object CreateArray(XElement el)
-        {
-            var type = ResolveTypeName(el, Attr(el, "Type"));
-            var items = el.Elements().Select(CreateValue).ToList();
-            var array = Array.CreateInstance(type, items.Count);
-            for (int i = 0; i < items.Count; i++) array.SetValue(TypeConversion.Convert(items[i], type), i);
-            return array;
-        }
 
         // The template's content is built each time an item needs it, in a name scope of its own.
         void PopulateTemplate(DataTemplate template, XElement el)
@@ -253,20 +191,11 @@ namespace Xamarin.Forms.Xaml
             else if (valueAttr != null) value = Markup.IsMarkup(valueAttr.Value) ? ProvideMarkup(Markup.Parse(valueAttr.Value), el) : Unescape(valueAttr.Value);
             else value = el.Elements().Where(c => !c.Name.LocalName.Contains('.')).Select(CreateValue).FirstOrDefault();
             if (value == Unset) value = setter.Property.DefaultValue;
-            if (!(value is BindingBase) && !(value is DynamicResource))
+            if (!(value is BindingBase))
                 value = TypeConversion.TryConvert(value, setter.Property.ReturnType, out var converted) ? converted
                     : throw Error(el, $"Cannot convert \"{value}\" into {setter.Property.ReturnType} for {propertyName}");
             setter.Value = value;
             return setter;
-        }
-
-        void MergeSource(ResourceDictionary rd, XElement el)
-        {
-            var xaml = XamlSources.FindByPath(_root.GetType().Assembly, rd.Source.OriginalString);
-            if (xaml == null) { Debug.WriteLine($"ResourceDictionary Source {rd.Source} not found"); return; }
-            var merged = new ResourceDictionary();
-            Load(merged, xaml);
-            rd.MergedDictionaries.Add(merged);
         }
 
         // ---- attributes and content ----
@@ -278,7 +207,6 @@ namespace Xamarin.Forms.Xaml
             if (ns == XNs || ns == XNs2006 || IgnoredNs.Contains(ns)) return;
             var name = attribute.Name.LocalName;
             if (instance is Style && name == "TargetType") return;
-            if (instance is ResourceDictionary rd && name == "Source") { rd.Source = new Uri(attribute.Value, UriKind.RelativeOrAbsolute); return; }
             SetFromText(instance, el, ns, name, attribute.Value, attribute);
         }
 
@@ -308,9 +236,7 @@ namespace Xamarin.Forms.Xaml
             var children = new List<XElement>();
             foreach (var child in el.Elements())
             {
-                var local = child.Name.LocalName;
-                if ((child.Name.NamespaceName == XNs || child.Name.NamespaceName == XNs2006) && local == "Arguments") continue;
-                if (local.Contains('.')) ApplyPropertyElement(instance, el, child);
+                if (child.Name.LocalName.Contains('.')) ApplyPropertyElement(instance, el, child);
                 else children.Add(child);
             }
             var text = Text(el);
@@ -351,7 +277,7 @@ namespace Xamarin.Forms.Xaml
             if (children.Count == 1 && !(current is ResourceDictionary && GetElementType(children[0]) != typeof(ResourceDictionary)))
             {
                 var value = CreateValue(children[0]);
-                if (value == null || member.ValueType.IsInstanceOfType(value) || !IsCollection(current) || value is IOnPlatformValue || value is BindingBase)
+                if (value == null || member.ValueType.IsInstanceOfType(value) || !IsCollection(current) || value is BindingBase)
                 {
                     Assign(instance, member, value, children[0]);
                     return;
@@ -365,7 +291,7 @@ namespace Xamarin.Forms.Xaml
 
         Type GetElementType(XElement el)
         {
-            try { return el.Name.NamespaceName == XNs ? null : ResolveType(el, el.Name.NamespaceName, el.Name.LocalName, TypeArguments(el)); }
+            try { return el.Name.NamespaceName == XNs ? null : ResolveType(el, el.Name.NamespaceName, el.Name.LocalName); }
             catch (XamlParseException) { return null; }
         }
 
@@ -378,10 +304,9 @@ namespace Xamarin.Forms.Xaml
             if (collection is ResourceDictionary rd)
             {
                 var key = el.Attribute(XName.Get("Key", XNs))?.Value ?? el.Attribute(XName.Get("Key", XNs2006))?.Value;
-                if (key != null) rd.Add(key, value is IOnPlatformValue p ? p.ValueForHost : value);
+                if (key != null) rd.Add(key, value);
                 else if (value is Style style) rd.Add(style);
                 else if (value is ResourceDictionary merged) rd.MergedDictionaries.Add(merged);
-                else if (value is StyleSheets.StyleSheet) { }
                 else throw Error(el, "Resources in a ResourceDictionary need an x:Key");
                 return;
             }
@@ -458,11 +383,6 @@ namespace Xamarin.Forms.Xaml
                     bindable.SetBinding(member.Property, binding);
                     return;
                 }
-                if (value is DynamicResource dynamic)
-                {
-                    if (member.Property != null && instance is Element element) { element.SetDynamicResource(member.Property, dynamic.Key); return; }
-                    value = LookupStaticResource(node, dynamic.Key);
-                }
                 if (!TypeConversion.TryConvert(value, member.ValueType, out var converted))
                     throw Error(node, $"Cannot convert \"{value}\" into {member.ValueType} for {member.Name}");
                 if (member.Property != null && bindable != null) bindable.SetValue(member.Property, converted);
@@ -534,21 +454,13 @@ namespace Xamarin.Forms.Xaml
                     return binding;
                 case "StaticResource" when !isX:
                     return LookupStaticResource(node, First() ?? (string)Named("Key"));
-                case "DynamicResource" when !isX:
-                    return new DynamicResource(First() ?? (string)Named("Key"));
                 case "Static":
                     return ResolveStatic(el, First() ?? (string)Named("Member"));
                 case "Reference":
                     var refName = First() ?? (string)Named("Name");
                     return FindName(refName) ?? throw new UnresolvedReference(refName);
-                case "Type":
-                    return ResolveTypeName(el, First() ?? (string)Named("TypeName"));
-                case "Null":
-                    return null;
                 case "OnPlatform" when !isX:
                     return Has(Device.RuntimePlatform) ? Named(Device.RuntimePlatform) : Has("Default") ? Named("Default") : Unset;
-                case "OnIdiom" when !isX:
-                    return Has("Phone") ? Named("Phone") : Has("Default") ? Named("Default") : Unset;
             }
             throw Error(node, $"Unsupported markup extension {{{m.Name}}}");
         }
@@ -596,51 +508,37 @@ namespace Xamarin.Forms.Xaml
 
         // ---- types ----
 
-        static readonly Dictionary<string, Type> XTypes = new Dictionary<string, Type>
-        {
-            ["String"] = typeof(string), ["Object"] = typeof(object), ["Boolean"] = typeof(bool), ["Char"] = typeof(char),
-            ["Byte"] = typeof(byte), ["Int16"] = typeof(short), ["Int32"] = typeof(int), ["Int64"] = typeof(long),
-            ["Single"] = typeof(float), ["Double"] = typeof(double), ["Decimal"] = typeof(decimal),
-            ["TimeSpan"] = typeof(TimeSpan), ["DateTime"] = typeof(DateTime), ["Uri"] = typeof(Uri), ["Array"] = typeof(Array),
-        };
+        static readonly Dictionary<string, Type> XTypes = new Dictionary<string, Type> { ["String"] = typeof(string), ["Double"] = typeof(double) };
 
         static readonly Dictionary<string, Type> TypeCache = new Dictionary<string, Type>();
         static bool _probedBaseDirectory;
 
-        Type[] TypeArguments(XElement el)
-        {
-            var args = el.Attribute(XName.Get("TypeArguments", XNs))?.Value;
-            return args?.Split(',').Select(a => ResolveTypeName(el, a.Trim())).ToArray();
-        }
-
-        // "Label", "local:Foo", "x:Double" or "{x:Type Label}".
+        // "Label", "local:Foo" or "x:Double".
         Type ResolveTypeName(XElement el, string name)
         {
             name = name.Trim();
-            if (Markup.IsMarkup(name)) return (Type)ProvideMarkup(Markup.Parse(name), el);
             int colon = name.IndexOf(':');
             var ns = colon < 0 ? el.GetDefaultNamespace().NamespaceName : el.GetNamespaceOfPrefix(name.Substring(0, colon))?.NamespaceName
                 ?? throw Error(el, $"Unknown prefix in {name}");
             return ResolveType(el, ns, colon < 0 ? name : name.Substring(colon + 1));
         }
 
-        Type ResolveType(XElement el, string xmlns, string name, Type[] typeArguments = null)
+        Type ResolveType(XElement el, string xmlns, string name)
         {
             if (xmlns == XNs || xmlns == XNs2006)
                 return XTypes.TryGetValue(name, out var xt) ? xt : throw Error(el, $"Unknown type x:{name}");
-            var key = xmlns + "|" + name + "|" + typeArguments?.Length;
+            var key = xmlns + "|" + name;
             Type type;
             lock (TypeCache) TypeCache.TryGetValue(key, out type);
             if (type == null)
             {
-                var clrName = typeArguments == null ? name : name + "`" + typeArguments.Length;
                 var namespaces = ClrNamespaces(xmlns);
-                type = Search(namespaces, clrName);
-                if (type == null) { LoadReferencedAssemblies(); type = Search(namespaces, clrName); }
+                type = Search(namespaces, name);
+                if (type == null) { LoadReferencedAssemblies(); type = Search(namespaces, name); }
                 if (type == null) throw Error(el, $"Type {name} not found in xmlns {xmlns}");
                 lock (TypeCache) TypeCache[key] = type;
             }
-            return typeArguments == null ? type : type.MakeGenericType(typeArguments);
+            return type;
         }
 
         static List<string> ClrNamespaces(string xmlns)
@@ -689,14 +587,5 @@ namespace Xamarin.Forms.Xaml
                 if (seen.Add(Path.GetFileNameWithoutExtension(file)))
                     try { Assembly.LoadFrom(file); } catch (Exception) { }
         }
-    }
-}
-
-namespace Xamarin.Forms.StyleSheets
-{
-    // Stand-in for Xamarin.Forms' CSS style sheets: accepted in a ResourceDictionary, not applied.
-    public sealed class StyleSheet
-    {
-        public Uri Source { get; set; }
     }
 }
