@@ -26,8 +26,8 @@ namespace Xamarin.Forms.Maps.Android
 {
     /// <summary>
     /// Keeps a Google map in step with its Forms Map: a marker made by <see cref="CreateMarker"/> for each pin, the camera moved
-    /// to each region asked for (MoveToRegion), the visible region written back; marker and info-window taps go to the pins.
-    /// The screen reads <see cref="Markers"/> and taps through <see cref="GoogleMap"/>.TapMarker / TapInfoWindow.
+    /// to each region asked for (MoveToRegion), the visible region written back; a marker's tap goes to its pin.
+    /// The screen makes it when it shows the map, reads <see cref="Markers"/> and taps through <see cref="GoogleMap"/>.TapMarker.
     /// </summary>
     public class MapRenderer : ViewRenderer<Map, MapView>, IOnMapReadyCallback
     {
@@ -71,7 +71,6 @@ namespace Xamarin.Forms.Maps.Android
         protected virtual void OnMapReady(GoogleMap map)
         {
             map.MarkerClick += OnMarkerClick;
-            map.InfoWindowClick += OnInfoWindowClick;
             map.CameraIdle += (s, e) => WriteVisibleRegion();
             AddPins(Element.Pins);
             if (Element.LastMoveToRegion != null) MoveToRegion(Element.LastMoveToRegion);
@@ -147,11 +146,6 @@ namespace Xamarin.Forms.Maps.Android
         void OnMarkerClick(object sender, GoogleMap.MarkerClickEventArgs e)
         {
             if (pins.TryGetValue(e.Marker, out var pin)) e.Handled = pin.SendMarkerClick();
-        }
-
-        void OnInfoWindowClick(object sender, GoogleMap.InfoWindowClickEventArgs e)
-        {
-            if (pins.TryGetValue(e.Marker, out var pin) && pin.SendInfoWindowClick()) e.Marker.HideInfoWindow();
         }
     }
 }

@@ -11,7 +11,6 @@ using System.Threading.Tasks;
 using Plugin.FirebasePushNotification;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
-using Xamarin.Forms.Maps;
 
 namespace Android.Device
 {
@@ -281,7 +280,7 @@ namespace Android.Device
             switch (node.Target)
             {
                 case Page tab when node.Tabs != null: node.Tabs.CurrentPage = tab; return;
-                case Pin pin: pin.SendMarkerClick(); return;
+                case global::Android.Gms.Maps.Model.Marker marker: ((global::Android.Gms.Maps.GoogleMap)node.Item).TapMarker(marker); return;
                 case Button button: button.SendClicked(); return;
                 case CheckBox check: check.IsChecked = !check.IsChecked; return;
             }

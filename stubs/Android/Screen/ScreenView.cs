@@ -15,7 +15,7 @@ namespace Android.Device
     sealed class Node
     {
         public string Indent, Type, Name, Text, Placeholder, State;
-        public object Target;            // Element, Pin, or the tab's page
+        public object Target;            // Element, map marker, or the tab's page
         public TabbedPage Tabs;          // set for a tab
         public Element ItemsView;        // the list or carousel the line belongs to, with its item
         public object Item;
@@ -113,8 +113,10 @@ namespace Android.Device
                     }
                     return;
                 case Map map:
-                    foreach (var pin in map.Pins)
-                        Add(new Node { Indent = indent + "- ", Type = "Pin", Text = Flat(pin.Label), Placeholder = pin.Address, Target = pin, ItemsView = map, Item = pin });
+                    // The map's renderer, made when the map is first shown, draws its pins as markers: those are shown and tapped.
+                    var renderer = (global::Xamarin.Forms.Maps.Android.MapRenderer)global::Xamarin.Forms.Platform.Android.Platform.GetRenderer(map);
+                    foreach (var marker in renderer.Markers)
+                        Add(new Node { Indent = indent + "- ", Type = "Pin", Text = Flat(marker.Value.Label), Placeholder = marker.Value.Address, Target = marker.Key, ItemsView = map, Item = renderer.GoogleMap });
                     return;
             }
             foreach (var child in element.LogicalChildren) Walk(child, indent, itemsView, item);

@@ -75,20 +75,12 @@ namespace Xamarin.Forms.Maps
         public string Label { get => (string)GetValue(LabelProperty); set => SetValue(LabelProperty, value); }
 
         public event EventHandler<PinClickedEventArgs> MarkerClicked;
-        public event EventHandler<PinClickedEventArgs> InfoWindowClicked;
 
         // The user tapped the marker; returns whether the info window should stay hidden.
         public bool SendMarkerClick()
         {
             var args = new PinClickedEventArgs();
             MarkerClicked?.Invoke(this, args);
-            return args.HideInfoWindow;
-        }
-
-        public bool SendInfoWindowClick()
-        {
-            var args = new PinClickedEventArgs();
-            InfoWindowClicked?.Invoke(this, args);
             return args.HideInfoWindow;
         }
     }

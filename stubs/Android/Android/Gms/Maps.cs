@@ -149,9 +149,6 @@ namespace Android.Gms.Maps
             }
         }
 
-        /// <summary>The user taps the open info window of a marker.</summary>
-        public void TapInfoWindow(Marker marker) => InfoWindowClick?.Invoke(this, new InfoWindowClickEventArgs(marker));
-
         public interface IInfoWindowAdapter : Android.Runtime.IJavaObject
         {
             Android.Views.View GetInfoContents(Marker marker);
@@ -239,7 +236,6 @@ namespace Android.Gms.Maps.Model
 
         public void SetIcon(BitmapDescriptor icon) => Icon = icon;
         public void ShowInfoWindow() => IsInfoWindowShown = true;
-        public void HideInfoWindow() => IsInfoWindowShown = false;
         public void Remove() => map.Remove(this);
     }
 }
