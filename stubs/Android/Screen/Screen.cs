@@ -276,7 +276,6 @@ namespace Android.Device
 
         void Tap(Node node)
         {
-            if (node.Target is VisualElement ve && !ve.IsEnabled) throw new CommandError($"{node.Line().Trim()} is disabled");
             switch (node.Target)
             {
                 case Page tab when node.Tabs != null: node.Tabs.CurrentPage = tab; return;
@@ -304,7 +303,6 @@ namespace Android.Device
         static void Type(Node node, string text)
         {
             var input = (InputView)node.Target;
-            if (!input.IsEnabled) throw new CommandError($"{node.Line().Trim()} is disabled");
             input.Text = text;
         }
 

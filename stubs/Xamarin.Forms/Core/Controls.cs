@@ -145,10 +145,9 @@ namespace Xamarin.Forms
 
         public event EventHandler Clicked;
 
-        // The user tapped the button: runs Command (if it can execute) then Clicked, as a real tap does on an enabled button.
+        // The user tapped the button: runs Command (if it can execute) then Clicked.
         public void SendClicked()
         {
-            if (!IsEnabled) return;
             var command = Command;
             if (command != null && command.CanExecute(CommandParameter)) command.Execute(CommandParameter);
             Clicked?.Invoke(this, EventArgs.Empty);
@@ -202,7 +201,7 @@ namespace Xamarin.Forms
         // The user pressed the keyboard's return key.
         public void SendCompleted()
         {
-            if (IsEnabled) Completed?.Invoke(this, EventArgs.Empty);
+            Completed?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -213,7 +212,7 @@ namespace Xamarin.Forms
         // The user pressed the keyboard's search key.
         public void OnSearchButtonPressed()
         {
-            if (IsEnabled) SearchButtonPressed?.Invoke(this, EventArgs.Empty);
+            SearchButtonPressed?.Invoke(this, EventArgs.Empty);
         }
     }
 

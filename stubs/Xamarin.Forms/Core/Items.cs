@@ -197,7 +197,7 @@ namespace Xamarin.Forms
 
         public event EventHandler<CurrentItemChangedEventArgs> CurrentItemChanged;
 
-        public override void SendItemTapped(object item) { if (IsEnabled) CurrentItem = item; }
+        public override void SendItemTapped(object item) { CurrentItem = item; }
 
         protected override void OnItemsSourceChanged()
         {

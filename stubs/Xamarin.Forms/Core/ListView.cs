@@ -78,7 +78,6 @@ namespace Xamarin.Forms
         // The user tapped the row showing `item`: selection (ItemSelected).
         public void SendItemTapped(object item)
         {
-            if (!IsEnabled) return;
             if (SelectionMode != ListViewSelectionMode.None) SelectedItem = item;
         }
 

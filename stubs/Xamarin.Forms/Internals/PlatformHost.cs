@@ -69,10 +69,9 @@ namespace Xamarin.Forms.Internals
         }
 
         // Taps an element: a Button clicks; a view or span runs its tap gesture recognizers.
-        // False when the element takes no taps (none to run, or disabled).
+        // False when the element takes no taps (none to run).
         public static bool Tap(Element element)
         {
-            if (element is VisualElement visual && !visual.IsEnabled) return false;
             if (element is Button b) { b.SendClicked(); return true; }
             IList<IGestureRecognizer> gestures = element is View v ? v.GestureRecognizers : element is Span s ? s.GestureRecognizers : null;
             var taps = gestures?.OfType<TapGestureRecognizer>().ToList();
