@@ -43,7 +43,7 @@ namespace Firebase.Database.Query
         public FirebaseQuery Child(string path)
             => new FirebaseQuery(baseUrl, this.path.Concat(path.Split('/', StringSplitOptions.RemoveEmptyEntries)).ToList(), parameters);
 
-        public FirebaseQuery OrderByValue() => With("orderBy", "$value");
+        public FirebaseQuery OrderBy(string propertyName) => With("orderBy", propertyName);
         public FirebaseQuery EqualTo(string value) => With("equalTo", value);
 
         FirebaseQuery With(string name, string value)

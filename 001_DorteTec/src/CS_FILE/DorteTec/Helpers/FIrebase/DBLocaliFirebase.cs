@@ -281,8 +281,7 @@ namespace DorteTec.Database.Firebase
             var queryResult = await FilterQueriesClient.Child(LOCALI)
                                  .Child(nazione)
                                  .Child(localita)
-                                 .Child(field)
-                                 .OrderByValue()
+                                 .OrderBy(field)
                                  .EqualTo(value)
                                  .OnceAsync<Locale>();
 
