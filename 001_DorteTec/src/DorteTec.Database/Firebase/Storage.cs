@@ -35,7 +35,14 @@ namespace DorteTec.Database.Firebase
         public async void RemoveFile(string folder, string uid, string fileId)
         {
 
-            await FirebaseStorage.Child(folder).Child(uid).Child(fileId).DeleteAsync();
+            try
+            {
+                await FirebaseStorage.Child(folder).Child(uid).Child(fileId).DeleteAsync();
+            }
+            catch (Exception e)
+            {
+                System.Diagnostics.Debug.WriteLine(e);
+            }
         }
     }
 }
