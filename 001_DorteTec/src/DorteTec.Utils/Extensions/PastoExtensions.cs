@@ -245,7 +245,7 @@ namespace DorteTec.Utils.Extensions
 
             if(DorteTecModel.Instance.AppType == AppType.Team)
             {
-                return listGiorno.First();
+                return listGiorno.FirstOrDefault();
             }
 
             if (time.Hour < 12)
