@@ -134,8 +134,11 @@ namespace DorteTec.Tests.Jobs
             server.Put("Utenti/Porco/anna", new { Nome = "Kanna" });
             server.Put("Utenti/Cliente/anna", new { Id = "anna", Email = Crypto.Encrypt("anna@test.it", "Kanna"), NomeUtente = Crypto.Encrypt("anna90", "Kanna") });
             server.Put("Segnalazioni/anna/219000000000", new { Id = "anna", Nome = Crypto.Encrypt("anna90", "anna"), IsRistoratore = false, Testo = "La mappa non si apre" });
+            server.Put("Segnalazioni/luca/219000000001", new { Id = "luca", Nome = Crypto.Encrypt("luca88", "luca"), IsRistoratore = false, Testo = "Account eliminato" });
             Assert.Contains("- Label \"anna90\"", Admin("tap toSegnalazioniButton"));
             Assert.Contains("!! Alert \"Mail utente\" \"anna@test.it\"", screen.Execute("tap \"La mappa\""));
+            screen.Execute("answer Ok");
+            Assert.Contains("!! Alert \"Mail utente\" [Ok]", screen.Execute("tap luca88"));
         }
 
         [Fact]

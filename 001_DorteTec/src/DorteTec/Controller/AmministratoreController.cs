@@ -581,8 +581,6 @@ namespace DorteTec.Controller
                 location = await Localization.LocalizeAddress(_view.nuovaLocalitaEntry.Text + " Italia");
                 if (location == null)
                 {
-                    await _view.DisplayAlert("Errore:", "La localizzazione del nuovo comune è fallita. Controlla la connessione a internet, o di aver inserito un nome corretto.", "Ok");
-                    ToRiepilogo();
                     return;
                 }
 
@@ -592,6 +590,8 @@ namespace DorteTec.Controller
 
             if (location == null)
             {
+                await _view.DisplayAlert("Errore:", "La localizzazione del nuovo comune è fallita. Controlla la connessione a internet, o di aver inserito un nome corretto.", "Ok");
+                ToRiepilogo();
                 return;
             }
 
@@ -757,7 +757,7 @@ namespace DorteTec.Controller
                 {
                     DorteTecModel.Instance.K = DorteTecModel.Instance.DBUtenti.PrendiMarco(selectedItem.Id);
                     Cliente segnalatore = DorteTecModel.Instance.DBUtenti.GetCliente(selectedItem.Id);
-                    mail = segnalatore.Email;
+                    mail = segnalatore?.Email ?? "";
                     DorteTecModel.Instance.K = "";
                 });
 
