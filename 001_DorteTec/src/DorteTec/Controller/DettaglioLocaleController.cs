@@ -422,10 +422,13 @@ namespace DorteTec.Controller
                         timerPostition = 1;
                         return;
                     }
-                    if (View.dettaglioImmaginiCarousel.Position == Current.Immagini.Count - 1)
-                        View.dettaglioImmaginiCarousel.Position = 0;
-                    else
-                        View.dettaglioImmaginiCarousel.Position++;
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        if (View.dettaglioImmaginiCarousel.Position == Current.Immagini.Count - 1)
+                            View.dettaglioImmaginiCarousel.Position = 0;
+                        else
+                            View.dettaglioImmaginiCarousel.Position++;
+                    });
                     timerPostition = 0;
                 }
                 else
@@ -509,10 +512,18 @@ namespace DorteTec.Controller
 
         public async void HandleUpdatedLocale()
         {
-            Load();
-            await Task.Run(async () => { return await Update(); });
-            UpdateView();
-            ToSconti(null, null);
+            try
+            {
+                Load();
+                await Task.Run(async () => { return await Update(); });
+                UpdateView();
+                ToSconti(null, null);
+            }
+            catch (System.Exception e)
+            {
+                _ = e;
+                await View.DisplayAlert(Lang.Error, "", "Ok");
+            }
         }
 
         private void PopulateSconti()
@@ -734,6 +745,13 @@ namespace DorteTec.Controller
             if (!_isRistoratore || DorteTecModel.Instance.AppVersion == AppVersion.Admin)
             {
                 await View.Navigation.PopModalAsync();
+                if (immaginiTimer != null)
+                {
+                    immaginiTimer.Stop();
+                    immaginiTimer.Elapsed -= AutoScrollImmagini;
+                    immaginiTimer.Dispose();
+                    immaginiTimer = null;
+                }
                 if (DorteTecModel.Instance.AppVersion == AppVersion.Cliente && _hasModifiedPreferito)
                     DorteTecModel.Instance.HomePage.Localize(null, null);
             }
