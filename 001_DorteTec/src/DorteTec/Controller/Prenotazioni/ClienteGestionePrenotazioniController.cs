@@ -65,7 +65,9 @@ namespace DorteTec.Controller.Prenotazioni
             }
             catch (Exception)
             {
-                
+                await _view.DisplayAlert(Resources.Lang.UndoReservation, "Impossibile annullare la richiesta di prenotazione", "Ok");
+                ToRiepilogoPrenotazioni();
+                return;
             }
             await _view.DisplayAlert(Resources.Lang.UndoReservation, "Richiesta di prenotazione annullata", "Ok");
             UpdateData(); 
@@ -101,6 +103,9 @@ namespace DorteTec.Controller.Prenotazioni
             }
             catch (Exception ex)
             {
+                await _view.DisplayAlert(Resources.Lang.UndoReservation, "Impossibile annullare la prenotazione", "Ok");
+                ToRiepilogoPrenotazioni();
+                return;
             }
             await _view.DisplayAlert(Resources.Lang.UndoReservation, "Prenotazione annullata", "Ok");
             UpdateData();
@@ -188,6 +193,8 @@ namespace DorteTec.Controller.Prenotazioni
 
         public async void UpdateData()
         {
+            try
+            {
             await Task.Run(() =>
             {
                 long now = DateTime.Now.GetTimestamp();
@@ -196,6 +203,10 @@ namespace DorteTec.Controller.Prenotazioni
             });
             _view.prenotazioniAttiveListView.ItemsSource = PrenotazioniAttive.ToViewModels();
             _view.richiestePrenotazioneListView.ItemsSource = RichiestePrenotazione.ToViewModels();
+            }
+            catch (Exception)
+            {
+            }
         }
 
         public void ToRiepilogoPrenotazioni()
