@@ -37,11 +37,20 @@ namespace DorteTec.Controller.Prenotazioni
 
             _allInfoSlotPrenotazioni = allInfoSlotPrenotazione;
             
-            await Task.Run(() =>
+            try
             {
-                long now = DateTime.Now.GetTimestamp();
-                _allSlotPrenotazioni = DorteTecModel.Instance.DBPrenotazioni.GetAllSlotPrenotazione(idLocale).Where(x => x.TimestampFine > now).ToList();
-            });
+                await Task.Run(() =>
+                {
+                    long now = DateTime.Now.GetTimestamp();
+                    _allSlotPrenotazioni = DorteTecModel.Instance.DBPrenotazioni.GetAllSlotPrenotazione(idLocale).Where(x => x.TimestampFine > now).ToList();
+                });
+            }
+            catch (Exception)
+            {
+                await _view.DisplayAlert(Resources.Lang.Error, Resources.Lang.Error, "Ok");
+                ToMainLayout();
+                return;
+            }
 
             _nomeLocale = nomeLocale;
             DateTime now2 = DateTime.Now;
