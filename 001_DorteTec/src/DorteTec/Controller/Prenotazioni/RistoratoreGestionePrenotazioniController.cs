@@ -323,16 +323,23 @@ namespace DorteTec.Controller.Prenotazioni
             if (string.IsNullOrEmpty(idLocale))
                 return;
 
-            await Task.Run(() =>
+            try
             {
-                long now = DateTime.Now.GetTimestamp();
-                RichiestePrenotazione = DorteTecModel.Instance.DBPrenotazioni.GetAllRichiestePrenotazione(idLocale)
-                    .Where(x => x.TimestampData > now).OrderBy(x => x.TimestampData).ToList();
-                PrenotazioniAttive = DorteTecModel.Instance.DBPrenotazioni.GetAllPrenotazioni(idLocale)
-                    .Where(x => x.TimestampFine > now && x.Stato != STATO_PRENOTAZIONE.Rifiutata).OrderBy(x => x.TimestampInizio).ToList();
-                InfoSlotPrenotazioni = DorteTecModel.Instance.DBPrenotazioni.GetAllInfoSlotPrenotazione(idLocale)
-                    .OrderBy(x => x.Giorno).ThenBy(x => x.TimestampInizio).ToList();
-            });
+                await Task.Run(() =>
+                {
+                    long now = DateTime.Now.GetTimestamp();
+                    RichiestePrenotazione = DorteTecModel.Instance.DBPrenotazioni.GetAllRichiestePrenotazione(idLocale)
+                        .Where(x => x.TimestampData > now).OrderBy(x => x.TimestampData).ToList();
+                    PrenotazioniAttive = DorteTecModel.Instance.DBPrenotazioni.GetAllPrenotazioni(idLocale)
+                        .Where(x => x.TimestampFine > now && x.Stato != STATO_PRENOTAZIONE.Rifiutata).OrderBy(x => x.TimestampInizio).ToList();
+                    InfoSlotPrenotazioni = DorteTecModel.Instance.DBPrenotazioni.GetAllInfoSlotPrenotazione(idLocale)
+                        .OrderBy(x => x.Giorno).ThenBy(x => x.TimestampInizio).ToList();
+                });
+            }
+            catch (Exception)
+            {
+                await _view.DisplayAlert(Lang.Error, Lang.TryAgain, "Ok");
+            }
 
             _view.richiestePrenotazioneListView.ItemsSource = RichiestePrenotazione.ToViewModels();
             _view.prenotazioniAttiveListView.ItemsSource = PrenotazioniAttive.ToViewModels();
