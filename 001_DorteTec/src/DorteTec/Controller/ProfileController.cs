@@ -200,29 +200,15 @@ namespace DorteTec.Controller
                         return;
                     }
 
-                    await Task.Run(() =>
+                    await Task.Run(async () =>
                     {
                         if (_isRistoratore)
                         {
-                            try
-                            {
-                                DeleteRistoratore();
-                            }
-                            catch (Exception)
-                            {
-
-                            }
+                            await DeleteRistoratore();
                         }
                         else
                         {
-                            try
-                            {
-                                DeleteCliente();
-                            }
-                            catch (Exception)
-                            {
-
-                            }
+                            await DeleteCliente();
                         }
                     });
 
@@ -250,29 +236,15 @@ namespace DorteTec.Controller
                 {
                     Load();
 
-                    await Task.Run(() =>
+                    await Task.Run(async () =>
                     {
                         if (_isRistoratore)
                         {
-                            try
-                            {
-                                DeleteRistoratore();
-                            }
-                            catch (Exception)
-                            {
-
-                            }
+                            await DeleteRistoratore();
                         }
                         else
                         {
-                            try
-                            {
-                                DeleteCliente();
-                            }
-                            catch (Exception)
-                            {
-
-                            }
+                            await DeleteCliente();
                         }
                     });
 
@@ -286,7 +258,7 @@ namespace DorteTec.Controller
             }
         }
 
-        private async void DeleteCliente()
+        private async Task DeleteCliente()
         {
             DorteTecModel.Instance.DBUtenti.DeleteCurrentCliente();
 
@@ -297,7 +269,7 @@ namespace DorteTec.Controller
         }
 
         // Questa funzione cancella il locale corrente e l'account da ristoratore.
-        public async void DeleteRistoratore()
+        public async Task DeleteRistoratore()
         {
             DorteTecModel.Instance.DBLocali.DeleteLocale(DorteTecModel.Instance.DBLocali.CurrentLocale.IdLocale, DorteTecModel.Instance.DBLocali.CurrentLocale.Nazione, DorteTecModel.Instance.DBLocali.CurrentLocale.Localita, true, false, false);
 
