@@ -299,7 +299,8 @@ namespace DorteTec.Controller
 
                await Task.Run(async() => 
                {
-                    await ManageImmagini();
+                    if (!await ManageImmagini())
+                        throw new Exception(ManageImmaginiErrorMessage);
 
                     var valid = DorteTecModel.Instance.DBValidazioneLocali.GetValidazione(DorteTecModel.Instance.DBUtenti.CurrentRistoratore.Id);
 
@@ -416,6 +417,7 @@ namespace DorteTec.Controller
                     catch (Exception e)
                     {
                         ManageImmaginiErrorMessage = Lang.Error;
+                        return false;
                     }
                 }
                 else
@@ -447,6 +449,7 @@ namespace DorteTec.Controller
                     catch (Exception e)
                     {
                         ManageImmaginiErrorMessage = Lang.Error;
+                        return false;
                     }
                 }
             }
