@@ -113,7 +113,7 @@ namespace DorteTec.Tests.Jobs
         {
             Register(Anagrafica, Locale);
             Assert.Contains("almeno 6 sconti", Do("tap chiudiTutorialButton", "tap creaNuovoButton", "tap sabatoCheckbox", "tap domenicaCheckbox", "tap pranzoCheckbox",
-                "pick scontoAlternativo Antipasto", "tap menu", "tap menu"));
+                "type scontoPercentuale 15", "pick scontoAlternativo Antipasto", "tap menu", "tap menu"));
             Assert.Contains("Locale creato", Do("answer Ok", "tap creaNuovoButton", "tap domenicaCheckbox", "tap cenaCheckbox", "type scontoPercentuale 20", "tap menu", "tap menu"));
             var locale = server.Get($"Locali/Italia/Genova/{uid}");
             Assert.Equal(("Trattoria da Mario", false, "Centro Storico", 2), ((string)locale["NomeAttività"], (bool)locale["IsValid"], (string)locale["Quartiere"], locale["Pasti"].Count()));

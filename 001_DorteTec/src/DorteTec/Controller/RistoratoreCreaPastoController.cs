@@ -180,6 +180,8 @@ namespace DorteTec.Controller
 
         private void ScontoPercentualeSelected(object sender, TextChangedEventArgs e)
         {
+            if (String.IsNullOrWhiteSpace(_view.scontoPercentuale.Text))
+                return;
             if (_view.scontoAlternativo.SelectedItem != null)
             {
                 _view.scontoAlternativo.SelectedItem = null;
@@ -192,6 +194,8 @@ namespace DorteTec.Controller
 
         private void ScontoAlternativoSelected(object sender, EventArgs e)
         {
+            if (_view.scontoAlternativo.SelectedItem == null)
+                return;
             if (!String.IsNullOrWhiteSpace(_view.scontoPercentuale.Text))
             {
                 _view.scontoPercentuale.Text = "";
@@ -204,6 +208,8 @@ namespace DorteTec.Controller
 
         private void ScontoTestualeSelected(object sender, EventArgs e)
         {
+            if (String.IsNullOrWhiteSpace(_view.scontoTestuale.Text))
+                return;
             if (_view.scontoAlternativo.SelectedItem != null)
             {
                 _view.scontoAlternativo.SelectedItem = null;
