@@ -166,6 +166,7 @@ namespace DorteTec.Controller
                 catch (Exception ex)
                 {
                     await _view.DisplayAlert(Lang.Error, "", "Ok");
+                    ToForm();
                     return;
                 }
 
