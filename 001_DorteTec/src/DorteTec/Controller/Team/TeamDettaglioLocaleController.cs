@@ -99,6 +99,8 @@ namespace DorteTec.Controller.Team
 
         public async void Init(Locale locale)
         {
+            try
+            {
             string immagine = "";
             string instagramLocale = "";
 
@@ -178,6 +180,15 @@ namespace DorteTec.Controller.Team
             }
 
             SwitchToSconti(null, null);            
+            }
+            catch (Exception ex)
+            {
+                await this.TeamView.DisplayAlert(Lang.Error, "", "Ok");
+                if (!this._isRistoratore)
+                {
+                    await this.TeamView.Navigation.PopModalAsync();
+                }
+            }
         }
 
         #endregion
