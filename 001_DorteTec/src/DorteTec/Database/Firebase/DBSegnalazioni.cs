@@ -28,7 +28,12 @@ namespace DorteTec.Database.Firebase
                 {
                     if (response.JSONContent == "null")
                         return null;
-                    var s = JsonConvert.DeserializeObject<Segnalazione>(response.JSONContent);
+                    var pl = JsonConvert.DeserializeObject<Dictionary<string, Segnalazione>>(response.JSONContent);
+                    Segnalazione s = null;
+                    foreach (var p in pl)
+                        s = p.Value;
+                    if (s == null)
+                        return null;
                     Decrypt(s);
                     return s;
                 }
