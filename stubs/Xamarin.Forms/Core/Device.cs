@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Forms' Device: an Android phone; main-thread calls go through PlatformHost.MainThread.
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms.Internals;
 
 namespace Xamarin.Forms
@@ -17,6 +18,17 @@ namespace Xamarin.Forms
             var host = PlatformHost.MainThread;
             if (host == null) action();
             else host.BeginInvoke(action);
+        }
+
+        public static Task InvokeOnMainThreadAsync(Action action)
+        {
+            var done = new TaskCompletionSource<bool>();
+            BeginInvokeOnMainThread(() =>
+            {
+                try { action(); done.SetResult(true); }
+                catch (Exception e) { done.SetException(e); }
+            });
+            return done.Task;
         }
 
         // Android's sizes for the named font sizes (the XAML names only Medium).

@@ -93,7 +93,7 @@ namespace DorteTec.Controller
             Load();
 
             if (IsConnected())
-                await Task.Run(() =>
+                await Device.InvokeOnMainThreadAsync(() =>
                 {
                     UpdateLists();
                 });
@@ -110,7 +110,7 @@ namespace DorteTec.Controller
                 Load();
 
                 if (IsConnected())
-                    await Task.Run(() =>
+                    await Device.InvokeOnMainThreadAsync(() =>
                     {
                         var storia = DorteTecModel.Instance.DBStorie.Get(DorteTecModel.Instance.DBLocali.CurrentLocale.IdLocale, CurrentStoria.IdUtente, CurrentStoria.IdStoria);
 
@@ -201,7 +201,7 @@ namespace DorteTec.Controller
                 Load();
 
                 if (IsConnected())
-                    await Task.Run(() =>
+                    await Device.InvokeOnMainThreadAsync(() =>
                     {
                         var storia = DorteTecModel.Instance.DBStorie.Get(DorteTecModel.Instance.DBLocali.CurrentLocale.IdLocale, CurrentStoria.IdUtente, CurrentStoria.IdStoria);
                         storia.Stato = STATO_STORIA.Rifiutata;
@@ -225,7 +225,7 @@ namespace DorteTec.Controller
             {
                 Load();
                if(IsConnected())
-                    await Task.Run(() =>
+                    await Device.InvokeOnMainThreadAsync(() =>
                     {
                         var storia = DorteTecModel.Instance.DBStorie.Get(DorteTecModel.Instance.DBLocali.CurrentLocale.IdLocale, CurrentStoria.IdUtente, CurrentStoria.IdStoria);
                         storia.Stato = STATO_STORIA.Accettata;
