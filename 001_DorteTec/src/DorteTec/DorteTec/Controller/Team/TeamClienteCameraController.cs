@@ -182,6 +182,18 @@ namespace DorteTec.Controller.Team
 
                     this.ToConferma(null, null);
                 }
+                else
+                {
+                    await _view.DisplayAlert(Lang.Error, "", "Ok");
+                    if (_isFromDettaglio)
+                    {
+                        await _view.Navigation.PopModalAsync();
+                    }
+                    else
+                    {
+                        this.ToLocaleSelection();
+                    }
+                }
             }
             catch (Exception exc)
             {
