@@ -65,14 +65,17 @@ namespace DorteTec.Controller.Team
                     return;
                 }
 
-                if (_view.inEvidenzaCarousel.Position == this.inEvidenzaViewModels.Count - 1)
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    _view.inEvidenzaCarousel.Position = 0;
-                }
-                else
-                {
-                    _view.inEvidenzaCarousel.Position = _view.inEvidenzaCarousel.Position + 1;
-                }
+                    if (_view.inEvidenzaCarousel.Position == this.inEvidenzaViewModels.Count - 1)
+                    {
+                        _view.inEvidenzaCarousel.Position = 0;
+                    }
+                    else
+                    {
+                        _view.inEvidenzaCarousel.Position = _view.inEvidenzaCarousel.Position + 1;
+                    }
+                });
 
                 timerPostition = 0;
             }
@@ -531,7 +534,7 @@ namespace DorteTec.Controller.Team
 
                 if (CrossConnectivity.Current.IsConnected)
                 {
-                    await Task.Run(() =>
+                    var giorno = await Task.Run(() =>
                     {
                         this.ManageAutoLocation();
 
@@ -542,8 +545,10 @@ namespace DorteTec.Controller.Team
                         DorteTecModel.Instance.InEvidenza = DorteTecModel.Instance.DBLocali.GetAllInEvidenza("Italia");
                         DorteTecModel.Instance.Popolari = DorteTecModel.Instance.DBLocali.GetAllPopolari("Italia", this.currentArea);
 
-                        ManageTutti(today);
+                        return today;
                     });
+
+                    ManageTutti(giorno);
                 }
                 else
                 {
