@@ -31,7 +31,7 @@ namespace DorteTec.Tests.Jobs
             Assert.Contains("== TeamDettaglioLocalePage", app.Do("tap Trattoria Da Gino"));
             app.Do("back", "tap Cerca", "type searchBarRisultato Gino");
             Assert.Contains("1 risultati visualizzati su 1", app.Do("enter searchBarRisultato"));
-            Assert.Contains("== DettaglioLocalePage", app.Do("tap Trattoria Da Gino"));
+            Assert.Contains("== TeamDettaglioLocalePage", app.Do("tap Trattoria Da Gino"));
         }
 
         [Fact]

@@ -681,7 +681,7 @@ namespace DorteTec.Controller.Team
                 var item = (LocaleViewModel)((ListView)sender).SelectedItem;
                             
                 ((ListView)sender).SelectedItem = null;
-                var page = new NavigationPage(new DettaglioLocalePage(item.Id, item.Localita, item.Nazione, false));
+                var page = new NavigationPage(new TeamDettaglioLocalePage(item.Id, item.Localita, item.Nazione, false));
                 await _view.Navigation.PushModalAsync(page);
             }
             catch(Exception)
