@@ -111,10 +111,10 @@ namespace DorteTec.Utils.Extensions
                         if (!locale.Pasti.Any(i => i.Giorni.Contains(giorno)))
                             continue;
                         maxSconto = locale.Pasti.Where(i => i.Giorni.Contains(giorno)).ToList().GetHighestSconto(TIPO_PASTO.Undefined);
-                        maxScontoColazione = locale.Pasti.Find(i => i.Giorni.Contains(giorno) && i.TipoPasto == TIPO_PASTO.Colazione);
-                        maxScontoPranzo = locale.Pasti.Find(i => i.Giorni.Contains(giorno) && i.TipoPasto == TIPO_PASTO.Pranzo);
-                        maxScontoAperitivo = locale.Pasti.Find(i => i.Giorni.Contains(giorno) && i.TipoPasto == TIPO_PASTO.Aperitivo);
-                        maxScontoCena = locale.Pasti.Find(i => i.Giorni.Contains(giorno) && i.TipoPasto == TIPO_PASTO.Cena);
+                        maxScontoColazione = locale.Pasti.Where(i => i.Giorni.Contains(giorno)).ToList().GetHighestSconto(TIPO_PASTO.Colazione);
+                        maxScontoPranzo = locale.Pasti.Where(i => i.Giorni.Contains(giorno)).ToList().GetHighestSconto(TIPO_PASTO.Pranzo);
+                        maxScontoAperitivo = locale.Pasti.Where(i => i.Giorni.Contains(giorno)).ToList().GetHighestSconto(TIPO_PASTO.Aperitivo);
+                        maxScontoCena = locale.Pasti.Where(i => i.Giorni.Contains(giorno)).ToList().GetHighestSconto(TIPO_PASTO.Cena);
                     }
                     else
                     {
