@@ -55,7 +55,7 @@ namespace DorteTec.Views
             Logger.Info("Eseguo retrieving Toponimi");
             ListToponimi = await ResponseAmministratoreAgent.Instance.CallAmministratoreResponse("Toponimi").ConfigureAwait(false);
             ListToponimi.Sort((x, y) => x.Nome.CompareTo(y.Nome));
-            ListViewToponimi.ItemsSource = ListToponimi;
+            Device.BeginInvokeOnMainThread(() => ListViewToponimi.ItemsSource = ListToponimi);
         }
         protected async Task LoadControlliSpeciali()
         {
@@ -63,7 +63,7 @@ namespace DorteTec.Views
             Logger.Info("Eseguo retrieving ControlliSpeciali");
             ListControlliSpeciali = await ResponseAmministratoreAgent.Instance.CallAmministratoreResponse("ControlliSpeciali").ConfigureAwait(false);
             ListControlliSpeciali.Sort((x, y) => x.Nome.CompareTo(y.Nome));
-            ListViewControlliSpeciali.ItemsSource = ListControlliSpeciali;
+            Device.BeginInvokeOnMainThread(() => ListViewControlliSpeciali.ItemsSource = ListControlliSpeciali);
         }
         protected async Task LoadComuni()
         {
@@ -71,7 +71,7 @@ namespace DorteTec.Views
             Logger.Info("Eseguo retrieving Comuni");
             ListComuni = await ResponseAmministratoreAgent.Instance.CallAmministratoreResponse("Comuni").ConfigureAwait(false);
             ListComuni.Sort((x, y) => x.NomeAttività.CompareTo(y.NomeAttività));
-            ListViewComuni.ItemsSource = ListComuni;
+            Device.BeginInvokeOnMainThread(() => ListViewComuni.ItemsSource = ListComuni);
         }
         private async void OnButtonToponimoClicked(object sender, EventArgs e)
         {
