@@ -207,7 +207,14 @@ namespace DorteTec.Views
                 EffortItem item = (EffortItem)EffortAndUnderstandingPicker.SelectedItem;
                 UnderstandingItem item1 = (UnderstandingItem)UnderstandingPicker.SelectedItem;
                 MoodItem item2 = (MoodItem)MoodPicker.SelectedItem;
-                await facade.GetClientCustomExcelReport(AuthenticationRepository.GetId(), item.EffortId, item1.UnderstandingId, item2.MoodId);
+                if (item != null && item1 != null && item2 != null)
+                {
+                    await facade.GetClientCustomExcelReport(AuthenticationRepository.GetId(), item.EffortId, item1.UnderstandingId, item2.MoodId);
+                }
+                else
+                {
+                    await DorteTecUtils.DisplayAlertMessage(ViewStrings.MISSING_FIELDS_ERROR);
+                }
             }
             else if (sender == Export2)
             {
