@@ -27,6 +27,7 @@ namespace DorteTec.Views
         #region BindingContext2
         protected override void OnBindingContextChanged()
         {
+            base.OnBindingContextChanged();
             _this = this;
             _vm = (ClienteHomePageViewModel)BindingContext;
         }
