@@ -204,6 +204,12 @@ namespace DorteTec.Views
             App.ExternCollectorNotificationMessage.ClientLoginPageIsOpen = true;
             AttivitaLoginToolBarItem_Clicked(this.sender, new EventArgs());
         }
+        protected override void OnNavigatedTo(NavigatedToEventArgs args)
+        {
+            base.OnNavigatedTo(args);
+            semaforoClearState.PropertyChanged -= ClearStateChangedNotification_PropertyChanged;
+            semaforoClearState.PropertyChanged += ClearStateChangedNotification_PropertyChanged;
+        }
         protected override  void OnNavigatedFrom(NavigatedFromEventArgs args)
         {
             semaforoClearState.PropertyChanged -= ClearStateChangedNotification_PropertyChanged;
