@@ -16,7 +16,7 @@ namespace DorteTec.Views
     public partial class ClienteHomePage : ContentPage, IClienteHomePage, IInvokable
     {
 
-        public ClienteHomePage()
+        private void InitializePage()
         {
             InitializeComponent();
         }
