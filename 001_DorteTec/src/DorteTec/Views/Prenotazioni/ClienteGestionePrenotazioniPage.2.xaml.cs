@@ -162,6 +162,7 @@ namespace DorteTec.Views.Prenotazioni
 
             dettaglioRichiestaPrenotazioneView = new ScrollView
             {
+                IsVisible = false,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Content = dettaglioRichiestaLayout
             };
@@ -221,6 +222,7 @@ namespace DorteTec.Views.Prenotazioni
 
             dettaglioPrenotazioneView = new ScrollView
             {
+                IsVisible = false,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 Content = dettaglioLayout
             };
