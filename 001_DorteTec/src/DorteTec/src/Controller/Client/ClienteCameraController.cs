@@ -535,8 +535,8 @@ namespace DorteTec.Controller
                 {
                     InstagramService.Share(this.CurrentFile.Path, this.CurrentFileType);
                     ToAcceptPic(null, null);
-                    _view.Shared.IsVisible = true;
-                    _view.Shared.Text = Lang.ShareLabel2CameraPage + " @" + SelectedLocale.Instagram + " "+Lang.And+" @sample_handle " + Lang.ShareLabel3CameraPage;
+                    _view.Shared.IsVisible = false;
+                    await _view.DisplayAlert(Lang.Error, Lang.SharePhotoFailed, "Ok");
                     _view.policyLayout.LinksLabel.IsVisible = true;
                 }
                 catch (Exception )
