@@ -156,7 +156,7 @@ namespace DorteTec.Controller
                                                      "/" + _view.annoNascitaEntry.Text;
                                 string[] formats = {"dd/MM/yyyy", "d/M/yyyy"};
                                 DateTime validateDate;
-                                if (DateTime.TryParseExact(dataNascita, formats, CultureInfo.CurrentCulture,
+                                if (DateTime.TryParseExact(dataNascita, formats, CultureInfo.InvariantCulture,
                                     DateTimeStyles.None, out validateDate))
                                 {
                                     if (validateDate > DateTime.Now)
@@ -193,8 +193,9 @@ namespace DorteTec.Controller
                                     await _view.Navigation.PushModalAsync(new ClienteTutorialPage(true));
                             }
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            await _view.DisplayAlert(Lang.Error, ex.Message, "Ok");
                         }
                     }
                     else
