@@ -72,14 +72,17 @@ namespace DorteTec.Controller
                     return;
                 }
 
-                if (_view.inEvidenzaCarousel.Position == inEvidenzaViewModels.Count - 1)
+                Device.BeginInvokeOnMainThread(() =>
                 {
-                    _view.inEvidenzaCarousel.Position = 0;
-                }
-                else
-                {
-                    _view.inEvidenzaCarousel.Position = _view.inEvidenzaCarousel.Position + 1;
-                }
+                    if (_view.inEvidenzaCarousel.Position == inEvidenzaViewModels.Count - 1)
+                    {
+                        _view.inEvidenzaCarousel.Position = 0;
+                    }
+                    else
+                    {
+                        _view.inEvidenzaCarousel.Position = _view.inEvidenzaCarousel.Position + 1;
+                    }
+                });
 
                 timerPostition = 0;
             }
@@ -556,11 +559,14 @@ namespace DorteTec.Controller
                             //Carico i preferiti
                             DorteTecModel.Instance.Preferiti = DorteTecModel.Instance.DBLocali.GetPreferiti(DorteTecModel.Instance.DBUtenti.CurrentCliente.Id);
 
-                            ManageTutti(today);
+                            Device.InvokeOnMainThreadAsync(() =>
+                            {
+                                ManageTutti(today);
 
-                            ManagePranzo(today);
-                            ManageAperitivo(today);
-                            ManageCena(today);
+                                ManagePranzo(today);
+                                ManageAperitivo(today);
+                                ManageCena(today);
+                            }).Wait();
                         }
                         catch (Exception ex)
                         {
