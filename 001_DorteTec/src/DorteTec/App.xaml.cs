@@ -145,9 +145,9 @@ namespace DorteTec {
                 DorteTecModel.Instance.DeepLink = uri.ToString();
                 var arrayPath = DorteTecModel.Instance.DeepLink.Split('/');
                 var fullPath = arrayPath[arrayPath.Length - 1].Split('&')[0].Split(new string[] { "%3D" }, System.StringSplitOptions.None);
-                DorteTecModel.Instance.NazioneDeepLink = fullPath[1].Replace("%26L", "");
-                DorteTecModel.Instance.LocalitaDeepLink = fullPath[2].Replace("%26ID", "");
-                DorteTecModel.Instance.IdDeepLink = fullPath[3];
+                DorteTecModel.Instance.NazioneDeepLink = System.Uri.UnescapeDataString(System.Uri.UnescapeDataString(fullPath[1].Replace("%26L", "")));
+                DorteTecModel.Instance.LocalitaDeepLink = System.Uri.UnescapeDataString(System.Uri.UnescapeDataString(fullPath[2].Replace("%26ID", "")));
+                DorteTecModel.Instance.IdDeepLink = System.Uri.UnescapeDataString(System.Uri.UnescapeDataString(fullPath[3]));
             } catch (System.Exception) {}
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using System.Linq;
 using DorteTec.Database.Model;
@@ -64,7 +65,15 @@ namespace DorteTec.Utils.Extensions
         /// </summary>
         public static string GetDynamicLink(this string nazione, string localita, string idLocale)
         {
-            return $"https://dortetec.page.link/?link=https://www.dortetec.it/?N%3D{nazione}%26L%3D{localita}%26ID%3D{idLocale}&apn=com.dortetec";
+            return $"https://dortetec.page.link/?link=https://www.dortetec.it/?N%3D{EscapeLinkValue(nazione)}%26L%3D{EscapeLinkValue(localita)}%26ID%3D{EscapeLinkValue(idLocale)}&apn=com.dortetec";
+        }
+
+        /// <summary>
+        /// Escapes a value for the inner query, which sits already encoded inside the link parameter.
+        /// </summary>
+        private static string EscapeLinkValue(string value)
+        {
+            return Uri.EscapeDataString(Uri.EscapeDataString(value ?? ""));
         }
 
         public static bool LoginCliente(this string uid)
