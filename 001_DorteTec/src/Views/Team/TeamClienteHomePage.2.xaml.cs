@@ -55,7 +55,7 @@ namespace DorteTec.Views.Team
                 }
 
                 var tapGesture = new TapGestureRecognizer();
-                tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("ItemTapped", source: this));
+                tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("ItemDetailCommand", source: this));
                 tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
 
                 var immagine = new CachedImage
@@ -145,15 +145,15 @@ namespace DorteTec.Views.Team
 
 
         //Carica il cliente selezionato e mostra la sua locazione
-        private void ItemTapped(AttivitaCliente currAttivita)
+        private async void ItemTapped(AttivitaCliente currAttivita)
         {
             PopUpUtils popUp = new PopUpUtils();
 
-            Task.WaitAll(popUp.PopUpLoadingAsync());
+            await popUp.PopUpLoadingAsync();
 
             if((currAttivita == null) || (currAttivita.Preferiti < 0) || (teamClienteViewModel == null))
             {
-                Task.WaitAll(popUp.PopUpLoadingCloseAsync());
+                await popUp.PopUpLoadingCloseAsync();
                 return;
             }
 
@@ -173,7 +173,7 @@ namespace DorteTec.Views.Team
 
             if (teamClienteViewModel.AttContattiWrapper.clientOnline == null)
             {
-                Task.WaitAll(popUp.PopUpLoadingCloseAsync());
+                await popUp.PopUpLoadingCloseAsync();
                 return;
             }
 
@@ -188,14 +188,18 @@ namespace DorteTec.Views.Team
                         teamClienteViewModel.AttContattiWrapper.UtilityMaps);
                     BackButtonUtils backButton = new BackButtonUtils(teamClienteViewModel.AttContattiWrapper.locationView);
 
-                    Task.WaitAll(popUp.PopUpLoadingCloseAsync());
+                    await popUp.PopUpLoadingCloseAsync();
                     Navigation.PushPopupAsync(teamClienteViewModel.AttContattiWrapper.locationView);
+                }
+                else
+                {
+                    await popUp.PopUpLoadingCloseAsync();
                 }
 
             }
             else
             {
-                Task.WaitAll(popUp.PopUpLoadingCloseAsync());
+                await popUp.PopUpLoadingCloseAsync();
             }
         }
 
