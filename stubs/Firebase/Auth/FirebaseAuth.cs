@@ -35,12 +35,7 @@ namespace Firebase.Auth
         public Task<IAuthResult> SignInWithEmailAndPasswordAsync(string email, string password)
             => SignIn("signInWithPassword", new JObject { ["email"] = email, ["password"] = password, ["returnSecureToken"] = true });
 
-        public Task<IAuthResult> SignInWithCredentialAsync(AuthCredential credential)
-            => SignIn("signInWithIdp", new JObject
-            {
-                ["postBody"] = "id_token=" + Uri.EscapeDataString(credential.IdToken ?? "") + "&providerId=" + credential.Provider,
-                ["requestUri"] = "http://localhost", ["returnSecureToken"] = true,
-            });
+        public Task<IAuthResult> SignInWithCredentialAsync(AuthCredential credential) => SignIn(credential.Operation, credential.Body);
 
         public Android.Gms.Tasks.Task SendPasswordResetEmail(string email)
             => Play(async () => { await Accounts("sendOobCode", new JObject { ["requestType"] = "PASSWORD_RESET", ["email"] = email }).ConfigureAwait(false); return null; });
@@ -112,6 +107,16 @@ namespace Firebase.Auth
         /// <summary>A task giving a <see cref="GetTokenResult"/>.</summary>
         public Android.Gms.Tasks.Task GetIdToken(bool forceRefresh) => FirebaseAuth.Play(async () => new GetTokenResult(await Token(forceRefresh).ConfigureAwait(false)));
 
+        /// <summary>Signs the account in again with the credential and takes its new tokens; another account's credential fails.</summary>
+        public Android.Gms.Tasks.Task Reauthenticate(AuthCredential credential)
+            => FirebaseAuth.Play(async () =>
+            {
+                var answer = await auth.Accounts(credential.Operation, credential.Body).ConfigureAwait(false);
+                if ((string)answer["localId"] != Uid) throw new FirebaseAuthException("USER_MISMATCH");
+                SetTokens((string)answer["idToken"], (string)answer["refreshToken"], (string)answer["expiresIn"]);
+                return null;
+            });
+
         /// <summary>Deletes the account and signs it out.</summary>
         public async Task DeleteAsync()
         {
@@ -144,17 +149,28 @@ namespace Firebase.Auth
         public string Token { get; }
     }
 
+    /// <summary>A credential: the Auth server's sign-in operation and its request body.</summary>
     public class AuthCredential : Java.Lang.Object
     {
-        internal AuthCredential(string provider, string idToken) { Provider = provider; IdToken = idToken; }
-        internal string Provider { get; }
-        internal string IdToken { get; }
+        internal AuthCredential(string operation, JObject body) { Operation = operation; Body = body; }
+        internal string Operation { get; }
+        internal JObject Body { get; }
     }
 
     public static class GoogleAuthProvider
     {
         /// <summary>A credential from the Google account's ID token (its email claim names the account).</summary>
-        public static AuthCredential GetCredential(string idToken, string accessToken) => new AuthCredential("google.com", idToken);
+        public static AuthCredential GetCredential(string idToken, string accessToken) => new AuthCredential("signInWithIdp", new JObject
+        {
+            ["postBody"] = "id_token=" + Uri.EscapeDataString(idToken ?? "") + "&providerId=google.com",
+            ["requestUri"] = "http://localhost", ["returnSecureToken"] = true,
+        });
+    }
+
+    public static class EmailAuthProvider
+    {
+        public static AuthCredential GetCredential(string email, string password)
+            => new AuthCredential("signInWithPassword", new JObject { ["email"] = email, ["password"] = password, ["returnSecureToken"] = true });
     }
 
     /// <summary>An error answered by Firebase Authentication; the message is its code, e.g. EMAIL_EXISTS, INVALID_PASSWORD.</summary>

@@ -194,6 +194,8 @@ namespace DorteTec.Tests.Jobs
             Assert.Contains("== LoginPage", Do("tap confermaEliminaAccountCredentialsButton", "answer Sì"));
             Assert.True((bool)server.Get($"ToDeleteLocaleByUser/{uid}/DeleteStories"));
             Assert.Equal(JTokenType.Null, server.Get($"Locali/Italia/Genova/{uid}").Type);
+            Do("tap loginGoogleButton", "answer mario@rist.it");
+            Assert.NotEqual(uid, ((JProperty)server.Get("Utenti/Ristoratore").First).Name);
         }
     }
 }

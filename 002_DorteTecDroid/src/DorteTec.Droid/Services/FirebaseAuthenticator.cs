@@ -113,7 +113,10 @@ namespace DorteTec.Droid.Services
         {
             try
             {
-                await User.User.DeleteAsync();
+                var currentUser = FirebaseAuth.Instance.CurrentUser;
+                if (!string.IsNullOrEmpty(email) && !string.IsNullOrEmpty(password))
+                    await currentUser.Reauthenticate(EmailAuthProvider.GetCredential(email, password));
+                await currentUser.DeleteAsync();
                 return true;
             }
             catch (System.Exception e)
@@ -125,7 +128,7 @@ namespace DorteTec.Droid.Services
         {
             try
             {
-                await User.User.DeleteAsync();
+                await FirebaseAuth.Instance.CurrentUser.DeleteAsync();
                 return true;
             }
             catch (System.Exception e)
