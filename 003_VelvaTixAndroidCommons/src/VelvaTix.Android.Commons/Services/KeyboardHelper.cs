@@ -39,7 +39,7 @@ namespace VelvaTix.Android.Commons.Services
 				this.wasShowingKeyboard = true;
 				this.IsShowingKeyboard = true;
 			}
-			else if (this.wasShowingKeyboard)
+			else if (this.wasShowingKeyboard && !keyboardIsShown)
 			{
 				this.KeyboardIsHidden?.Invoke(this, System.EventArgs.Empty);
 
