@@ -145,7 +145,7 @@ namespace DorteTec.Views
                 PastiCarousel = new ObservableCollection<Pasto>(listaPastiCarousel);
                 carousel.ItemsSource = null;
                 carousel.ItemsSource = PastiCarousel;
-                if (carousel.ItemsSource.Cast<Pasto>().ToList().Count < 3)
+                if (carousel.ItemsSource.Cast<Pasto>().ToList().Count >= 3)
                     LabelRisultatiNonTrovati.IsVisible = false;
                 else
                     LabelRisultatiNonTrovati.IsVisible = true;
